@@ -1,0 +1,84 @@
+using UnityEngine;
+
+/// <summary>
+/// Plays one animated cutscene object, switching camera and audio listener to it, blocking input
+/// and pausing the clock until it ends or is skipped.
+/// </summary>
+public class CutsceneManager : SingletonScript<CutsceneManager> {
+	
+	private Transform target;
+	private bool playing = false;
+	public bool blockClickToSkip = false;
+	
+	public CutsceneManager () {}
+	
+	public bool isPlaying () {
+		return playing;
+	}
+	
+	
+	public void StartAnimation(Transform trans) {
+		target = trans;
+		Animation anim = target.gameObject.animation;
+		
+		if(anim == null) {
+			Debug.LogError("You were missing an animation on one of the cutscene items you put in there.");
+			return;
+		}
+		
+		anim.Play();
+		
+		// The end is timed from the default clip; anim.clip must be set.
+		Invoke("EndCutscene", anim.clip.length);
+		
+		if (target.gameObject.camera != null) {
+			// Only one audio listener should be enabled, so the two are swapped together with the
+			// cameras.
+			SingletonScript<CameraController>.i.camera.enabled = false;
+			target.gameObject.camera.enabled = true;
+		}
+		
+		AudioListener l = target.gameObject.GetComponent<AudioListener>();
+		if (l != null) {
+			l.enabled = true;
+		}
+		
+		AudioListener l2 = SingletonScript<CameraController>.i.gameObject.GetComponent<AudioListener>();
+		if (l2 != null) {
+			l2.enabled = false;
+		}
+		
+		playing = true;
+		InputManager.blocked = true;
+		SingletonScript<GameManager>.i.clockPaused = true;
+	}
+
+	// Update is called once per frame
+	public void Update () {
+		// Any key skips unless blocked; the pending Invoke can still call EndCutscene again later.
+		if (Input.anyKeyDown && playing && !blockClickToSkip) EndCutscene();
+	}
+	
+	/// <summary>
+	/// Assumes StartAnimation set target; it is also invoked after a skip, and repeats the same
+	/// restore.
+	/// </summary>
+	public void EndCutscene() {
+		playing = false;
+		if (target.gameObject.camera != null) {
+			target.gameObject.camera.enabled = false;
+			SingletonScript<CameraController>.i.gameObject.active = true;
+			SingletonScript<CameraController>.i.camera.enabled = true;
+		}
+		AudioListener l = target.gameObject.GetComponent<AudioListener>();
+		if (l != null) {
+			l.enabled = false;
+		}
+		AudioListener l2 = SingletonScript<CameraController>.i.gameObject.GetComponent<AudioListener>();
+		if (l2 != null) {
+			l2.enabled = true;
+		}
+		InputManager.blocked = false;
+		SingletonScript<GameManager>.i.clockPaused = false;
+	}
+}
