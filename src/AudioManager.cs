@@ -176,6 +176,7 @@ public class AudioManager : SingletonScript<AudioManager> {
 			source.priority = 100;
 			source.volume = v;
 			source.loop = true;
+			source.Play();
 			
 			loops.Add(c, source);
 		}

@@ -195,7 +195,7 @@ public class CameraController : SingletonScript<CameraController> {
 		if (state==PlayerController.FallingState.Freefall && Time.time-SingletonScript<PlayerController>.i.startFallTime>.1f){
 			return 1;
 		}
-		if (state==PlayerController.FallingState.Floating){
+		if (state==PlayerController.FallingState.Gliding){
 			return jumpGlideCoef;
 		}
 		return 0;

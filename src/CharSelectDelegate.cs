@@ -99,7 +99,7 @@ public class CharSelectDelegate : MainMenuDelegate {
 		if (GUI.Button(ferbButton,string.Empty,"charSelectorButton"))
 		{
 			// After CompletedLastLevel is set, this choice loads the resist variant.
-			PlayerController.loadType = PlayerPrefs.GetInt("CompletedLastLevel")==1?PlayerController.PlayerType.boyResist:PlayerController.PlayerType.boy;
+			PlayerController.loadType = PlayerPrefs.GetInt("CompletedLastLevel")==1?PlayerController.PlayerType.PhineasResist:PlayerController.PlayerType.Phineas;
 			LoadManager.i.Load(loadScene);
 		}
 		charPortraitX += charPortraitWidth;
@@ -112,7 +112,7 @@ public class CharSelectDelegate : MainMenuDelegate {
 		}
 		if (GUI.Button(phineasButton,string.Empty,"charSelectorButton"))
 		{
-			PlayerController.loadType = PlayerPrefs.GetInt("CompletedLastLevel")==1?PlayerController.PlayerType.dogResist:PlayerController.PlayerType.dog;
+			PlayerController.loadType = PlayerPrefs.GetInt("CompletedLastLevel")==1?PlayerController.PlayerType.FerbResist:PlayerController.PlayerType.Ferb;
 			LoadManager.i.Load(loadScene);
 		}
 		charPortraitX += charPortraitWidth;

@@ -67,7 +67,7 @@ public class HologramTrigger : ToggleableScript
 	{
 		if(specialImagePopup && startTime>0 && Time.time>startTime &&  Time.time<startTime+popUpTime)
 		{
-			Screenx.ScaleGUIToHeight();
+			MainMenuDelegate.ScaleGUIToHeight();
 			GUI.DrawTexture(destinationRect, specialImagePopup);
 		}
 	}

@@ -100,7 +100,7 @@ public class InputManager : SingletonScript<InputManager>
 	public IEnumerator UseLocalizedKeysHelper(string url)
 	{
 		Debug.Log("Loading URL "+url);
-        WWW www = new WWW(Localize.GetBaseURL() + url);
+        WWW www = new WWW(GetBaseURL() + url);
         float timeout = 60;
         float timer = 0;
         // Waits up to 60 seconds of scaled time. With timeScale at 0 the timer never advances, so

@@ -140,7 +140,7 @@ public class Messager : Dialog
 	
 	protected override void OnActivated()
 	{
-		StartCoroutine(HandleActivated());
+		StartCoroutine("HandleActivated");
 	}
 	
 	protected override void OnDeactivated()

@@ -29,9 +29,13 @@ public class MoveWhenActivated : MovingPlatform
         if (moving == true)
         {
             currentTime += Time.deltaTime;
-            // endPosition is an offset from the start, not a world point; Lerp clamps once
-            // currentTime passes timeToLerp.
-            MoveTo(Vector3.Lerp(startPosition, startPosition + endPosition, currentTime / timeToLerp));
         }
+    }
+
+    protected override Vector3 currentPosition
+    {
+        // endPosition is an offset from the start, not a world point; Lerp clamps once
+        // currentTime passes timeToLerp.
+        get { return moving ? Vector3.Lerp(startPosition, startPosition + endPosition, currentTime / timeToLerp) : base.currentPosition; }
     }
 }

@@ -71,8 +71,8 @@ public class TitleScreenDelegate : MainMenuDelegate
 		// Alpha rises from 0 to 1 over 1.8 seconds; over the first 3 seconds the scale grows from
 		// 0.01 and the spin unwinds 720 degrees.
 		GUI.color = new Color(1f, 1f, 1f, Mathf.Clamp01(fadeInTimer/delayToShowTitleImage));
-		GUI.matrix *= Matrix4x4x.ScaleAtOrigin(titleRect.GetCenter(), Vector3.one * (Mathfx.Berp(0.01f, 1, fadeInTimer/3f)) * SinPong(0.8f, 1.2f, 0f));
-		GUI.matrix *= Matrix4x4x.RotateAtOrigin(titleRect.GetCenter(), new Vector3(0, 0, Mathfx.Berp(720, 0, fadeInTimer/2.5f)));
+		GUI.matrix *= Matrix4x4x.ScaleAtOrigin(Rectx.GetCenter(titleRect), Vector3.one * (Mathfx.Berp(0.01f, 1, fadeInTimer/3f)) * SinPong(0.8f, 1.2f, 0f));
+		GUI.matrix *= Matrix4x4x.RotateAtOrigin(Rectx.GetCenter(titleRect), new Vector3(0, 0, Mathfx.Berp(720, 0, fadeInTimer/2.5f)));
 	
 		if (titleImage != null) {
 			GUI.DrawTexture(titleRect,titleImage,ScaleMode.ScaleToFit,true);

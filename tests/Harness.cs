@@ -1,0 +1,96 @@
+// Test helpers: a fresh engine for each test, and the player's means of acting on it (keys, clicks, time).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly string prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+
+	public static string RepoRoot
+	{
+		get
+		{
+			string dir = AppContext.BaseDirectory;
+			while(!File.Exists(Path.Combine(dir, "Program.sln")))
+				dir = Path.GetDirectoryName(dir);
+			return dir;
+		}
+	}
+
+	protected GameTest()
+	{
+		Engine.Reset();
+		Debug.quiet = true;
+		PlayerPrefs.path = prefsFile;
+		Screen.width = 1500;
+		Screen.height = 1000;
+		Application.dataPath = Path.Combine(RepoRoot, "data");
+		AudioSource.started.Clear();
+		InputManager.blocked = false;
+		PlayerController.loadType = PlayerController.PlayerType.None;
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		File.Delete(prefsFile);
+	}
+
+	protected static void Step(int frames = 1)
+	{
+		Engine.Step(frames);
+	}
+
+	protected static void Wait(float seconds)
+	{
+		Engine.StepSeconds(seconds);
+	}
+
+	/// Presses a key for one frame.
+	protected static void Press(KeyCode key)
+	{
+		Input.Press(key);
+		Engine.Step();
+		Input.Release(key);
+		Engine.Step();
+	}
+
+	/// Clicks at screen pixels, origin top left.
+	protected static void Click(float x, float y)
+	{
+		Input.SetMouse(x, y);
+		Input.Press(KeyCode.Mouse0);
+		Engine.Step();
+		Input.Release(KeyCode.Mouse0);
+		Engine.Step();
+	}
+
+	/// Clicks the centre of the first element drawn with this text or style.
+	protected static void Click(string textOrStyle)
+	{
+		GUIDrawn d = Drawn(textOrStyle);
+		Assert.True(d != null, "nothing drawn as " + textOrStyle + ":\n" + GUI.DrawnToString());
+		Click(d.rect.center.x, d.rect.center.y);
+	}
+
+	protected static GUIDrawn Drawn(string textOrStyle)
+	{
+		return GUI.drawn.LastOrDefault(d => d.text == textOrStyle || d.style == textOrStyle || d.texture == textOrStyle);
+	}
+
+	protected static string Screenshot()
+	{
+		return GUI.DrawnToString();
+	}
+
+	protected static T Find<T>() where T : UnityEngine.Object
+	{
+		return (T) UnityEngine.Object.FindObjectOfType(typeof(T));
+	}
+}
