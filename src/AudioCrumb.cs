@@ -30,6 +30,7 @@ public class AudioCrumb
 		go.transform.parent = parent;
 		go.transform.localPosition = Vector3.zero;
 		AudioSource source = go.AddComponent<AudioSource>();
+		source.playOnAwake = false;
 		source.clip = clip;
 		source.volume = volume;
 		source.Play();

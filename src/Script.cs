@@ -54,6 +54,7 @@ public class Script : MonoBehaviour
 	public AudioSource CreateLoop(AudioCrumb crumb)
 	{
 		AudioSource source = gameObject.AddComponent<AudioSource>();
+		source.playOnAwake = false;
 		if (crumb != null)
 		{
 			source.clip = crumb.clip;

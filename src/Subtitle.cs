@@ -12,7 +12,8 @@ public class Subtitle : Script
 	public GUISkin skin;
 	public Rect subtitleRect = new Rect(0, 830, 1200, 130);
 	public string subtitleStyle = "subtitle";
-	public string largeSubtitleStyle = "largeSubtitle";
+	// A large line is the same style drawn this much bigger, about the rect's centre.
+	public float largeScale = 1.5f;
 
 	List<HologramMessage> messages = new List<HologramMessage>();
 	// Whether messages[0] is showing, when it ends, and when a waiting one may start.
@@ -134,6 +135,11 @@ public class Subtitle : Script
 		if (string.IsNullOrEmpty(text)) return;
 		if (skin != null) GUI.skin = skin;
 		MainMenuDelegate.ScaleGUIToHeight();
-		GUIx.LabelShadow(MainMenuDelegate.CenterHorizontally(subtitleRect), text, large && !queued ? largeSubtitleStyle : subtitleStyle);
+		Rect r = MainMenuDelegate.CenterHorizontally(subtitleRect);
+		if (large && !queued)
+		{
+			GUI.matrix *= Matrix4x4x.ScaleAtOrigin(Rectx.GetCenter(r), Vector3.one * largeScale);
+		}
+		GUIx.LabelShadow(r, text, subtitleStyle);
 	}
 }

@@ -1356,7 +1356,6 @@ namespace UnityEngine
 		{
 			return Vector3.Dot(m_Normal, point) + m_Distance;
 		}
-
 	}
 
 	// Seeded once, so every run draws the same numbers.

@@ -984,33 +984,28 @@ namespace UnityEngine
 		}
 
 		/// The normal's axis is the one of least penetration, among the axes on which the two boxes
-		/// were still apart at the end of the last step when there are such (so a body sliding over
-		/// a seam between two floor boxes is not caught on the second box's side).
+		/// were still apart at the end of the last step when there are such. Overlaps within the
+		/// contact skin of the least count as equal and then y goes first, so a body sliding over
+		/// the seam between two floor boxes touches the second one from above, not on its side.
 		static void ChooseNormal(Pair p, Box A, Box B)
 		{
 			Box lastA, lastB;
 			bool known = lastBoxes.TryGetValue(p.ca, out lastA) & lastBoxes.TryGetValue(p.cb, out lastB);
-			int best = -1;
-			float bestOverlap = float.PositiveInfinity;
-			if(known)
-				for(int i = 0; i < 3; i++)
+			bool[] candidate = new bool[3];
+			bool any = false;
+			for(int i = 0; i < 3; i++)
+				if(known && Box.Overlap(lastA, lastB, i) <= ContactSkin)
+					any = candidate[i] = true;
+			float least = float.PositiveInfinity;
+			for(int i = 0; i < 3; i++)
+				if(candidate[i] || !any)
+					least = Math.Min(least, Box.Overlap(A, B, i));
+			int best = 1;
+			foreach(int i in new int[] { 1, 0, 2 })
+				if((candidate[i] || !any) && Box.Overlap(A, B, i) <= least + ContactSkin)
 				{
-					float o = Box.Overlap(A, B, i);
-					if(Box.Overlap(lastA, lastB, i) <= ContactSkin && o < bestOverlap)
-					{
-						best = i;
-						bestOverlap = o;
-					}
-				}
-			if(best < 0)
-				for(int i = 0; i < 3; i++)
-				{
-					float o = Box.Overlap(A, B, i);
-					if(o < bestOverlap)
-					{
-						best = i;
-						bestOverlap = o;
-					}
+					best = i;
+					break;
 				}
 			p.axis = best;
 

@@ -209,7 +209,6 @@ namespace UnityEngine
 			}
 			return s;
 		}
-
 	}
 
 	// Named shader properties with their values.
@@ -223,7 +222,6 @@ namespace UnityEngine
 		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
 		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 		Dictionary<string, Matrix4x4> matrices = new Dictionary<string, Matrix4x4>();
-		Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
 
 		public Material(Shader shader)
 		{
@@ -254,7 +252,6 @@ namespace UnityEngine
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 			scales = new Dictionary<string, Vector2>(source.scales);
 			matrices = new Dictionary<string, Matrix4x4>(source.matrices);
-			vectors = new Dictionary<string, Vector4>(source.vectors);
 		}
 
 		protected internal override void AfterClone()
@@ -302,7 +299,7 @@ namespace UnityEngine
 		public bool HasProperty(string propertyName)
 		{
 			return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName) || textures.ContainsKey(propertyName)
-				|| matrices.ContainsKey(propertyName) || vectors.ContainsKey(propertyName);
+				|| matrices.ContainsKey(propertyName);
 		}
 
 		public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
@@ -311,38 +308,30 @@ namespace UnityEngine
 		{
 			Color c;
 			if (colors.TryGetValue(propertyName, out c)) return c;
-			Vector4 v;
-			if (vectors.TryGetValue(propertyName, out v)) return v;
 			return Color.clear;
 		}
 
 		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
 
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			return floats.TryGetValue(propertyName, out f) ? f : 0f;
-		}
-
 		public void SetTexture(string propertyName, Texture value) { textures[propertyName] = value; }
 
-		public Texture GetTexture(string propertyName)
+		Texture GetTexture(string propertyName)
 		{
 			Texture t;
 			return textures.TryGetValue(propertyName, out t) ? t : null;
 		}
 
-		public void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
+		void SetTextureOffset(string propertyName, Vector2 offset) { offsets[propertyName] = offset; }
 
-		public Vector2 GetTextureOffset(string propertyName)
+		Vector2 GetTextureOffset(string propertyName)
 		{
 			Vector2 v;
 			return offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
 		}
 
-		public void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
+		void SetTextureScale(string propertyName, Vector2 scale) { scales[propertyName] = scale; }
 
-		public Vector2 GetTextureScale(string propertyName)
+		Vector2 GetTextureScale(string propertyName)
 		{
 			Vector2 v;
 			return scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
@@ -362,17 +351,8 @@ namespace UnityEngine
 		internal int texWidth;
 		internal int texHeight;
 
-		public int width
-		{
-			get { return texWidth; }
-			set { texWidth = value; }
-		}
-
-		public int height
-		{
-			get { return texHeight; }
-			set { texHeight = value; }
-		}
+		public int width { get { return texWidth; } }
+		public int height { get { return texHeight; } }
 	}
 
 	// A texture with its pixels, row by row from the bottom left.
@@ -387,9 +367,9 @@ namespace UnityEngine
 			pixels = new Color[texWidth * texHeight];
 		}
 
-		int Wrap(int v, int size)
+		// Coordinates outside the texture repeat it.
+		static int Wrap(int v, int size)
 		{
-			if (wrapMode == TextureWrapMode.Clamp) return Math.Max(0, Math.Min(size - 1, v));
 			v %= size;
 			return v < 0 ? v + size : v;
 		}
@@ -829,18 +809,9 @@ namespace UnityEngine
 			}
 		}
 
-		public float pixelWidth { get { return (targetTexture != null ? targetTexture.width : Screen.width) * rect.width; } }
-		public float pixelHeight { get { return (targetTexture != null ? targetTexture.height : Screen.height) * rect.height; } }
-
-		public Rect pixelRect
-		{
-			get
-			{
-				float w = targetTexture != null ? targetTexture.width : Screen.width;
-				float h = targetTexture != null ? targetTexture.height : Screen.height;
-				return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
-			}
-		}
+		// The camera draws over the whole screen, or its target texture.
+		float pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+		float pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
 		// Width over height of the view, unless set.
 		public float aspect
@@ -888,7 +859,7 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 cameraToWorldMatrix
+		Matrix4x4 cameraToWorldMatrix
 		{
 			get { return worldToCameraMatrix.inverse; }
 		}
@@ -918,8 +889,7 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 v = WorldToViewportPoint(position);
-			Rect r = pixelRect;
-			return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
+			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 		}
 
 		public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -927,16 +897,9 @@ namespace UnityEngine
 			return ViewportToWorldPoint(ScreenToViewportPoint(position));
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 position)
+		Vector3 ScreenToViewportPoint(Vector3 position)
 		{
-			Rect r = pixelRect;
-			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
-		}
-
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			Rect r = pixelRect;
-			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
+			return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
 		}
 
 		// From the near plane through the point.
@@ -967,7 +930,7 @@ namespace UnityEngine
 	public static class RenderSettings
 	{
 		public static bool fog;
-		public static Color fogColor = Color.gray;
+		public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static float fogDensity = 0.01f;
 		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 		public static Material skybox;
@@ -988,7 +951,6 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
 		{
 		}
-
 	}
 
 	public static class GL
