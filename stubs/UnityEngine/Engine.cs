@@ -70,6 +70,7 @@ namespace UnityEngine
 			Input.Reset();
 			AudioListener.ResetAll();
 			GUI.Reset();
+			Physics.Reset();
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = "";
 		}

@@ -352,6 +352,8 @@ namespace UnityEngine
 		Vector3 pendingAcceleration;
 		// how fast MovePosition carried a kinematic body in the last step
 		internal Vector3 kinematicVelocity;
+		// how far its velocity carried the body in the last step
+		internal Vector3 stepMove;
 
 		public Vector3 position
 		{
@@ -471,6 +473,7 @@ namespace UnityEngine
 					t.rotation = moveRotation;
 				hasMovePosition = hasMoveRotation = false;
 				pendingAcceleration = Vector3.zero;
+				stepMove = Vector3.zero;
 				return;
 			}
 			kinematicVelocity = Vector3.zero;
@@ -495,6 +498,7 @@ namespace UnityEngine
 			if((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
 			angularVelocity = w;
 
+			Vector3 start = t.position;
 			float turn = w.magnitude * dt;
 			if(turn > 0)
 			{
@@ -507,6 +511,7 @@ namespace UnityEngine
 			}
 			else if(v.sqrMagnitude > 0)
 				t.position = t.position + v * dt;
+			stepMove = t.position - start;
 		}
 	}
 
@@ -577,6 +582,15 @@ namespace UnityEngine
 				y = t;
 			}
 			return ((long) x << 32) | (uint) y;
+		}
+
+		/// Forgets the contacts of the last step and the ignored collider pairs (for Engine.Reset).
+		internal static void Reset()
+		{
+			lastPairs = new List<Pair>();
+			lastPairByKey = new Dictionary<long, Pair>();
+			lastBoxes = new Dictionary<Collider, Box>(ReferenceEqualityComparer.Instance);
+			ignoredPairs.Clear();
 		}
 
 		// ---- settings ----
@@ -850,6 +864,10 @@ namespace UnityEngine
 				}
 			}
 
+			// a fast body is stopped where it meets a thin collider it would otherwise pass through
+			foreach(KeyValuePair<Rigidbody, List<int>> e in colsOfBody)
+				StopAtFirstHit(e.Key, e.Value, cols, boxes, bodies, colsOfBody);
+
 			// 3. overlapping pairs (sorted along x, then swept)
 			int[] order = new int[n];
 			for(int i = 0; i < n; i++)
@@ -1021,6 +1039,55 @@ namespace UnityEngine
 			if(sign == 0)
 				sign = Axis(A.center, best) >= Axis(B.center, best) ? 1 : -1;
 			p.sign = sign;
+		}
+
+		static bool Touching(Box a, Box b, float skin)
+		{
+			for(int i = 0; i < 3; i++)
+				if(Box.Overlap(a, b, i) <= -skin)
+					return false;
+			return true;
+		}
+
+		/// Sweeps the body's colliders back along the step's motion, when that motion is more than
+		/// half their size, and moves the body back to the first solid collider it passed through.
+		static void StopAtFirstHit(Rigidbody r, List<int> own, List<Collider> cols, Box[] boxes, Rigidbody[] bodies, Dictionary<Rigidbody, List<int>> colsOfBody)
+		{
+			Vector3 move = r.stepMove;
+			if(r.isKinematic || r.InverseMass() <= 0 || move.sqrMagnitude <= 0)
+				return;
+			float first = 1;
+			foreach(int i in own)
+			{
+				if(cols[i].isTrigger)
+					continue;
+				Vector3 half = (boxes[i].max - boxes[i].min) * 0.5f;
+				if(Math.Abs(move.x) <= half.x && Math.Abs(move.y) <= half.y && Math.Abs(move.z) <= half.z)
+					continue;
+				Box start = boxes[i];
+				start.Shift(-move);
+				for(int j = 0; j < cols.Count; j++)
+				{
+					if(cols[j].isTrigger || (bodies[j] != null && ReferenceEquals(bodies[j], r)))
+						continue;
+					// only what it was clear of before and is clear of after, i.e. passed through;
+					// the rest is for the overlap pass
+					if(Touching(start, boxes[j], ContactSkin) || Touching(boxes[i], boxes[j], 0))
+						continue;
+					if(ignoredPairs.Contains(PairKey(cols[i], cols[j])) || GetIgnoreLayerCollision(cols[i].gameObject.layer, cols[j].gameObject.layer))
+						continue;
+					Box grown = new Box(boxes[j].min - half, boxes[j].max + half);
+					float t, sign;
+					int axis;
+					if(RayBox(start.center, move, grown, out t, out axis, out sign) && t < first)
+						first = t;
+				}
+			}
+			if(first < 1)
+			{
+				Shift(r, move * (first - 1), boxes, colsOfBody);
+				r.stepMove = move * first;
+			}
 		}
 
 		static void Separate(Pair p, Box[] boxes, Rigidbody[] bodies, Dictionary<Rigidbody, List<int>> colsOfBody)

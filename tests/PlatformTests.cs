@@ -1,0 +1,160 @@
+// J19: platforms a switch drives; J20: platforms and surfaces that always move.
+using UnityEngine;
+using Xunit;
+
+public class PlatformTests : GameTest
+{
+	static GameObject Lift(string name, Vector3 at, Vector3 top)
+	{
+		GameObject go = LevelBits.Box(name, at, new Vector3(3, 0.5f, 3));
+		new GameObject(name + " end").transform.position = top;
+		return go;
+	}
+
+	[Fact]
+	public void SwitchedPlatformTravelsCarriesReturnsAndStops()
+	{
+		GameObject lift = null, crate = null;
+		HittableToActivate go = null, stop = null;
+		Engine.Build(() =>
+		{
+			lift = Lift("Lift", Vector3.zero, new Vector3(0, 4, 0));
+			ABPlatform platform = lift.AddComponent<ABPlatform>();
+			platform.end = GameObject.Find("Lift end").transform;
+			platform.duration = 1;
+			platform.enabled = false;
+			crate = LevelBits.Box("Crate", new Vector3(0, 0.75f, 0), Vector3.one, true);
+			go = LevelBits.Switch("Go switch", new Vector3(0, 1, 10), false, platform);
+			stop = LevelBits.Switch("Stop switch", new Vector3(5, 1, 10), true, platform);
+		});
+		Wait(0.5f);
+		LevelBits.Near(Vector3.zero, lift.transform.position, 0.01f);
+
+		LevelBits.ShootDown(go);
+		Wait(1);
+		LevelBits.Near(new Vector3(0, 4, 0), lift.transform.position, 0.3f);
+		Assert.True(crate.transform.position.y > 4.3f, "the crate rides up: " + crate.transform.position);
+		Wait(1);
+		LevelBits.Near(Vector3.zero, lift.transform.position, 0.3f);
+		Wait(0.4f);
+
+		LevelBits.ShootDown(stop);
+		Vector3 stopped = lift.transform.position;
+		Assert.InRange(stopped.y, 0.5f, 3.5f);
+		Wait(1);
+		LevelBits.Near(stopped, lift.transform.position, 0.01f);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void EachSwitchedPlatformKindRunsItsCourse()
+	{
+		GameObject stopper = null, returner = null, slowBack = null, fan = null, block = null, slider = null;
+		WaypointFanPlatform fanPlatform = null;
+		Engine.Build(() =>
+		{
+			stopper = Lift("Stopper", Vector3.zero, new Vector3(0, 2, 0));
+			returner = Lift("Returner", new Vector3(5, 0, 0), new Vector3(5, 2, 0));
+			slowBack = Lift("Slow back", new Vector3(10, 0, 0), new Vector3(10, 2, 0));
+			ABPlatform[] abs = { stopper.AddComponent<ABStopPlatform>(), returner.AddComponent<ABAPlatform>(), slowBack.AddComponent<ABPlatformAdjustable>() };
+			returner.GetComponent<ABAPlatform>().delay = 0.5f;
+			slowBack.GetComponent<ABPlatformAdjustable>().secondDuration = 2;
+			foreach(ABPlatform p in abs)
+			{
+				p.end = GameObject.Find(p.name + " end").transform;
+				p.duration = 1;
+				p.enabled = false;
+			}
+			fan = LevelBits.Box("Fan", new Vector3(15, 0, 0), Vector3.one);
+			fanPlatform = fan.AddComponent<WaypointFanPlatform>();
+			fanPlatform.duration = 1;
+			fanPlatform.waypoints = new[] { new GameObject("Fan 1").transform, new GameObject("Fan 2").transform };
+			fanPlatform.waypoints[0].position = new Vector3(15, 2, 0);
+			fanPlatform.waypoints[1].position = new Vector3(17, 2, 0);
+			block = LevelBits.Box("Collapsing", new Vector3(20, 3, 0), Vector3.one);
+			CollapsingBlock collapsing = block.AddComponent<CollapsingBlock>();
+			collapsing.shakeTime = collapsing.fallTime = collapsing.recoverTime = 0.5f;
+			collapsing.enabled = false;
+			slider = LevelBits.Box("Slider", new Vector3(25, 0, 0), Vector3.one);
+			MoveWhenActivated move = slider.AddComponent<MoveWhenActivated>();
+			move.endPosition = new Vector3(0, 0, 3);
+			move.timeToLerp = 1;
+		});
+		Step();
+		ToggleableScript[] all = { stopper.GetComponent<ABPlatform>(), returner.GetComponent<ABPlatform>(), slowBack.GetComponent<ABPlatform>(), block.GetComponent<CollapsingBlock>() };
+		ToggleableScript.ToggleOn(all, 0, false);
+		ToggleableScript.ToggleOn(new ToggleableScript[] { fanPlatform }, 2, false);
+		ToggleableScript.ToggleOn(new ToggleableScript[] { fanPlatform }, 1, false);
+		slider.SendMessage("Activate");
+
+		Wait(0.4f);
+		LevelBits.Near(new Vector3(20, 3, 0), block.transform.position, 0.01f);
+		Wait(0.5f);
+		Assert.True(block.transform.position.y < 2.8f, "the block falls: " + block.transform.position);
+		Wait(0.3f);
+		LevelBits.Near(new Vector3(0, 2, 0), stopper.transform.position);
+		LevelBits.Near(new Vector3(5, 2, 0), returner.transform.position);
+		LevelBits.Near(new Vector3(10, 2, 0), slowBack.transform.position, 0.3f);
+		LevelBits.Near(new Vector3(15, 2, 0), fan.transform.position);
+		LevelBits.Near(new Vector3(25, 0, 3), slider.transform.position);
+		Wait(0.8f);
+		LevelBits.Near(new Vector3(20, 3, 0), block.transform.position);
+		LevelBits.Near(new Vector3(0, 2, 0), stopper.transform.position);
+		LevelBits.Near(new Vector3(10, 1, 0), slowBack.transform.position, 0.3f);
+		LevelBits.Near(new Vector3(15, 2, 0), fan.transform.position);
+
+		ToggleableScript.ToggleOn(new ToggleableScript[] { stopper.GetComponent<ABPlatform>() }, 0, false);
+		ToggleableScript.ToggleOn(new ToggleableScript[] { fanPlatform }, 2, false);
+		Wait(1.2f);
+		LevelBits.Near(new Vector3(0, 0, 0), stopper.transform.position);
+		LevelBits.Near(new Vector3(5, 0, 0), returner.transform.position);
+		LevelBits.Near(new Vector3(17, 2, 0), fan.transform.position);
+		Wait(0.5f);
+		LevelBits.Near(new Vector3(0, 0, 0), stopper.transform.position);
+		LevelBits.Near(new Vector3(5, 0, 0), returner.transform.position);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void AlwaysMovingPlatformsFollowTheirPathBobSpinAndScroll()
+	{
+		GameObject path = null, crate = null, bob = null, belt = null;
+		Engine.Build(() =>
+		{
+			path = Lift("Path", Vector3.zero, new Vector3(0, 3, 0));
+			WaypointPlatform p = path.AddComponent<WaypointPlatform>();
+			p.duration = 1;
+			p.waypoints = new[] { GameObject.Find("Path end").transform, new GameObject("Path 2").transform };
+			p.waypoints[1].position = new Vector3(4, 3, 0);
+			crate = LevelBits.Box("Crate", new Vector3(0, 0.75f, 0), Vector3.one, true);
+			bob = LevelBits.Box("Bobber", new Vector3(10, 0, 0), Vector3.one);
+			BobbingSpinningPlatform b = bob.AddComponent<BobbingSpinningPlatform>();
+			b.bobVector = new Vector3(0, 1, 0);
+			b.rotation = new Vector3(0, 100, 0);
+			belt = LevelBits.Box("Belt", new Vector3(20, 0, 0), new Vector3(1, 0.2f, 1));
+			belt.AddComponent<MeshRenderer>();
+			ConveyorController c = belt.AddComponent<ConveyorController>();
+			c.scrollMesh = belt.GetComponent<MeshRenderer>();
+			c.velocities = new[] { 2f };
+			c.distance = 1;
+		});
+		Wait(0.5f);
+		Assert.InRange(belt.transform.position.x, 20.5f, 21);
+		Wait(0.3f);
+		Assert.InRange(bob.transform.position.y, 1.4f, 1.5f);
+		Wait(0.2f);
+		LevelBits.Near(new Vector3(0, 3, 0), path.transform.position, 0.2f);
+		Assert.True(crate.transform.position.y > 3.4f, "the crate rides up: " + crate.transform.position);
+		Assert.InRange(belt.transform.position.x, 20, 20.2f);
+		Assert.True(belt.GetComponent<MeshRenderer>().material.mainTextureOffset.y < -0.5f, "the belt scrolls");
+		float yaw = bob.transform.eulerAngles.y;
+		Wait(1);
+		LevelBits.Near(new Vector3(4, 3, 0), path.transform.position, 0.2f);
+		Assert.InRange(Mathf.DeltaAngle(yaw, bob.transform.eulerAngles.y), 100, 130);
+		Wait(0.4f);
+		Assert.InRange(bob.transform.position.y, -0.5f, -0.4f);
+		Wait(0.6f);
+		LevelBits.Near(Vector3.zero, path.transform.position, 0.2f);
+		Assert.Empty(Engine.errors);
+	}
+}
