@@ -147,16 +147,16 @@ public class BotArea : Script {
 		// don't let us fall asleep
 		rb.WakeUp();
 		
-        // Downed bots stay put but can still fall or be pushed.
-        if (!botScript.alive) {
-            rb.angularVelocity = Vector3.zero;
-            return;
-        }
 		if (GameManager.i.timeStopped) {
 			rb.velocity = Vector3.zero;
             rb.angularVelocity = Vector3.zero;
 			return;
 		}
+        // Downed bots stay put but can still fall or be pushed.
+        if (!botScript.alive) {
+            rb.angularVelocity = Vector3.zero;
+            return;
+        }
         currentDirection = Util.ConstantSlerp(currentDirection, desiredDirection, turnSpeed * Time.fixedDeltaTime);
 		UpdateVelocity();
 		UpdateRotation();

@@ -10,6 +10,7 @@ using UnityEngine;
 public class Dialog : Script
 {
 	public Rect windowRect;
+	public GUISkin skin;
 	public float activateDuration = 0.25f;
 	public float deactivateDuration = 0.25f;
 
@@ -81,6 +82,7 @@ public class Dialog : Script
 		if (!shown && fading == 0) return;
 		Color color = GUI.color;
 		Matrix4x4 matrix = GUI.matrix;
+		GUI.skin = skin;
 		GUI.color = new Color(color.r, color.g, color.b, color.a * fade);
 		OnDraw();
 		GUI.color = color;

@@ -142,7 +142,8 @@ public class InputManager : SingletonScript<InputManager>
 		foreach (string entry in entries)
 		{
 			string key = Regex.Split(entry, keyValueSeparator)[0];
-            string value = entry.Substring(entry.IndexOf(keyValueSeparator) + keyValueSeparator.Length);
+            int at = entry.IndexOf(keyValueSeparator);
+            string value = at < 0 ? entry : entry.Substring(at + keyValueSeparator.Length);
 			key = key.Trim();
             if (key.Length > 0)
             {

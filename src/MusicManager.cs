@@ -432,7 +432,8 @@ public class MusicManager : SingletonScript<MusicManager>
 				Debug.LogWarning("Song is not ready to play!! "  + song.name);
 			}
 			isPlaying = true;
-			i.Play(song);
+			// The clip already on is started again, so a repeated or only song replays.
+			if (i.current.clip == song) { i.current.Stop(); i.current.Play(); } else { i.Play(song); }
 		}
 	}
 }

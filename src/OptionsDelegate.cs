@@ -119,6 +119,7 @@ public class OptionsDelegate : MainMenuDelegate
 			if(!SingletonScript<MainMenu>.i.InGame() && GUIx.ButtonShadow (menuButton2, Localize.Get ("Menu"), "genericButton")){
 				buttonClick.Play ();
 				SingletonScript<GameManager>.i.nextMainMenuLoadsMap = true;
+				SingletonScript<MainMenu>.i.ReturnToPreviousDelegate ();
 				SingletonScript<LoadManager>.i.ToMenu ();
 			}
 			

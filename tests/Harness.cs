@@ -34,6 +34,7 @@ public abstract class GameTest : IDisposable
 		AudioSource.started.Clear();
 		InputManager.blocked = false;
 		PlayerController.loadType = PlayerController.PlayerType.None;
+		Mp3PlayerDelegate.autoMode = true;
 	}
 
 	public void Dispose()

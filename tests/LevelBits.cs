@@ -1,5 +1,6 @@
 // Level pieces built in code the way a level holds them: boxes, switch targets, prefabs, shots.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -40,6 +41,15 @@ public static class LevelBits
 		return s;
 	}
 
+	/// A skin holding the named styles, as the level's GUI skin asset does.
+	public static GUISkin Skin(params string[] styles)
+	{
+		GUISkin skin = ScriptableObject.CreateInstance<GUISkin>();
+		skin.name = "Level skin";
+		skin.customStyles = styles.Select(n => new GUIStyle { name = n }).ToArray();
+		return skin;
+	}
+
 	public static AudioCrumb Crumb(string clip, float length = 1)
 	{
 		AudioCrumb c = new AudioCrumb();
@@ -78,6 +88,22 @@ public static class LevelBits
 		for(int i = 0; i < 60 && target; i++)
 			Engine.Step(1);
 		Assert.True(target == null, target.name + " was not shot down");
+	}
+
+	/// The example's level as the game reaches it: the managers the title scene made have started,
+	/// the level loads, and a key skips its fly-by.
+	public static PlayerController LoadLevel()
+	{
+		Scenes.Register();
+		Engine.Build(() => Scenes.Managers());
+		Engine.Step();
+		Engine.LoadLevelNow(2);
+		Engine.StepSeconds(0.5f);
+		Input.Press(KeyCode.Space);
+		Engine.Step();
+		Input.Release(KeyCode.Space);
+		Engine.StepSeconds(1);
+		return (PlayerController) Object.FindObjectOfType(typeof(PlayerController));
 	}
 
 	/// A flat square of two triangles, 1 x 1 in the XZ plane, uv 0..1.

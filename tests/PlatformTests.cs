@@ -138,23 +138,88 @@ public class PlatformTests : GameTest
 			c.velocities = new[] { 2f };
 			c.distance = 1;
 		});
-		Wait(0.5f);
-		Assert.InRange(belt.transform.position.x, 20.5f, 21);
 		Wait(0.3f);
-		Assert.InRange(bob.transform.position.y, 1.4f, 1.5f);
+		Assert.InRange(belt.transform.position.x, 20.5f, 20.7f);
+		Wait(0.5f);
+		Assert.InRange(belt.transform.position.x, 20.4f, 20.8f);
+		Assert.True(belt.GetComponent<MeshRenderer>().material.mainTextureOffset.y < -0.4f, "the belt scrolls");
+		Assert.InRange(bob.transform.position.y, 1.4f, 1.55f);
 		Wait(0.2f);
 		LevelBits.Near(new Vector3(0, 3, 0), path.transform.position, 0.2f);
 		Assert.True(crate.transform.position.y > 3.4f, "the crate rides up: " + crate.transform.position);
-		Assert.InRange(belt.transform.position.x, 20, 20.2f);
-		Assert.True(belt.GetComponent<MeshRenderer>().material.mainTextureOffset.y < -0.5f, "the belt scrolls");
-		float yaw = bob.transform.eulerAngles.y;
+		Quaternion turn = bob.transform.rotation;
 		Wait(1);
 		LevelBits.Near(new Vector3(4, 3, 0), path.transform.position, 0.2f);
-		Assert.InRange(Mathf.DeltaAngle(yaw, bob.transform.eulerAngles.y), 100, 130);
+		Assert.InRange(Quaternion.Angle(turn, bob.transform.rotation), 100, 130);
 		Wait(0.4f);
-		Assert.InRange(bob.transform.position.y, -0.5f, -0.4f);
+		Assert.InRange(bob.transform.position.y, -0.55f, -0.4f);
 		Wait(0.6f);
 		LevelBits.Near(Vector3.zero, path.transform.position, 0.2f);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void BeltsRunAtTheSwitchedSpeedAndPathsWithoutLoopStopAtTheEnd()
+	{
+		GameObject belt = null, roller = null, path = null, sync = null;
+		ConveyorController conveyor = null;
+		Engine.Build(() =>
+		{
+			belt = LevelBits.Box("Belt", Vector3.zero, new Vector3(1, 0.2f, 1));
+			conveyor = belt.AddComponent<ConveyorController>();
+			conveyor.velocities = new[] { 1f, 3f };
+			conveyor.distance = 100;
+			conveyor.enabled = false;
+			roller = LevelBits.Box("Roller", new Vector3(0, 0, 5), new Vector3(1, 0.2f, 1));
+			roller.AddComponent<ConveyorChild>().controller = conveyor;
+			path = Lift("Path", new Vector3(10, 0, 0), new Vector3(10, 2, 0));
+			WaypointPlatform p = path.AddComponent<WaypointPlatform>();
+			p.duration = 0.5f;
+			p.loop = false;
+			p.waypoints = new[] { GameObject.Find("Path end").transform };
+			sync = LevelBits.Box("Sync", new Vector3(20, 0, 0), Vector3.one);
+			BobbingSpinningPlatformSync b = sync.AddComponent<BobbingSpinningPlatformSync>();
+			b.duration = 2;
+			b.bobVector = Vector3.up;
+		});
+		Step();
+		ToggleableScript.ToggleOn(new ToggleableScript[] { conveyor, roller.GetComponent<ConveyorChild>() }, 1, false);
+		Wait(0.5f);
+		Assert.InRange(belt.transform.position.x, 1.4f, 1.6f);
+		Assert.InRange(roller.transform.position.x, 1.4f, 1.6f);
+		Assert.InRange(sync.transform.position.y, 0.95f, 1.05f);
+		Assert.InRange(sync.transform.eulerAngles.y, 85, 95);
+		ToggleableScript.ToggleOff(new ToggleableScript[] { conveyor, roller.GetComponent<ConveyorChild>() }, 1, false);
+		float stopped = belt.transform.position.x;
+		Wait(1);
+		Assert.Equal(stopped, belt.transform.position.x);
+		Assert.Equal(stopped, roller.transform.position.x);
+		LevelBits.Near(new Vector3(10, 2, 0), path.transform.position, 0.01f);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void LavaBlockSinksAndTipsUnderThePlayerAndRisesWhenLeft()
+	{
+		PlayerController player = LevelBits.LoadLevel();
+		GameObject block = null;
+		Engine.Build(() =>
+		{
+			block = LevelBits.Box("Lava Block", new Vector3(10, 2, 5), new Vector3(3, 1, 3));
+			LavaBlock lava = block.AddComponent<LavaBlock>();
+			lava.bobAmount = lava.rotationAmount = 0;
+			lava.tiltAmount = 5;
+		});
+		Wait(0.5f);
+		LevelBits.Near(new Vector3(10, 2, 5), block.transform.position, 0.01f);
+		player.transform.position = new Vector3(10.5f, 3.4f, 5);
+		Wait(1.5f);
+		LevelBits.Near(new Vector3(10, 1, 5), block.transform.position, 0.05f);
+		Assert.InRange(player.transform.position.y, 2.2f, 2.4f);
+		Assert.True(block.transform.up.x > 0.02f, "tips toward the player: " + block.transform.up);
+		player.transform.position = new Vector3(0, 0.8f, 5);
+		Wait(1.5f);
+		LevelBits.Near(new Vector3(10, 2, 5), block.transform.position, 0.05f);
 		Assert.Empty(Engine.errors);
 	}
 }

@@ -89,12 +89,14 @@ namespace UnityEngine
 			foreach(GameObject go in objects.ToArray())
 				if(!go.destroyed && go.transform.parent == null && !go.keepOnLoad)
 					DestroyNow(go);
+			// the first scene of a run gets no OnLevelWasLoaded
+			bool first = Application.loadedLevel < 0;
 			Application.loadedLevel = index;
 			Application.loadedLevelName = scenes[index].name;
 			Time.levelLoadTime = Time.time;
 			Build(scenes[index].build);
 			foreach(GameObject go in objects.ToArray())
-				if(!go.destroyed)
+				if(!go.destroyed && !first)
 					go.Deliver("OnLevelWasLoaded", index);
 		}
 

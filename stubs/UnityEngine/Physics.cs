@@ -864,6 +864,18 @@ namespace UnityEngine
 				}
 			}
 
+			// a box that a script moved (a teleport, a respawn) is judged where it is now, not where it was
+			for(int i = 0; i < n; i++)
+			{
+				Box last;
+				if(!lastBoxes.TryGetValue(cols[i], out last))
+					continue;
+				Rigidbody r = bodies[i];
+				Vector3 moved = r == null ? Vector3.zero : r.isKinematic ? r.kinematicVelocity * dt : r.stepMove;
+				if((last.min + moved - boxes[i].min).sqrMagnitude > 1e-4f || (last.max + moved - boxes[i].max).sqrMagnitude > 1e-4f)
+					lastBoxes.Remove(cols[i]);
+			}
+
 			// a fast body is stopped where it meets a thin collider it would otherwise pass through
 			foreach(KeyValuePair<Rigidbody, List<int>> e in colsOfBody)
 				StopAtFirstHit(e.Key, e.Value, cols, boxes, bodies, colsOfBody);

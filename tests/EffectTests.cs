@@ -1,0 +1,137 @@
+// J31: effects take the shot's colour and wind down on "Conclude".
+using UnityEngine;
+using Xunit;
+
+public class EffectTests : GameTest
+{
+	[Fact]
+	public void HitEffectTakesTheShotsColourAndWindsDown()
+	{
+		GameObject spark = null;
+		Engine.Build(() =>
+		{
+			LevelBits.Box("Wall", new Vector3(0, 1, 10), new Vector3(4, 2, 0.5f));
+			spark = LevelBits.Prefab("Spark");
+			spark.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive"));
+			spark.AddComponent<ParentConcluder>();
+			EffectColorizer colorizer = spark.AddComponent<EffectColorizer>();
+			MaterialReference tint = new MaterialReference();
+			tint.renderer = spark.renderer;
+			tint.propertyName = "_TintColor";
+			tint.change = new ColorChange();
+			tint.change.lerp = 1;
+			colorizer.materials = new[] { tint };
+			GameObject flash = new GameObject("Flash");
+			flash.transform.parent = spark.transform;
+			flash.AddComponent<MeshConcluder>();
+			GameObject ring = new GameObject("Ring");
+			ring.transform.parent = spark.transform;
+			ring.AddComponent<MeshRenderer>();
+			ring.AddComponent<Shockwave>().duration = 0.2f;
+			GameObject smoke = new GameObject("Smoke");
+			smoke.transform.parent = spark.transform;
+			smoke.AddComponent<DumbConcluder>();
+		});
+		Bullet shot = LevelBits.Shoot(new Vector3(0, 1, 0), new Vector3(0, 1, 10), Color.red, spark);
+		Step(3);
+		Assert.True(shot.particleEmitter.emit);
+		Step(10);
+		GameObject hit = GameObject.Find("Spark(Clone)");
+		Assert.NotNull(hit);
+		LevelBits.Near(new Vector3(0, 1, 9.75f), hit.transform.position, 0.01f);
+		Assert.Equal(Color.red, hit.renderer.material.GetColor("_TintColor"));
+		Assert.False(shot.particleEmitter.emit);
+		Transform flashed = hit.transform.Find("Flash");
+		Wait(0.1f);
+		Assert.InRange(flashed.localScale.x, 0.01f, 0.5f);
+		Assert.True(GameObject.Find("Ring").transform.localScale.x > 1.5f);
+		Wait(0.3f);
+		Assert.True(hit == null, "the effect is gone once its parts are");
+		Assert.Null(GameObject.Find("Ring"));
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void TimedPartsConcludeOnTimeAndDecalsLand()
+	{
+		ParticleEmitter early = null, hidden = null;
+		GameObject late = null, glow = null, orb = null, scorch = null;
+		Engine.Build(() =>
+		{
+			GameObject burst = new GameObject("Burst");
+			burst.AddComponent<GenericEffectConcluder>();
+			burst.AddComponent<ConcludeAfterDelay>().delay = 0.5f;
+			EffectTimer timer = burst.AddComponent<EffectTimer>();
+			early = new GameObject("Early").AddComponent<ParticleEmitter>();
+			early.emit = false;
+			late = new GameObject("Late");
+			late.AddComponent<MeshRenderer>().enabled = false;
+			hidden = new GameObject("Hidden").AddComponent<ParticleEmitter>();
+			hidden.gameObject.SetActive(false);
+			foreach(GameObject part in new[] { early.gameObject, late, hidden.gameObject })
+				part.transform.parent = burst.transform;
+			timer.timings = new EffectTimer.Timing[2];
+			timer.timings[0] = new EffectTimer.Timing { time = 0.2f, emitter = early };
+			timer.timings[1] = new EffectTimer.Timing { time = 1, renderer = late.renderer };
+
+			orb = new GameObject("Orb");
+			orb.AddComponent<OrbWildRotation>();
+			orb.AddComponent<ConcludeAfterDelay>().delay = 0.5f;
+			glow = new GameObject("Glow");
+			glow.transform.parent = orb.transform;
+
+			LevelBits.Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(10, 1, 10));
+			scorch = new GameObject("Scorch");
+			scorch.transform.position = new Vector3(1, 2, 1);
+			DecalExplosion decal = scorch.AddComponent<DecalExplosion>();
+			decal.collideLayers = 1;
+			decal.size = new Rangef(2, 2);
+		});
+		Wait(0.3f);
+		Assert.True(early.emit);
+		Assert.False(late.renderer.enabled);
+		LevelBits.Near(new Vector3(1, 0.1f, 1), scorch.transform.position, 0.001f);
+		Assert.Equal(Vector3.one * 2, scorch.transform.localScale);
+		Wait(0.3f);
+		Assert.False(early.emit);
+		Assert.False(hidden.emit);
+		Assert.True(late == null, "a part not yet shown is dropped");
+		Assert.True(orb == null);
+		Assert.True(glow != null && glow.transform.parent == null);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void MotionRunsItsKeyframesInTurnAndLoops()
+	{
+		GameObject arrow = null;
+		Engine.Build(() =>
+		{
+			arrow = new GameObject("Arrow");
+			arrow.AddComponent<MeshRenderer>();
+			Motion motion = arrow.AddComponent<Motion>();
+			Motion.Animotion pulse = new Motion.Animotion();
+			pulse.name = "Pulse";
+			pulse.wrapMode = Motion.WrapMode.Loop;
+			pulse.keyframes = new[] {
+				new Motion.Keyframe(Vector3.zero, Vector3.one, 1, Motion.Interpolation.Linear, 1),
+				new Motion.Keyframe(new Vector3(2, 0, 0), Vector3.one, 1, Motion.Interpolation.Linear, 1),
+				new Motion.Keyframe(new Vector3(2, 2, 0), Vector3.one, 0, Motion.Interpolation.Linear, 1) };
+			pulse.keyframes[1].audio = LevelBits.Crumb("Whoosh");
+			motion.animotions = new[] { pulse };
+			motion.nameToPlayOnStart = "Pulse";
+		});
+		Step(3);
+		Wait(0.5f);
+		LevelBits.Near(new Vector3(1, 0, 0), arrow.transform.position);
+		Wait(1);
+		LevelBits.Near(new Vector3(2, 1, 0), arrow.transform.position);
+		Wait(1);
+		LevelBits.Near(new Vector3(1, 1, 0), arrow.transform.position);
+		Assert.InRange(arrow.renderer.material.color.a, 0.4f, 0.6f);
+		Wait(1);
+		LevelBits.Near(new Vector3(1, 0, 0), arrow.transform.position);
+		Assert.Single(AudioSource.started, s => s.clip == "Whoosh");
+		Assert.Empty(Engine.errors);
+	}
+}

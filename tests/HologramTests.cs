@@ -1,0 +1,42 @@
+// J25: hologram conversations.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class HologramTests : GameTest
+{
+	static readonly string[] lines = { "Lvl1-Isa10", "Lvl1-Bal10", "Lvl1-Bal20", "Lvl1-Dof10", "Lvl1-Dof20" };
+
+	[Fact]
+	public void WalkingInPlaysTheLinesInTurnThenTheLastOneOpensTheDoor()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		HologramTrigger trigger = Find<HologramTrigger>();
+		trigger.toggle = Find<AnimateDoor>();
+		Hologram hologram = Find<Hologram>();
+
+		StoryLevel.Put(new Vector3(0, 0.8f, 29));
+		Input.Press(KeyCode.W);
+		Wait(0.3f);
+		Input.Release(KeyCode.W);
+		List<string> shown = new List<string>();
+		bool image = false;
+		for (int i = 0; i < 60 * 30 && (Hologram.IsMessaging || shown.Count == 0); i++)
+		{
+			Step();
+			GUIDrawn text = GUI.drawn.FirstOrDefault(d => lines.Contains(d.text));
+			string seen = text == null ? null : text.text + " " + hologram.hologramMaterial.mainTexture.name;
+			if (seen != null && (shown.Count == 0 || shown.Last() != seen))
+				shown.Add(seen);
+			image |= Drawn("Hologram") != null;
+		}
+		Assert.Equal(new[] { "Lvl1-Isa10 HologramIsa", "Lvl1-Bal10 HologramBal", "Lvl1-Bal20 HologramBal", "Lvl1-Dof10 HologramDof", "Lvl1-Dof20 HologramDof" }, shown);
+		Assert.Equal(lines, AudioSource.started.Select(s => s.clip).Where(c => c.StartsWith("Lvl1-")));
+		Assert.True(image, "the special image never showed");
+		Wait(0.5f);
+		Assert.Contains(AudioSource.started, s => s.clip == "DoorSlide");
+		Assert.Empty(Engine.errors);
+	}
+}
