@@ -44,8 +44,13 @@ public class AnimateDoor : ToggleableScript {
 
     public override void OnToggleOff(int tag)
     {
-        // Plays with whatever per-state speed is current; SetSpeed is only called on the toggle-on
-        // path.
+        SetSpeed(-1);
+
+        foreach (AnimationState animState in animation)
+        {
+            // Clamps any normalized time past the end to one so playback runs back from the end.
+            animState.normalizedTime = Mathf.Min(1, animState.normalizedTime);
+        }
         animation.Play();
         soundEffect.Play();
 

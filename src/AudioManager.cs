@@ -53,8 +53,8 @@ public class AudioManager : SingletonScript<AudioManager> {
 		speechSource = audio;
 		speechSource.priority = 0;
 		speechSource.bypassEffects = true;
-		// Speech loops; timed clips rely on StopNow and queued clips replace or follow it.
-		speechSource.loop = true;
+		// Speech does not loop: a queued clip ends and Update then plays the next one.
+		speechSource.loop = false;
 	}
 	
 

@@ -318,7 +318,7 @@ public class Motion : MonoBehaviour
 								this.keyframeIndex = 0;
 							
 							this.lastKeyframe = this.nextKeyframe;
-							this.nextKeyframe = keyframes[keyframeIndex];
+							this.nextKeyframe = keyframes[(this.keyframeIndex + 1) % keyframes.Length];
 							break;
 						}
 					}

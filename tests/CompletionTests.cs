@@ -5,6 +5,89 @@ using Xunit;
 
 public class CompletionTests : GameTest
 {
+	static string Clock()
+	{
+		return GUI.drawn.Last(d => d.style == "time").text;
+	}
+
+	[Fact]
+	public void TheExitStopsTheClockShowsTheResultsSavesTheRecordAndRetryReplays()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		Wait(3);
+		StoryLevel.Put(new Vector3(0, 1.3f, 78));
+		Input.Press(KeyCode.W);
+		Wait(0.5f);
+		Input.Release(KeyCode.W);
+		string stopped = Clock();
+		TriggerLevelComplete exit = Find<TriggerLevelComplete>();
+		Assert.False(exit.arrow.activeSelf);
+		Assert.True(exit.watcherCamera.enabled);
+		Wait(1);
+		Assert.Equal(stopped, Clock());
+		Assert.Null(Drawn("Great Job!"));
+
+		Wait(3);
+		Assert.NotNull(Drawn("Great Job!"));
+		Assert.Equal(stopped, GUI.drawn.Last(d => d.style == "stat" && d.text.Contains(":")).text);
+		Assert.NotNull(Drawn("0 / 14"));
+		foreach (string trophy in new[] { "TrophyGearGray", "TrophyMusicGray", "TrophyTimeGold" })
+			Assert.NotNull(Drawn(trophy));
+		Assert.Contains(AudioSource.started, s => s.clip == "WinLevel");
+		PersistentData record = PersistentData.GetForLevel(LevelScene.Name);
+		Assert.Equal(stopped, Utility.toMinuteSeconds(record.time));
+		Assert.Equal(PersistentData.Trophy.Gold, record.timeTrophy);
+		Assert.Equal(14, record.totalOrbs);
+
+		Click("Retry");
+		Wait(0.5f);
+		Assert.Equal(LevelScene.Name, Application.loadedLevelName);
+		Assert.Null(Drawn("Great Job!"));
+		Assert.Equal("00:00", Clock());
+		Assert.Equal(1, Time.timeScale);
+		Assert.Empty(Engine.errors);
+	}
+
+	static void WalkInto(Vector3 from)
+	{
+		StoryLevel.Put(from);
+		Input.Press(KeyCode.W);
+		Wait(0.4f);
+		Input.Release(KeyCode.W);
+	}
+
+	[Fact]
+	public void TheMusicPickupUnlocksAndPlaysTheSongAndIsAGhostNextVisit()
+	{
+		const string got = "You got the song from this level! Press enter to open the Bonus Music Player!";
+		const string had = "You already had this song, but press enter to open the Bonus Music Player!";
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		Assert.Equal("Music Note", Find<MusicCollectable>().partRenderer.sharedMaterial.name);
+		WalkInto(new Vector3(0, 0.8f, 63));
+		Wait(0.3f);
+		Assert.Null(Find<MusicCollectable>());
+		Assert.NotNull(Drawn(got));
+		Assert.Contains(AudioSource.started, s => s.clip == "GotMusic");
+		Assert.Contains(AudioSource.started, s => s.clip.EndsWith("/Music/2.ogg") && s.source == Find<MusicManager>().current.name);
+		Assert.True(PersistentData.MusicForLevel(LevelScene.Name));
+		Mp3PlayerDelegate.autoMode = true;
+
+		// Back another time, without having finished the level.
+		LoadManager.i.Load(LevelScene.Name);
+		Step(2);
+		Press(KeyCode.Escape);
+		AudioSource.started.Clear();
+		Assert.Equal("Music Note Ghost", Find<MusicCollectable>().partRenderer.sharedMaterial.name);
+		WalkInto(new Vector3(0, 0.8f, 63));
+		Wait(0.3f);
+		Assert.NotNull(Drawn(had));
+		Assert.DoesNotContain(AudioSource.started, s => s.clip == "GotMusic");
+		Mp3PlayerDelegate.autoMode = true;
+		Assert.Empty(Engine.errors);
+	}
+
 	[Fact]
 	public void RecordsKeepTheBestAndGiveTrophiesWithGrace()
 	{

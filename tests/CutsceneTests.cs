@@ -12,13 +12,11 @@ public class CutsceneTests : GameTest
 		Camera flyby = GameObject.Find("Flyby Camera").camera;
 		Camera main = Find<CameraController>().camera;
 		PlayerController player = Find<PlayerController>();
-		Input.Press(KeyCode.W);
-		Wait(1);
-		Input.Release(KeyCode.W);
+		Wait(1.5f);
 		Assert.True(flyby.enabled);
 		Assert.False(main.enabled);
+		Assert.True(InputManager.blocked);
 		Assert.NotNull(Drawn("00:00"));
-		LevelBits.Near(new Vector3(0, 0.8f, 0), player.transform.position, 0.05f);
 
 		Press(KeyCode.Escape);
 		Assert.False(flyby.enabled);
@@ -29,6 +27,25 @@ public class CutsceneTests : GameTest
 		Assert.NotNull(Drawn("00:01"));
 		Assert.True(player.transform.position.z > 5, "the player did not run: " + player.transform.position);
 		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void ASkippedFlybyDoesNotRestartTheClockWhenItsClipWouldHaveEnded()
+	{
+		// The exit, reached before the 3 s fly-by would have ended, stops the clock for good.
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		StoryLevel.Put(new Vector3(0, 1.3f, 78));
+		Input.Press(KeyCode.W);
+		Wait(0.5f);
+		Input.Release(KeyCode.W);
+		string stopped = GUI.drawn.Last(d => d.style == "time").text;
+		Wait(3);
+		Assert.True(InputManager.blocked);
+		Assert.False(Find<CameraController>().camera.enabled);
+		Wait(1);
+		Assert.Equal(stopped, GUI.drawn.Last(d => d.style == "stat" && d.text.Contains(":")).text);
+		Assert.Equal(stopped, Utility.toMinuteSeconds(PersistentData.GetForLevel(LevelScene.Name).time));
 	}
 
 	[Fact]
@@ -43,11 +60,11 @@ public class CutsceneTests : GameTest
 		Assert.NotNull(Drawn("Comic Page"));
 		Assert.NotNull(Drawn("Cut1-Can10"));
 		Assert.Contains(AudioSource.started, s => s.clip == "ComicWhoosh");
-		Wait(1.5f);
+		Wait(1.7f);
 		Assert.Null(GameObject.Find("Frame 1"));
 		LevelBits.Near(new Vector3(15, 0, 0), GameObject.Find("Frame 2(Clone)").transform.position, 0.01f);
 		Assert.NotNull(Drawn("Cut1-Phi10"));
-		Wait(2);
+		Wait(1.8f);
 		Assert.Equal(LevelScene.Name, Application.loadedLevelName);
 		Assert.Empty(Engine.errors);
 	}

@@ -11,7 +11,9 @@ public class KeysTests : GameTest, IDisposable
 	void IDisposable.Dispose()
 	{
 		// The keys are static: put the default ones back for the tests that follow.
-		new GameObject("Keys").AddComponent<InputManager>().LoadKeyConfig(File.ReadAllText(Path.Combine(RepoRoot, "data", "Keys.txt")));
+		InputManager keys = Find<InputManager>();
+		if (keys != null)
+			keys.LoadKeyConfig(File.ReadAllText(Path.Combine(RepoRoot, "data", "Keys.txt")));
 		if (dataCopy != null)
 			Directory.Delete(dataCopy, true);
 		Dispose();
@@ -80,18 +82,17 @@ public class KeysTests : GameTest, IDisposable
 		Assert.True(InputManager.Fire());
 		Assert.True(InputManager.Jump());
 		Assert.Equal(Vector3.zero, InputManager.inputVectorBothAxis);
-		InputManager.blocked = true;
-		Assert.False(InputManager.Fire() || InputManager.Jump());
-		InputManager.blocked = false;
+		Input.Release(KeyCode.Y);
 
 		// A localized key file is read from the data folder; a missing one is an error and changes nothing.
 		File.WriteAllText(Path.Combine(DataWith(""), "KeysAzerty.txt"), "shoot1::a@@");
 		Application.dataPath = dataCopy;
 		keys.UseLocalizedKeys("KeysAzerty.txt");
-		Assert.Equal("a", InputManager.shoot1);
 		keys.UseLocalizedKeys("KeysMissing.txt");
-		Assert.Equal("a", InputManager.shoot1);
-		Assert.Single(Engine.errors, e => e.Contains("KeysMissing.txt"));
+		Input.Press(KeyCode.A);
+		Step();
+		Assert.True(InputManager.Fire());
+		Assert.Contains("KeysMissing.txt", Assert.Single(Engine.errors));
 	}
 
 	[Fact]

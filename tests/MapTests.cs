@@ -5,18 +5,22 @@ using Xunit;
 
 public class MapTests : GameTest
 {
-	/// The menu with the example's level and three more, listed in this order: beside it, after that,
-	/// on the second page.
+	/// The menu with the example's level and the given ones, listed in that order: "Level n" plays
+	/// "Baked n" and sorts as n; Level 4 sits on the second page.
 	static void MenuWithLevels(params string[] order)
 	{
-		Scenes.Register();
-		Engine.LoadLevelNow(1);
-		LevelIconFactory factory = Find<LevelIconFactory>();
-		foreach (string level in order)
+		Engine.AddScene(Scenes.Title, Scenes.BuildTitle);
+		Engine.AddScene(Scenes.Menu, () =>
 		{
-			int n = level[level.Length - 1] - '0';
-			factory.icons.Add(Scenes.Icon(level, "Baked " + n, n, new Rect(n == 4 ? 1680 : 180 + 300 * (n - 1), 170, 270, 300)));
-		}
+			Scenes.BuildMainMenu();
+			LevelIconFactory factory = Find<LevelIconFactory>();
+			foreach (string level in order)
+			{
+				int n = level[level.Length - 1] - '0';
+				factory.icons.Add(Scenes.Icon(level, "Baked " + n, n, new Rect(n == 4 ? 1680 : 180 + 300 * (n - 1), 170, 270, 300)));
+			}
+		});
+		Engine.LoadLevelNow(1);
 		Step();
 	}
 

@@ -10,8 +10,7 @@ public class MessageTests : GameTest
 	{
 		Messager m = new GameObject("Messager").AddComponent<Messager>();
 		m.testMessage = false;
-		// The box's skin, set in the level as for the other GUI scripts (Dialog.skin).
-		typeof(Dialog).GetField("skin")?.SetValue(m, LevelBits.Skin("subtitle"));
+		m.skin = LevelBits.Skin("subtitle");
 		return m;
 	}
 

@@ -5,18 +5,6 @@ using Xunit;
 
 public class SoundTests : GameTest
 {
-	static AudioManager BuildAudio()
-	{
-		GameObject music = new GameObject("Music");
-		MusicManager mm = music.AddComponent<MusicManager>();
-		mm.current = music.AddComponent<AudioSource>();
-		mm.waiting = music.AddComponent<AudioSource>();
-		GameObject audio = new GameObject("Audio");
-		audio.AddComponent<AudioSource>();
-		AudioManager am = audio.AddComponent<AudioManager>();
-		return am;
-	}
-
 	static SoundStart[] Started(string clip)
 	{
 		return AudioSource.started.Where(s => s.clip == clip).ToArray();
@@ -83,8 +71,8 @@ public class SoundTests : GameTest
 	public void TimedClipsCutInOverridesOutliveTheCutAndMuteIsSaved()
 	{
 		PlayerPrefs.SetInt("PreferenceMute", 1);
-		AudioManager am = null;
-		Engine.Build(() => am = BuildAudio());
+		Engine.Build(() => Scenes.Managers());
+		AudioManager am = AudioManager.i;
 		try
 		{
 			Step();

@@ -24,6 +24,8 @@ public static class StoryLevel
 		GameObject page = new GameObject("MainMenu");
 		MainMenu menu = page.AddComponent<MainMenu>();
 		menu.debugRatioRender = false;
+		menu.skin = LevelScene.Skin("MainMenuSkin", "options", "music");
+		LevelScene.Popups(menu);
 		StillFrameCutsceneDelegate still = page.AddComponent<StillFrameCutsceneDelegate>();
 		still.skin = LevelScene.Skin("StillSkin");
 		still.background = LevelScene.Tex("Comic Background", 1500, 1000);
@@ -76,13 +78,8 @@ public class StoryScratch : GameTest
 	{
 		StoryLevel.Enter();
 		Press(KeyCode.Escape);
-		PlayerController player = StoryLevel.Put(new Vector3(-5, 0.8f, 45));
-		Input.Press(KeyCode.Z); Wait(0.2f); Input.Release(KeyCode.Z); Wait(1);
-		StoryLevel.Put(new Vector3(-10, 0.8f, 48));
-		Input.Press(KeyCode.W);
-		for (int i = 0; i < 120 && player.transform.position.y < 500; i++) { Step(); System.Console.WriteLine(Time.time + " pre " + player.transform.position+ " v " + player.rb.velocity + " " + player.fallingState); }
-		Input.Release(KeyCode.W);
-		for (int i = 0; i < 50; i++) { Step(6); System.Console.WriteLine(Time.time + " player " + player.transform.position + " rb " + player.rb.position + " v " + player.rb.velocity + " " + player.fallingState); }
+		Click("options");
+		System.Console.WriteLine(Screenshot());
 		System.Console.WriteLine("errors: " + string.Join("\n", Engine.errors));
 	}
 }

@@ -496,6 +496,7 @@ namespace UnityEngine
 			windowOrder.Clear();
 			focusedWindow = -1;
 			logged.Clear();
+			builtinSkin = null;
 			GUILayout.ForgetWindows();
 			Event.current = null;
 			ResetState();

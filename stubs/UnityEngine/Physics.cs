@@ -529,7 +529,7 @@ namespace UnityEngine
 		public static bool raycastsHitTriggers = true;
 
 		// touching within this distance keeps a contact alive between steps
-		const float ContactSkin = 0.001f;
+		const float ContactSkin = 0.025f;
 
 		static HashSet<long> ignoredPairs = new HashSet<long>();
 		static uint[] ignoredLayers = new uint[32];
