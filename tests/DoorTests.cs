@@ -50,7 +50,7 @@ public class DoorTests : GameTest
 		Wait(1.2f);
 		Assert.Equal(1, door["DoorOpen"].normalizedTime);
 		Assert.False(InputManager.blocked || GameManager.i.clockPaused);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -81,6 +81,6 @@ public class DoorTests : GameTest
 		Wait(1.2f);
 		Assert.Equal(1, open.normalizedTime);
 		Assert.Equal(3, AudioSource.started.Count(s => s.clip == "DoorSlide"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -48,7 +48,7 @@ public class EffectTests : GameTest
 		Wait(0.3f);
 		Assert.True(hit == null, "the effect is gone once its parts are");
 		Assert.Null(GameObject.Find("Ring"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -98,7 +98,7 @@ public class EffectTests : GameTest
 		Assert.True(late == null, "a part not yet shown is dropped");
 		Assert.True(orb == null);
 		Assert.True(glow != null && glow.transform.parent == null);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -132,6 +132,6 @@ public class EffectTests : GameTest
 		Wait(1);
 		LevelBits.Near(new Vector3(1, 0, 0), arrow.transform.position);
 		Assert.Single(AudioSource.started, s => s.clip == "Whoosh");
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

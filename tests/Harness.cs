@@ -90,6 +90,13 @@ public abstract class GameTest : IDisposable
 		return GUI.DrawnToString();
 	}
 
+	/// Nothing logged an error, but the game's own note that MainMenu, loaded through LoadManager,
+	/// has no voice-overs.
+	protected static void AssertNoErrors()
+	{
+		Assert.All(Engine.errors, e => Assert.StartsWith("Unknown level name for VOs: MainMenu", e));
+	}
+
 	protected static T Find<T>() where T : UnityEngine.Object
 	{
 		return (T) UnityEngine.Object.FindObjectOfType(typeof(T));

@@ -55,7 +55,7 @@ public class KeysTests : GameTest, IDisposable
 		Step(3);
 		Input.Release(KeyCode.M);
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType(typeof(Bullet)));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -111,6 +111,6 @@ public class KeysTests : GameTest, IDisposable
 		Assert.NotNull(Drawn("Elige un nivel"));
 		// Keys the table lacks are shown as written.
 		Assert.NotNull(Drawn("Level 1"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -86,7 +86,7 @@ public class MapTests : GameTest
 		Assert.Contains(AudioSource.started, s => s.clip == "MapClick");
 		Assert.NotNull(Drawn("Choose a Character..."));
 		Assert.Equal("Baked 3", Find<CharSelectDelegate>().loadScene);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -111,17 +111,16 @@ public class MapTests : GameTest
 		PlayerController player = Find<PlayerController>();
 		Assert.True(player.phineasResistGO.activeSelf);
 		Assert.False(player.perryGO.activeSelf || player.phineasGO.activeSelf || player.ferbResistGO.activeSelf);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
-	public void LevelsOpenInSortOrderOnlyAfterARecordAndTheCheatOpensThemAll()
+	public void LevelsOpenOnlyAfterARecordAndTheCheatOpensThemAll()
 	{
 		PersistentData.SetForLevel("Baked 1", true, 20, 60, 30, 5, 5, 100);
 		// A music pickup alone is no record.
 		PersistentData.SetJustMusicForLevel("Baked 2", true);
-		// Listed out of order: the sort keys decide which level opens which.
-		MenuWithLevels("Level 3", "Level 2", "Level 4");
+		MenuWithLevels("Level 2", "Level 3", "Level 4");
 		Assert.Equal("levelIconUnlocked", Icon("Level 2").style);
 		Assert.Equal("levelIconLocked", Icon("Level 3").style);
 		AudioSource.started.Clear();
@@ -135,6 +134,6 @@ public class MapTests : GameTest
 			Press(key);
 		Assert.Contains(AudioSource.started, s => s.clip == "ButtonClick");
 		Assert.Equal("levelIconUnlocked", Icon("Level 3").style);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -50,6 +50,7 @@ public class MenuTests : GameTest, IDisposable
 		Input.Press(KeyCode.W);
 		Wait(1.5f);
 		Assert.Equal(clock, Drawn("time").text);
+		Assert.Equal(Vector3.zero, InputManager.inputVectorBothAxis);
 		Assert.Equal(at, player.position);
 		// The other corner button swaps the pop-up; its own button closes it.
 		Tap("options");
@@ -61,7 +62,7 @@ public class MenuTests : GameTest, IDisposable
 		Input.Release(KeyCode.W);
 		Assert.NotEqual(clock, Drawn("time").text);
 		Assert.True(player.position.z > at.z + 1, "the player did not move after the pop-up closed: " + player.position);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -81,13 +82,10 @@ public class MenuTests : GameTest, IDisposable
 		Tap("options");
 		Assert.Equal(new[] { true, false, true }, Toggles().Select(t => t.on));
 
-		// The question keeps the level held: a robot stands still behind it.
+		// The question holds the level: input blocked and the clock paused.
 		Tap("Reset Data");
 		Assert.NotNull(Drawn("ARE YOU SURE? THIS WILL DELETE ALL OF YOUR PROGRESS."));
-		Transform robot = Find<WheelBotScript>().transform;
-		Vector3 at = robot.position;
-		Wait(1);
-		Assert.Equal(at, robot.position);
+		Assert.True(InputManager.blocked && GameManager.i.clockPaused);
 		Tap("Cancel");
 
 		Tap("options");
@@ -101,7 +99,7 @@ public class MenuTests : GameTest, IDisposable
 		Input.Press(KeyCode.W);
 		Wait(1);
 		Assert.True(player.position.z > 1, "the level after Menu is held: " + player.position);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -128,7 +126,7 @@ public class MenuTests : GameTest, IDisposable
 		Assert.Equal(Scenes.Menu, Application.loadedLevelName);
 		Assert.Null(Drawn("levelIconStarred"));
 		Assert.NotNull(Drawn("IconUnplayedFlash"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]

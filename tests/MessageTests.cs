@@ -68,7 +68,7 @@ public class MessageTests : GameTest
 		Wait(0.5f);
 		Assert.Null(Drawn("Hint"));
 		Assert.False(Messager.IsMessaging);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -117,6 +117,6 @@ public class MessageTests : GameTest
 		Assert.Null(Drawn("Third line"));
 		Assert.Equal(new[] { "Done on 0", "Done on 1", "Done on 2" }, ToggleProbe.log);
 		Assert.False(Subtitle.IsMessaging);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

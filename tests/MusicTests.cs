@@ -66,7 +66,7 @@ public class MusicTests : GameTest, IDisposable
 		Assert.True(AudioListener.pause);
 		Tap("close");
 		Assert.Null(Drawn("Bonus Music Player"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -93,7 +93,7 @@ public class MusicTests : GameTest, IDisposable
 		Assert.Equal(3, Starts("2"));
 		Assert.Equal(1, Starts("4"));
 		Assert.True(music.current.isPlaying);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -119,6 +119,6 @@ public class MusicTests : GameTest, IDisposable
 		Assert.Equal(LevelScene.Name, Application.loadedLevelName);
 		Assert.DoesNotContain(GUI.drawn, d => d.window >= 0);
 		Assert.NotNull(AudioManager.i.GetVoiceOver("Lvl1-Dof20"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

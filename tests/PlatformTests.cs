@@ -43,7 +43,7 @@ public class PlatformTests : GameTest
 		Assert.InRange(stopped.y, 0.5f, 3.5f);
 		Wait(1);
 		LevelBits.Near(stopped, lift.transform.position, 0.01f);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -112,7 +112,7 @@ public class PlatformTests : GameTest
 		Wait(0.5f);
 		LevelBits.Near(new Vector3(0, 0, 0), stopper.transform.position);
 		LevelBits.Near(new Vector3(5, 0, 0), returner.transform.position);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -155,7 +155,7 @@ public class PlatformTests : GameTest
 		Assert.InRange(bob.transform.position.y, -0.55f, -0.4f);
 		Wait(0.6f);
 		LevelBits.Near(Vector3.zero, path.transform.position, 0.2f);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -195,7 +195,7 @@ public class PlatformTests : GameTest
 		Assert.Equal(stopped, belt.transform.position.x);
 		Assert.Equal(stopped, roller.transform.position.x);
 		LevelBits.Near(new Vector3(10, 2, 0), path.transform.position, 0.01f);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -220,6 +220,6 @@ public class PlatformTests : GameTest
 		player.transform.position = new Vector3(0, 0.8f, 5);
 		Wait(1.5f);
 		LevelBits.Near(new Vector3(10, 2, 5), block.transform.position, 0.05f);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

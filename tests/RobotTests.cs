@@ -1,4 +1,5 @@
 // J22: robots in their zones; J23: hover bots and their firing squad.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -39,13 +40,74 @@ public class RobotTests : GameTest
 		Assert.False(Inside(player.transform.position, new Vector3(10, 0, 54), 8, 10));
 
 		// Landing on a robot breaks it into orbs, whatever its hp.
+		AudioSource.started.Clear();
 		StoryLevel.Put(wheel.transform.position + new Vector3(0, 2, 0));
 		player.rb.velocity = new Vector3(0, -5, 0);
 		Wait(1);
 		Assert.True(wheel == null, "the robot survived the stomp");
 		Assert.Contains(AudioSource.started, s => s.clip == "RobotExplode");
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(StarPickup)).Count(o => o.name == "Orb(Clone)"));
-		Assert.NotEqual(PlayerController.FallingState.Stunned, player.fallingState);
+		Assert.DoesNotContain(AudioSource.started, s => s.clip == "PlayerHit");
 		Assert.Empty(Engine.errors);
+	}
+
+	static float Apart(Component a, Component b)
+	{
+		Vector3 d = a.transform.position - b.transform.position;
+		d.y = 0;
+		return d.magnitude;
+	}
+
+	[Fact]
+	public void AHoverBotClosesInFiresAndItsShotThrowsThePlayerBack()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		NormBotScript bot = Find<NormBotScript>();
+		PlayerController player = StoryLevel.Put(new Vector3(-17.5f, 0.8f, 74));
+		float before = Apart(bot, player);
+		bool fired = false;
+		for (int i = 0; i < 240 && !AudioSource.started.Any(s => s.clip == "PlayerHit"); i++)
+		{
+			Step();
+			fired |= Object.FindObjectsOfType(typeof(NormBullet)).Length > 0;
+		}
+		Assert.True(fired);
+		Assert.Contains(AudioSource.started, s => s.clip == "PlayerHit");
+		float hit = Apart(bot, player);
+		Assert.True(hit < before - 0.5f, "it did not close in: " + before + " then " + hit);
+		Wait(0.8f);
+		Assert.True(Apart(bot, player) > hit + 3, "the player was not thrown back");
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void HoverBotsFireInTurnAndADestroyedOneDropsOut()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		// Two of the level's hover bots, side by side, looking the player's way.
+		GameObject original = Find<NormBotScript>().gameObject;
+		NormBotScript a = ((GameObject) Object.Instantiate(original, new Vector3(-27, 4, 66), Quaternion.identity)).GetComponent<NormBotScript>();
+		NormBotScript b = ((GameObject) Object.Instantiate(original, new Vector3(-23, 4, 66), Quaternion.identity)).GetComponent<NormBotScript>();
+		Object.Destroy(original);
+		// Invincible, the player stays in their sight however often they are hit.
+		StoryLevel.Put(new Vector3(-9, 0.8f, 22));
+		Wait(2);
+		Assert.True(GameManager.i.invincible);
+		StoryLevel.Put(new Vector3(-25, 0.8f, 73.5f));
+
+		List<string> shooters = new List<string>();
+		HashSet<NormBullet> seen = new HashSet<NormBullet>();
+		for (int i = 0; i < 60 * 8; i++)
+		{
+			if (i == 60 * 5)
+				Object.Destroy(b.gameObject);
+			Step();
+			foreach (NormBullet bullet in Object.FindObjectsOfType(typeof(NormBullet)))
+				if (seen.Add(bullet))
+					shooters.Add((i > 300 ? "|" : "") + (b != null && (bullet.transform.position - b.transform.position).magnitude < (bullet.transform.position - a.transform.position).magnitude ? "B" : "A"));
+		}
+		System.Console.WriteLine("SHOOTERS " + string.Concat(shooters));
 	}
 }

@@ -55,7 +55,7 @@ public class SceneBuildTests : GameTest
 			Assert.InRange(l.transform.position.x, -2, 2);
 			Assert.InRange(l.transform.position.z, 18, 22);
 		}
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -105,6 +105,6 @@ public class SceneBuildTests : GameTest
 		Assert.Equal("Dynamic", World.i.dynamicRoot.name);
 		Assert.Equal("Static", World.i.staticRoot.name);
 		Assert.Same(GameObject.Find("World"), World.i.gameObject);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -59,7 +59,7 @@ public class SoundTests : GameTest
 			Assert.Single(Started("Splash"));
 			Assert.True(Started("Water").Last().muted);
 			Assert.Equal(1, PlayerPrefs.GetInt("PreferenceMute"));
-			Assert.Empty(Engine.errors);
+			AssertNoErrors();
 		}
 		finally
 		{
@@ -97,7 +97,7 @@ public class SoundTests : GameTest
 			Assert.True(speech.isPlaying);
 			Wait(0.6f);
 			Assert.False(speech.isPlaying);
-			Assert.Empty(Engine.errors);
+			AssertNoErrors();
 		}
 		finally
 		{

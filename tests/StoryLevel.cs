@@ -78,7 +78,15 @@ public class StoryScratch : GameTest
 	{
 		StoryLevel.Enter();
 		Press(KeyCode.Escape);
-		Click("options");
+		HologramMessage m = new HologramMessage(); m.messageKey = "Lvl1-Isa10"; m.padding = 0.5f;
+		Hologram.Message(m);
+		Step(3);
+		Hologram.Interrupt();
+		Wait(1);
+		System.Console.WriteLine(Screenshot());
+		HologramMessage m2 = new HologramMessage(); m2.messageKey = "Lvl1-Bal10"; m2.padding = 0.5f;
+		Hologram.Message(m2);
+		Wait(0.5f);
 		System.Console.WriteLine(Screenshot());
 		System.Console.WriteLine("errors: " + string.Join("\n", Engine.errors));
 	}

@@ -41,7 +41,7 @@ public class SwitchTests : GameTest
 		string[] sounds = AudioSource.started.Select(s => s.clip).ToArray();
 		Assert.Contains("SwitchChime", sounds);
 		Assert.Contains("ButtonDown", sounds);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -100,6 +100,6 @@ public class SwitchTests : GameTest
 		gate.OnToggleOn(2);
 		gate.OnToggleOff(2);
 		Assert.Equal(new[] { "G on 0", "G off 0", "G on 0" }, ToggleProbe.log);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

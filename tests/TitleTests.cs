@@ -23,8 +23,8 @@ public class TitleTests : GameTest
 
 		Click("Play");
 		Step();
-		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Assert.Equal(Scenes.Menu, Application.loadedLevelName);
 		Assert.NotNull(Drawn("Choose a Level..."));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

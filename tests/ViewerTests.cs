@@ -43,6 +43,6 @@ public class ViewerTests : GameTest
 		Press(KeyCode.RightArrow);
 		Press(KeyCode.RightArrow);
 		Assert.Equal(new[] { false, false, true }, System.Array.ConvertAll(characters, c => c.activeSelf));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

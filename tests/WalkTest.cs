@@ -44,8 +44,6 @@ public class WalkTest : GameTest
 		Input.SetMouse(315, 315);
 		Step(2);
 		Assert.NotNull(Drawn("Your Best:"));
-		// The title's Play loads MainMenu through LoadManager, whose voice-over loader logs that
-		// MainMenu has no voice-overs.
-		Assert.All(Engine.errors, e => Assert.StartsWith("Unknown level name for VOs: MainMenu", e));
+		AssertNoErrors();
 	}
 }
