@@ -5,6 +5,12 @@ using Xunit;
 
 public class CompletionTests : GameTest
 {
+	public CompletionTests()
+	{
+		// The pickup hands the songs to the player's choice (autoMode off) for the rest of the run.
+		Mp3PlayerDelegate.autoMode = true;
+	}
+
 	static string Clock()
 	{
 		return GUI.drawn.Last(d => d.style == "time").text;
@@ -15,6 +21,7 @@ public class CompletionTests : GameTest
 	{
 		StoryLevel.Enter();
 		Press(KeyCode.Escape);
+		// A few seconds into the run the player is on the exit's ledge and runs in.
 		Wait(3);
 		StoryLevel.Put(new Vector3(0, 1.3f, 78));
 		Input.Press(KeyCode.W);
@@ -72,7 +79,6 @@ public class CompletionTests : GameTest
 		Assert.Contains(AudioSource.started, s => s.clip == "GotMusic");
 		Assert.Contains(AudioSource.started, s => s.clip.EndsWith("/Music/2.ogg") && s.source == Find<MusicManager>().current.name);
 		Assert.True(PersistentData.MusicForLevel(LevelScene.Name));
-		Mp3PlayerDelegate.autoMode = true;
 
 		// Back another time, without having finished the level.
 		LoadManager.i.Load(LevelScene.Name);

@@ -46,6 +46,7 @@ public class CutsceneTests : GameTest
 		Wait(1);
 		Assert.Equal(stopped, GUI.drawn.Last(d => d.style == "stat" && d.text.Contains(":")).text);
 		Assert.Equal(stopped, Utility.toMinuteSeconds(PersistentData.GetForLevel(LevelScene.Name).time));
+		Assert.Empty(Engine.errors);
 	}
 
 	[Fact]

@@ -13,8 +13,8 @@ public class HologramTests : GameTest
 	{
 		StoryLevel.Enter();
 		Press(KeyCode.Escape);
-		HologramTrigger trigger = Find<HologramTrigger>();
-		trigger.toggle = Find<AnimateDoor>();
+		// The level's conversation toggles nothing; here it is hooked to the door, as a level may.
+		Find<HologramTrigger>().toggle = Find<AnimateDoor>();
 		Hologram hologram = Find<Hologram>();
 
 		StoryLevel.Put(new Vector3(0, 0.8f, 29));
@@ -36,6 +36,32 @@ public class HologramTests : GameTest
 		Assert.Equal(lines, AudioSource.started.Select(s => s.clip).Where(c => c.StartsWith("Lvl1-")));
 		Assert.True(image, "the special image never showed");
 		Wait(0.5f);
+		Assert.Contains(AudioSource.started, s => s.clip == "DoorSlide");
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void TheCloseButtonDropsTheRestFiringTheirTogglesEvenWhileTheBoxFadesIn()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		Find<HologramTrigger>().toggle = Find<AnimateDoor>();
+		StoryLevel.Put(new Vector3(0, 0.8f, 29));
+		Input.Press(KeyCode.W);
+		// The box's close button, clicked as soon as it shows, while the box still fades in.
+		GUIDrawn close = null;
+		for (int i = 0; i < 60 && close == null; i++)
+		{
+			Step();
+			close = GUI.drawn.FirstOrDefault(d => d.kind == "Button" && d.style == "button");
+		}
+		Input.Release(KeyCode.W);
+		Assert.NotNull(close);
+		Assert.False(Find<Hologram>().on);
+		Click(close.rect.center.x, close.rect.center.y);
+		Wait(1);
+		Assert.False(Hologram.IsMessaging);
+		Assert.DoesNotContain(GUI.drawn, d => lines.Contains(d.text));
 		Assert.Contains(AudioSource.started, s => s.clip == "DoorSlide");
 		Assert.Empty(Engine.errors);
 	}

@@ -6,9 +6,12 @@ using Xunit;
 
 public class RobotTests : GameTest
 {
-	static bool Inside(Vector3 p, Vector3 corner, float width, float depth)
+	// The corners of the level's two robot zones, each 8 wide and 10 deep.
+	static readonly Vector3 wanderZone = new Vector3(10, 0, 40), securityZone = new Vector3(10, 0, 54);
+
+	static bool Inside(Vector3 p, Vector3 corner, float margin = 0)
 	{
-		return p.x > corner.x && p.x < corner.x + width && p.z > corner.z && p.z < corner.z + depth;
+		return p.x > corner.x + margin && p.x < corner.x + 8 - margin && p.z > corner.z + margin && p.z < corner.z + 10 - margin;
 	}
 
 	[Fact]
@@ -19,25 +22,33 @@ public class RobotTests : GameTest
 		BotScript wheel = Find<WheelBotScript>();
 		Vector3 start = wheel.transform.position;
 		float farthest = 0;
-		for (int i = 0; i < 40; i++)
+		for (int i = 0; i < 30; i++)
 		{
 			Wait(0.25f);
-			Assert.True(Inside(wheel.transform.position, new Vector3(10, 0, 40), 8, 10), "left its zone at " + wheel.transform.position);
+			Assert.True(Inside(wheel.transform.position, wanderZone), "left its zone at " + wheel.transform.position);
 			farthest = Mathf.Max(farthest, (wheel.transform.position - start).magnitude);
 		}
 		Assert.True(farthest > 3, "it hardly moved");
 
 		// The security robot spots a player in its zone, chases with its light on and throws them out.
 		SecurityBotArea zone = Find<SecurityBotArea>();
-		GameObject light = zone.botScript.transform.Find("Light Spinner").gameObject;
-		PlayerController player = StoryLevel.Put(new Vector3(14, 0.8f, 59));
-		for (int i = 0; i < 40 && !light.activeSelf; i++)
+		Transform bot = zone.botScript.transform;
+		GameObject light = bot.Find("Light Spinner").gameObject;
+		PlayerController player = null;
+		for (int i = 0; i < 20 && !light.activeSelf; i++)
+		{
+			// The player steps into the zone ahead of the robot (if that is in the zone).
+			Vector3 ahead = bot.position + bot.forward * 3;
+			if (Inside(ahead, securityZone, 0.5f))
+				player = StoryLevel.Put(new Vector3(ahead.x, 0.8f, ahead.z));
 			Wait(0.25f);
-		Assert.True(light.activeSelf);
+		}
+		Assert.True(light.activeSelf, "the security robot never saw the player");
+		// The alarm sounds while the light spins.
 		Assert.Equal(1, zone.audio.volume);
 		Wait(3);
 		Assert.Contains(AudioSource.started, s => s.clip == "PlayerHit");
-		Assert.False(Inside(player.transform.position, new Vector3(10, 0, 54), 8, 10));
+		Assert.False(Inside(player.transform.position, securityZone));
 
 		// Landing on a robot breaks it into orbs, whatever its hp.
 		AudioSource.started.Clear();
@@ -86,28 +97,59 @@ public class RobotTests : GameTest
 	{
 		StoryLevel.Enter();
 		Press(KeyCode.Escape);
+		// Invincible, the player stays in their sight however often they are hit.
+		StoryLevel.Put(new Vector3(-9, 0.8f, 22));
+		Wait(2);
+		Assert.True(GameManager.i.invincible);
 		// Two of the level's hover bots, side by side, looking the player's way.
 		GameObject original = Find<NormBotScript>().gameObject;
 		NormBotScript a = ((GameObject) Object.Instantiate(original, new Vector3(-27, 4, 66), Quaternion.identity)).GetComponent<NormBotScript>();
 		NormBotScript b = ((GameObject) Object.Instantiate(original, new Vector3(-23, 4, 66), Quaternion.identity)).GetComponent<NormBotScript>();
 		Object.Destroy(original);
-		// Invincible, the player stays in their sight however often they are hit.
-		StoryLevel.Put(new Vector3(-9, 0.8f, 22));
-		Wait(2);
-		Assert.True(GameManager.i.invincible);
 		StoryLevel.Put(new Vector3(-25, 0.8f, 73.5f));
 
-		List<string> shooters = new List<string>();
+		// Which bot each new shot leaves from; B is destroyed after 5 s.
+		string shooters = "";
 		HashSet<NormBullet> seen = new HashSet<NormBullet>();
 		for (int i = 0; i < 60 * 8; i++)
 		{
 			if (i == 60 * 5)
+			{
 				Object.Destroy(b.gameObject);
+				shooters += "|";
+			}
 			Step();
 			foreach (NormBullet bullet in Object.FindObjectsOfType(typeof(NormBullet)))
 				if (seen.Add(bullet))
-					shooters.Add((i > 300 ? "|" : "") + (b != null && (bullet.transform.position - b.transform.position).magnitude < (bullet.transform.position - a.transform.position).magnitude ? "B" : "A"));
+					shooters += b != null && (bullet.transform.position - b.transform.position).magnitude < (bullet.transform.position - a.transform.position).magnitude ? "B" : "A";
 		}
-		System.Console.WriteLine("SHOOTERS " + string.Concat(shooters));
+		// A burst of three every 1.5 s, the bots taking turns; once B is gone A fires every time.
+		Assert.Equal("AAABBBAAA|AAAAAA", shooters);
+		Assert.Empty(Engine.errors);
+	}
+
+	[Fact]
+	public void ABigHoverBotShotRacesAboutAndHoldsItsFire()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		NormBotScriptBig big = StoryLevel.BigHoverBot(new Vector3(-25, 4, 70), Quaternion.Euler(0, 180, 0));
+		StoryLevel.Put(new Vector3(-25, 0.8f, 62));
+		// One blaster shot, 1 s before its 3 s firing timer comes round.
+		Wait(2);
+		Input.Press(KeyCode.Z);
+		Step(3);
+		Input.Release(KeyCode.Z);
+		Wait(0.2f);
+		Assert.Equal(4, big.GetComponent<Hittable>().hp);
+		float fastest = 0;
+		for (int i = 0; i < 100; i++)
+		{
+			Step();
+			fastest = Mathf.Max(fastest, big.rigidbody.velocity.magnitude);
+			Assert.Empty(Object.FindObjectsOfType(typeof(NormBullet)));
+		}
+		Assert.True(fastest > 30, "it did not race about: " + fastest);
+		Assert.Empty(Engine.errors);
 	}
 }

@@ -40,4 +40,26 @@ public class StereoTests : GameTest
 		Assert.False(rig.glowEffect.enabled);
 		Assert.Empty(Engine.errors);
 	}
+
+	[Fact]
+	public void TheAltCameraShowsTheOtherDimensionFromAnOpenPortalOn()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		CameraController rig = Find<CameraController>();
+		StoryLevel.Put(new Vector3(-5, 0.8f, 45));
+		Wait(0.5f);
+		Assert.Equal(rig.camera.nearClipPlane, rig.altCamera.nearClipPlane);
+
+		// The portal switch, shot: the portal opens in view.
+		Input.Press(KeyCode.Z);
+		Wait(0.2f);
+		Input.Release(KeyCode.Z);
+		Wait(1);
+		Transform portal = GameObject.Find("Portal A").transform;
+		float depth = Vector3.Dot(rig.transform.forward, portal.position - rig.transform.position);
+		Assert.True(depth > 1);
+		Assert.Equal(depth, rig.altCamera.nearClipPlane, 2);
+		Assert.Empty(Engine.errors);
+	}
 }

@@ -1,7 +1,6 @@
-// Shared helpers of the story tests: the example's level joined as the game joins it.
-using System.Linq;
+// Helpers of the story tests (robots, portals, holograms, cutscenes, completion, stereo): the
+// example's level entered as the game enters it, a comic cutscene scene, the big hover bot.
 using UnityEngine;
-using Xunit;
 
 public static class StoryLevel
 {
@@ -14,6 +13,7 @@ public static class StoryLevel
 		LoadManager.i.Load(LevelScene.Name);
 		Engine.Step(2);
 	}
+
 	/// A comic cutscene as the game's cutscene scenes hold one: a still page behind, frames whose
 	/// clips set the subtitles, play sounds and bring on the next frame, the last loading the level.
 	public static void Comic()
@@ -59,6 +59,28 @@ public static class StoryLevel
 		return go;
 	}
 
+	/// The big hover bot: the level's hover bot with the big one's script in place of its own.
+	public static NormBotScriptBig BigHoverBot(Vector3 position, Quaternion rotation)
+	{
+		NormBotScript small = (NormBotScript) Object.FindObjectOfType(typeof(NormBotScript));
+		GameObject go = (GameObject) Object.Instantiate(small.gameObject, position, rotation);
+		Object.Destroy(small.gameObject);
+		small = go.GetComponent<NormBotScript>();
+		NormBotScriptBig big = go.AddComponent<NormBotScriptBig>();
+		big.bulletPrefab = small.bulletPrefab;
+		big.muzzleL = small.muzzleL;
+		big.muzzleR = small.muzzleR;
+		big.modelTrans = small.modelTrans;
+		big.normSwipe = small.normSwipe;
+		big.normStrike = small.normStrike;
+		big.normalTalk = small.normalTalk;
+		big.evilTalk = small.evilTalk;
+		big.voiceRaycastLayers = small.voiceRaycastLayers;
+		big.losLayers = small.losLayers;
+		Object.DestroyImmediate(small);
+		return big;
+	}
+
 	/// Puts the player at a place, at rest.
 	public static PlayerController Put(Vector3 position)
 	{
@@ -66,28 +88,5 @@ public static class StoryLevel
 		player.transform.position = position;
 		player.rb.velocity = Vector3.zero;
 		return player;
-	}
-
-	public static string Sounds() { return string.Join(", ", AudioSource.started.Select(s => s.clip)); }
-}
-
-public class StoryScratch : GameTest
-{
-	[Fact]
-	public void Look()
-	{
-		StoryLevel.Enter();
-		Press(KeyCode.Escape);
-		HologramMessage m = new HologramMessage(); m.messageKey = "Lvl1-Isa10"; m.padding = 0.5f;
-		Hologram.Message(m);
-		Step(3);
-		Hologram.Interrupt();
-		Wait(1);
-		System.Console.WriteLine(Screenshot());
-		HologramMessage m2 = new HologramMessage(); m2.messageKey = "Lvl1-Bal10"; m2.padding = 0.5f;
-		Hologram.Message(m2);
-		Wait(0.5f);
-		System.Console.WriteLine(Screenshot());
-		System.Console.WriteLine("errors: " + string.Join("\n", Engine.errors));
 	}
 }

@@ -71,6 +71,7 @@ namespace UnityEngine
 			AudioListener.ResetAll();
 			GUI.Reset();
 			Physics.Reset();
+			Random.Reset();
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = "";
 		}

@@ -1363,6 +1363,11 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random(12345);
 
+		internal static void Reset()
+		{
+			rng = new System.Random(12345);
+		}
+
 		static float Next01()
 		{
 			// Both ends included, as the engine's value.
