@@ -55,15 +55,15 @@ public class CutsceneManager : SingletonScript<CutsceneManager> {
 
 	// Update is called once per frame
 	public void Update () {
-		// Any key skips unless blocked; the pending Invoke can still call EndCutscene again later.
+		// Any key skips unless blocked; the pending Invoke then finds the cutscene over.
 		if (Input.anyKeyDown && playing && !blockClickToSkip) EndCutscene();
 	}
 	
 	/// <summary>
-	/// Assumes StartAnimation set target; it is also invoked after a skip, and repeats the same
-	/// restore.
+	/// Assumes StartAnimation set target; invoked after a skip, it does nothing.
 	/// </summary>
 	public void EndCutscene() {
+		if (!playing) return;
 		playing = false;
 		if (target.gameObject.camera != null) {
 			target.gameObject.camera.enabled = false;

@@ -8,10 +8,9 @@ public class MusicCollectable : Script
 
 	public void Start ()
 	{
-		var p = PersistentData.GetForLevel(Application.loadedLevelName);
 		// Music already collected in this level leaves the pickup in ghost form with the ghost
 		// material.
-		if(p!=null && p.gotMusic)
+		if(PersistentData.MusicForLevel(Application.loadedLevelName))
 		{
 			Debug.Log("Already has music.");
 			ghostMode = true;

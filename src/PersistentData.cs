@@ -104,7 +104,7 @@ public class PersistentData
 		// store them.
 		PersistentData data = GetForLevel (name);
 		if (data == null)
-			data = new PersistentData (name = StripName (name), gotMusic, time, silverTime, goldTime, orbs, totalOrbs, score);
+			data = new PersistentData (name = StripName (name), MusicForLevel (name), time, silverTime, goldTime, orbs, totalOrbs, score);
 		Debug.Log ("Saving data for level: " + name);
 		PlayerPrefs.SetInt (name + _beaten, 1);
 		// Keep previous values if they were better, unless the level just got beaten for the first time

@@ -63,7 +63,7 @@ public class BlasterTests : GameTest
 		PlayerLevel.WalkTo(new Vector3(0, 0, 3), 0.3f);
 		Wait(1.5f);
 		Assert.Equal("2 / 4", PlayerLevel.Tally());
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -92,6 +92,6 @@ public class BlasterTests : GameTest
 		Input.Release(KeyCode.Z);
 		Assert.True(fair == null, "the target in the open, ahead, is shot down");
 		Assert.All(ignored, h => Assert.Equal(3, h.hp));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -27,7 +27,7 @@ public class CheckpointTests : GameTest
 		LevelBits.Near(new Vector3(0, 0.8f, 28), player.position, 2.5f);
 		Assert.Equal(PlayerController.FallingState.Grounded, PlayerLevel.Player.fallingState);
 		Assert.InRange(PlayerLevel.Flat(CameraController.i.transform.position - player.position).magnitude, 6, 7.5f);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	static Waypoint Checkpoint(string name, float z, int priority)
@@ -110,7 +110,7 @@ public class CheckpointTests : GameTest
 		Input.Release(KeyCode.W);
 		Wait(2);
 		Assert.Equal(PlayerController.FallingState.Grounded, player.fallingState);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -140,6 +140,6 @@ public class CheckpointTests : GameTest
 		PlayerLevel.HoldUntil(KeyCode.W, () => player.fallingState == PlayerController.FallingState.Stunned, 3);
 		Assert.Equal("0 / 3", PlayerLevel.Tally());
 		Assert.Equal(3, GameObject.FindObjectsOfType(typeof(StarPickup)).Length);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

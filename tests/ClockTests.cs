@@ -27,7 +27,7 @@ public class ClockTests : GameTest
 		Click("options");
 		Wait(2);
 		Assert.Equal("00:07", Clock().text);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	/// Steps until the clock has counted to the time given.
@@ -72,6 +72,6 @@ public class ClockTests : GameTest
 		Engine.LoadLevelNow(Application.loadedLevel);
 		Wait(2.1f);
 		Assert.Equal("00:02", Clock().text);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -53,7 +53,7 @@ public class CompletionTests : GameTest
 		Assert.Null(Drawn("Great Job!"));
 		Assert.Equal("00:00", Clock());
 		Assert.Equal(1, Time.timeScale);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	static void WalkInto(Vector3 from)
@@ -91,7 +91,7 @@ public class CompletionTests : GameTest
 		Assert.NotNull(Drawn(had));
 		Assert.DoesNotContain(AudioSource.started, s => s.clip == "GotMusic");
 		Mp3PlayerDelegate.autoMode = true;
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]

@@ -26,7 +26,7 @@ public class CutsceneTests : GameTest
 		Input.Release(KeyCode.W);
 		Assert.NotNull(Drawn("00:01"));
 		Assert.True(player.transform.position.z > 5, "the player did not run: " + player.transform.position);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -46,7 +46,7 @@ public class CutsceneTests : GameTest
 		Wait(1);
 		Assert.Equal(stopped, GUI.drawn.Last(d => d.style == "stat" && d.text.Contains(":")).text);
 		Assert.Equal(stopped, Utility.toMinuteSeconds(PersistentData.GetForLevel(LevelScene.Name).time));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -67,6 +67,6 @@ public class CutsceneTests : GameTest
 		Assert.NotNull(Drawn("Cut1-Phi10"));
 		Wait(1.8f);
 		Assert.Equal(LevelScene.Name, Application.loadedLevelName);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

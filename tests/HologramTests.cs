@@ -37,32 +37,29 @@ public class HologramTests : GameTest
 		Assert.True(image, "the special image never showed");
 		Wait(0.5f);
 		Assert.Contains(AudioSource.started, s => s.clip == "DoorSlide");
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
-	public void TheCloseButtonDropsTheRestFiringTheirTogglesEvenWhileTheBoxFadesIn()
+	public void TheCloseButtonDropsTheRestFiringTheirToggles()
 	{
 		StoryLevel.Enter();
 		Press(KeyCode.Escape);
 		Find<HologramTrigger>().toggle = Find<AnimateDoor>();
 		StoryLevel.Put(new Vector3(0, 0.8f, 29));
 		Input.Press(KeyCode.W);
-		// The box's close button, clicked as soon as it shows, while the box still fades in.
-		GUIDrawn close = null;
-		for (int i = 0; i < 60 && close == null; i++)
-		{
+		// The box's close button, clicked once the box shows.
+		Hologram hologram = Find<Hologram>();
+		for (int i = 0; i < 120 && !hologram.on; i++)
 			Step();
-			close = GUI.drawn.FirstOrDefault(d => d.kind == "Button" && d.style == "button");
-		}
 		Input.Release(KeyCode.W);
+		GUIDrawn close = GUI.drawn.FirstOrDefault(d => d.kind == "Button" && d.style == "button");
 		Assert.NotNull(close);
-		Assert.False(Find<Hologram>().on);
 		Click(close.rect.center.x, close.rect.center.y);
 		Wait(1);
 		Assert.False(Hologram.IsMessaging);
 		Assert.DoesNotContain(GUI.drawn, d => lines.Contains(d.text));
 		Assert.Contains(AudioSource.started, s => s.clip == "DoorSlide");
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

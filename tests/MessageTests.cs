@@ -37,7 +37,7 @@ public class MessageTests : GameTest
 		Wait(3.5f);
 		Assert.Null(Drawn("Saved at Checkpoint!"));
 		Assert.False(Messager.IsMessaging);
-		Assert.True(Engine.errors.Count == 0, string.Join("\n", Engine.errors));
+		AssertNoErrors();
 	}
 
 	[Fact]

@@ -28,7 +28,7 @@ public class OrbTests : GameTest
 		PlayerLevel.WalkTo(new Vector3(0, 0, 20));
 		Wait(1);
 		Assert.Equal("5 / " + Find<StarManager>().totalOrbCount, PlayerLevel.Tally());
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -71,7 +71,7 @@ public class OrbTests : GameTest
 		PlayerLevel.HoldUntil(KeyCode.W, () => PlayerLevel.Player.scriptedMotion);
 		Wait(4);
 		Assert.Equal(PersistentData.Trophy.Gold, PersistentData.GetForLevel(LevelScene.Name).orbTrophy);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -126,7 +126,7 @@ public class OrbTests : GameTest
 		Wait(2.5f);
 		PlayerLevel.HoldUntil(KeyCode.W, () => player.fallingState == PlayerController.FallingState.Stunned, 3);
 		Assert.Contains("PlayerHit", PlayerLevel.Sounds());
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -161,6 +161,6 @@ public class OrbTests : GameTest
 		Wait(0.5f);
 		Assert.Equal(3, PlayerLevel.Sounds().Count(s => s == "MagnetPowerup"));
 		Assert.False(PlayerLevel.ShownWithin(hint, 1));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

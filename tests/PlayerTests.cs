@@ -61,7 +61,7 @@ public class PlayerTests : GameTest
 		Assert.Equal(0, wind.volume);
 		Assert.InRange(p.transform.position.y, ground - 0.05f, ground + 0.05f);
 		Assert.Equal(3, PlayerLevel.Sounds().Count(s => s == "Land"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	/// Jumps with space held for the time given; returns the highest point reached.
@@ -114,6 +114,6 @@ public class PlayerTests : GameTest
 		Wait(0.1f);
 		PlayerLevel.Hold(KeyCode.Space, 0.05f);
 		Assert.Equal(2, Heard("Jump"));
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

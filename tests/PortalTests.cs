@@ -43,6 +43,6 @@ public class PortalTests : GameTest
 		Assert.Contains(AudioSource.started, s => s.clip == "PortalOpen");
 		Assert.False(Find<DimensionTwist>().enabled);
 		Assert.InRange(player.transform.position.y, 1000, 1002);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -59,7 +59,7 @@ public class RobotTests : GameTest
 		Assert.Contains(AudioSource.started, s => s.clip == "RobotExplode");
 		Assert.Equal(3, Object.FindObjectsOfType(typeof(StarPickup)).Count(o => o.name == "Orb(Clone)"));
 		Assert.DoesNotContain(AudioSource.started, s => s.clip == "PlayerHit");
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	static float Apart(Component a, Component b)
@@ -89,7 +89,7 @@ public class RobotTests : GameTest
 		Assert.True(hit < before - 0.5f, "it did not close in: " + before + " then " + hit);
 		Wait(0.8f);
 		Assert.True(Apart(bot, player) > hit + 3, "the player was not thrown back");
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -125,7 +125,7 @@ public class RobotTests : GameTest
 		}
 		// A burst of three every 1.5 s, the bots taking turns; once B is gone A fires every time.
 		Assert.Equal("AAABBBAAA|AAAAAA", shooters);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -150,6 +150,6 @@ public class RobotTests : GameTest
 			Assert.Empty(Object.FindObjectsOfType(typeof(NormBullet)));
 		}
 		Assert.True(fastest > 30, "it did not race about: " + fastest);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

@@ -38,7 +38,7 @@ public class StereoTests : GameTest
 		rig = Find<CameraController>();
 		Assert.True(rig.threeDCamera.enabled);
 		Assert.False(rig.glowEffect.enabled);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 
 	[Fact]
@@ -60,6 +60,6 @@ public class StereoTests : GameTest
 		float depth = Vector3.Dot(rig.transform.forward, portal.position - rig.transform.position);
 		Assert.True(depth > 1);
 		Assert.Equal(depth, rig.altCamera.nearClipPlane, 2);
-		Assert.Empty(Engine.errors);
+		AssertNoErrors();
 	}
 }

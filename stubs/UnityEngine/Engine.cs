@@ -147,12 +147,32 @@ namespace UnityEngine
 			foreach(MonoBehaviour mb in Live())
 				if(mb.started)
 					Call(mb, "LateUpdate", null, false);
+			RenderCameras();
 			GUI.RunFrame();
 			RunCoroutines(Coroutine.Phase.EndOfFrame);
 			RunDestroyQueue();
 			if(pendingLevel >= 0)
 				LoadLevelNow(pendingLevel);
 			Input.EndFrame();
+		}
+
+		// Each live camera, by depth, "renders": its scripts get OnPreRender and OnPostRender.
+		static void RenderCameras()
+		{
+			List<Camera> cameras = new List<Camera>();
+			foreach(GameObject go in objects.ToArray())
+				foreach(Component c in go.components)
+					if(c is Camera && c.awoken && c.isLive)
+						cameras.Add((Camera) c);
+			cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+			foreach(Camera camera in cameras)
+				foreach(string message in new string[] { "OnPreRender", "OnPostRender" })
+					foreach(Component c in camera.gameObject.components.ToArray())
+					{
+						MonoBehaviour mb = c as MonoBehaviour;
+						if(mb != null && mb.started && mb.isLive)
+							Call(mb, message, null, false);
+					}
 		}
 
 		static List<MonoBehaviour> Live()
