@@ -35,6 +35,8 @@ public abstract class GameTest : IDisposable
 		InputManager.blocked = false;
 		PlayerController.loadType = PlayerController.PlayerType.None;
 		Mp3PlayerDelegate.autoMode = true;
+		AudioManager.isSoundOff = false;
+		Screen.fullScreen = false;
 	}
 
 	public void Dispose()

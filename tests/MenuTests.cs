@@ -6,15 +6,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MenuTests : GameTest, IDisposable
+public class MenuTests : GameTest
 {
-	void IDisposable.Dispose()
-	{
-		Screen.fullScreen = false;
-		AudioManager.isSoundOff = false;
-		Dispose();
-	}
-
 	/// The level, entered with the managers the title made; a key skips the fly-by.
 	static void ToLevel()
 	{

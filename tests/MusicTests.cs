@@ -4,15 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class MusicTests : GameTest, IDisposable
+public class MusicTests : GameTest
 {
-	void IDisposable.Dispose()
-	{
-		Mp3PlayerDelegate.autoMode = true;
-		AudioManager.isSoundOff = false;
-		Dispose();
-	}
-
 	/// The menu, with the songs of the example's level (Song 2) and of level 3 (Song 4) unlocked.
 	static MusicManager MenuWithTwoSongs()
 	{
