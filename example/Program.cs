@@ -26,7 +26,7 @@ static class Program
 		Console.WriteLine(Help);
 
 		string line;
-		while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
+		while ((line = Console.ReadLine()) != null)
 		{
 			line = line.Trim();
 			if (line.Length == 0 || line.StartsWith("#"))

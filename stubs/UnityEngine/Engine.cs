@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static float frameTime = 1f / 60f;
 		/// Errors logged and exceptions thrown by the game's code since the last Reset.
 		public static List<string> errors = new List<string>();
-		public static bool quitRequested;
 
 		static List<GameObject> objects = new List<GameObject>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
@@ -65,7 +64,6 @@ namespace UnityEngine
 			scenes.Clear();
 			pendingLevel = -1;
 			errors.Clear();
-			quitRequested = false;
 			Time.Reset();
 			Input.Reset();
 			AudioListener.ResetAll();
@@ -613,7 +611,6 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; }
-		public static int levelCount { get { return Engine.scenes.Count; } }
 
 		static Application()
 		{
@@ -673,15 +670,6 @@ namespace UnityEngine
 			Debug.Log("ExternalCall " + functionName + "(" + string.Join(", ", args) + ")");
 		}
 
-		public static void OpenURL(string url)
-		{
-			Debug.Log("OpenURL " + url);
-		}
-
-		public static void Quit()
-		{
-			Engine.quitRequested = true;
-		}
 	}
 
 	public static class Screen
@@ -689,8 +677,6 @@ namespace UnityEngine
 		public static int width = 1500;
 		public static int height = 1000;
 		public static bool fullScreen;
-		public static bool showCursor = true;
-		public static bool lockCursor;
 
 		public static void SetResolution(int w, int h, bool full)
 		{
@@ -842,12 +828,8 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value); }
-
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static float GetFloat(string key) { return GetFloat(key, 0); }
-		public static string GetString(string key) { return GetString(key, ""); }
-
 		public static int GetInt(string key, int defaultValue)
 		{
 			object v;
@@ -860,21 +842,9 @@ namespace UnityEngine
 			return Values().TryGetValue(key, out v) && v is float ? (float) v : defaultValue;
 		}
 
-		public static string GetString(string key, string defaultValue)
-		{
-			object v;
-			return Values().TryGetValue(key, out v) && v is string ? (string) v : defaultValue;
-		}
-
 		public static bool HasKey(string key)
 		{
 			return Values().ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Values().Remove(key);
-			Save();
 		}
 
 		public static void DeleteAll()

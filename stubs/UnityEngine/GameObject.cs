@@ -141,15 +141,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public T[] GetComponents<T>()
-		{
-			List<T> found = new List<T>();
-			foreach(Component c in components)
-				if(!c.destroyed && c is T)
-					found.Add((T) (object) c);
-			return found.ToArray();
-		}
-
 		public Component GetComponentInChildren(Type type)
 		{
 			if(!activeInHierarchy)
@@ -210,11 +201,6 @@ namespace UnityEngine
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-
-		public bool CompareTag(string t)
-		{
-			return tag == t;
-		}
 
 		// ---- messages ----
 
@@ -284,20 +270,6 @@ namespace UnityEngine
 			return received;
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for(Transform t = ownTransform; t != null; t = t.parent)
-				received |= t.gameObject.Deliver(methodName, value);
-			if(!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
 		// ---- finding ----
 
 		/// A name, or a path such as "/World/Dynamic" from the root, or "A/B" below any object.
@@ -327,24 +299,5 @@ namespace UnityEngine
 			return !fromRoot || t == null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return FindWithTag(tag);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> found = new List<GameObject>();
-			foreach(GameObject go in Engine.Objects())
-				if(go.activeInHierarchy && go.tag == tag)
-					found.Add(go);
-			return found.ToArray();
-		}
 	}
 }

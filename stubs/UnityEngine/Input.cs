@@ -36,9 +36,7 @@ namespace UnityEngine
 	{
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
-		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 		static Vector3 mouse;
-		static Vector3 lastMouse;
 		internal static List<HostEvent> frameEvents = new List<HostEvent>();
 		static Dictionary<string, KeyCode> names;
 
@@ -56,8 +54,7 @@ namespace UnityEngine
 
 		public static void Release(KeyCode key)
 		{
-			if(held.Remove(key))
-				up.Add(key);
+			held.Remove(key);
 			if(key >= KeyCode.Mouse0 && key <= KeyCode.Mouse2)
 				AddEvent(EventType.MouseUp, KeyCode.None);
 		}
@@ -114,9 +111,7 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			down.Clear();
-			up.Clear();
 			frameEvents.Clear();
-			lastMouse = mouse;
 		}
 
 		internal static void Reset()
@@ -129,16 +124,11 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
 
 		public static bool GetMouseButton(int button) { return held.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return down.Contains(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return up.Contains(KeyCode.Mouse0 + button); }
 
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
 
 		/// Screen pixels, origin bottom left.
@@ -156,35 +146,8 @@ namespace UnityEngine
 			{
 			case "Horizontal": return Pair(KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow);
 			case "Vertical": return Pair(KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow);
-			case "Mouse X": return (mouse.x - lastMouse.x) * 0.1f;
-			case "Mouse Y": return (mouse.y - lastMouse.y) * 0.1f;
-			case "Mouse ScrollWheel": return 0;
-			case "Fire1": case "Fire2": case "Fire3": case "Jump": return GetButton(axis) ? 1 : 0;
 			}
 			throw new ArgumentException("Input Axis " + axis + " is not setup.");
 		}
-
-		public static float GetAxis(string axis)
-		{
-			return GetAxisRaw(axis);
-		}
-
-		static KeyCode[] ButtonKeys(string button)
-		{
-			switch(button)
-			{
-			case "Fire1": return new KeyCode[] { KeyCode.LeftControl, KeyCode.Mouse0 };
-			case "Fire2": return new KeyCode[] { KeyCode.LeftAlt, KeyCode.Mouse1 };
-			case "Fire3": return new KeyCode[] { KeyCode.LeftShift, KeyCode.Mouse2 };
-			case "Jump": return new KeyCode[] { KeyCode.Space };
-			case "Submit": return new KeyCode[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space };
-			case "Cancel": return new KeyCode[] { KeyCode.Escape };
-			}
-			throw new ArgumentException("Input Button " + button + " is not setup.");
-		}
-
-		public static bool GetButton(string button) { return Array.Exists(ButtonKeys(button), GetKey); }
-		public static bool GetButtonDown(string button) { return Array.Exists(ButtonKeys(button), GetKeyDown); }
-		public static bool GetButtonUp(string button) { return Array.Exists(ButtonKeys(button), GetKeyUp); }
 	}
 }

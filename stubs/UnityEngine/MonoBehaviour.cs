@@ -107,13 +107,6 @@ namespace UnityEngine
 	/// </summary>
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		// ---- coroutines ----
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -147,11 +140,6 @@ namespace UnityEngine
 				return null;
 			}
 			return StartCoroutine(routine, methodName);
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
 		}
 
 		/// Stops only the coroutines that were started by this name.

@@ -114,14 +114,6 @@ namespace UnityEngine
 			return Find(name);
 		}
 
-		public bool IsChildOf(Transform p)
-		{
-			for(Transform t = this; t != null; t = t.parent)
-				if(t == p)
-					return true;
-			return false;
-		}
-
 		public void DetachChildren()
 		{
 			foreach(Transform c in children.ToArray())
@@ -253,31 +245,6 @@ namespace UnityEngine
 
 		// ---- moving ----
 
-		public void Translate(Vector3 v)
-		{
-			Translate(v, Space.Self);
-		}
-
-		public void Translate(Vector3 v, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? v : TransformDirection(v);
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 v, Transform relativeTo)
-		{
-			position += relativeTo == null ? v : relativeTo.TransformDirection(v);
-		}
-
 		public void Rotate(Vector3 euler)
 		{
 			Rotate(euler, Space.Self);
@@ -314,13 +281,6 @@ namespace UnityEngine
 				localRot = localRot * q;
 			else
 				rotation = q * rotation;
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
 		}
 
 		public void LookAt(Transform target)
