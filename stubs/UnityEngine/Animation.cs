@@ -25,11 +25,6 @@ namespace UnityEngine
 		public int intParameter;
 		public Object objectReferenceParameter;
 		public SendMessageOptions messageOptions = SendMessageOptions.DontRequireReceiver;
-		public AnimationState animationState { get; internal set; }
-
-		public AnimationEvent()
-		{
-		}
 
 		public AnimationEvent(float time, string functionName)
 		{
@@ -53,11 +48,6 @@ namespace UnityEngine
 		List<AnimationEvent> eventList = new List<AnimationEvent>();
 
 		public WrapMode wrapMode = WrapMode.Default;
-		public float frameRate = 60;
-
-		public AnimationClip()
-		{
-		}
 
 		public AnimationClip(string name, float length)
 		{
@@ -233,11 +223,6 @@ namespace UnityEngine
 				mixing.Add(mix);
 		}
 
-		public void RemoveMixingTransform(Transform mix)
-		{
-			mixing.Remove(mix);
-		}
-
 		internal void StopNow()
 		{
 			isEnabled = false;
@@ -389,8 +374,6 @@ namespace UnityEngine
 		/// The default clip, played by Play() and on wake when playAutomatically.
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		public bool animatePhysics;
-		public bool animateOnlyIfVisible = true;
 
 		/// The wrap mode of states whose own and whose clip's wrap mode is Default; setting it sets
 		/// every state's.
@@ -441,18 +424,6 @@ namespace UnityEngine
 			states.Add(s);
 			if(clip == null)
 				clip = c;
-		}
-
-		public void RemoveClip(string name)
-		{
-			AnimationState s = Find(name);
-			if(s != null)
-				states.Remove(s);
-		}
-
-		public void RemoveClip(AnimationClip c)
-		{
-			states.RemoveAll(s => s.clip == c);
 		}
 
 		public int GetClipCount()
@@ -561,16 +532,6 @@ namespace UnityEngine
 			FadeTo(s, 1, fadeLength, false);
 		}
 
-		public void Blend(string name)
-		{
-			Blend(name, 1, 0.3f);
-		}
-
-		public void Blend(string name, float targetWeight)
-		{
-			Blend(name, targetWeight, 0.3f);
-		}
-
 		/// Fades the state toward targetWeight over fadeLength; other states are left alone.
 		public void Blend(string name, float targetWeight, float fadeLength)
 		{
@@ -631,18 +592,6 @@ namespace UnityEngine
 		{
 			foreach(AnimationState s in states)
 				s.time = 0;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = Find(name);
-			if(s != null)
-				s.time = 0;
-		}
-
-		/// Poses the object at the current times: there are no curves here, so nothing moves.
-		public void Sample()
-		{
 		}
 
 		/// The playing states of the layer keep the same normalized time.
@@ -706,7 +655,6 @@ namespace UnityEngine
 		{
 			if(string.IsNullOrEmpty(e.functionName))
 				return;
-			e.animationState = s;
 			Type param = ParameterType(e.functionName);
 			object arg = null;
 			if(param != null)

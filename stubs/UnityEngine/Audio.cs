@@ -14,10 +14,6 @@ namespace UnityEngine
 		float clipLength;
 		internal bool ready = true;
 
-		public AudioClip()
-		{
-		}
-
 		public AudioClip(string name, float length)
 		{
 			this.name = name;
@@ -63,8 +59,6 @@ namespace UnityEngine
 		}
 	}
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-
 	/// <summary>
 	/// Plays a clip. Play time runs on the unscaled clock (the engine's audio is not slowed by
 	/// timeScale) and stands still while the source or the listener is paused.
@@ -82,9 +76,6 @@ namespace UnityEngine
 		public int priority = 128;
 		public bool playOnAwake = true;
 		public bool bypassEffects;
-		public float minDistance = 1;
-		public float maxDistance = 500;
-		public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
 
 		bool playing;
 		bool paused;

@@ -14,7 +14,7 @@ namespace UnityEngine
 	/// </summary>
 	public class GUIDrawn
 	{
-		public string kind;        // Label, Box, Button, RepeatButton, Toggle, SelectionGrid, Texture, Group, Window, ScrollView, GUIText, GUITexture
+		public string kind;        // Label, Box, Button, Toggle, SelectionGrid, Texture, Group, Window, ScrollView, GUIText, GUITexture
 		public string text;        // the content's text ("" when none)
 		public string style;       // the style's name ("" for none)
 		public string texture;     // the content image or drawn texture's name, null when none
@@ -230,13 +230,6 @@ namespace UnityEngine
 			Vector3 p = guiInverse.MultiplyPoint3x4(new Vector3(screen.x, screen.y, 0));
 			Clip c = top;
 			return new Vector2(p.x - c.ox, p.y - c.oy);
-		}
-
-		internal static Vector2 GUIToScreen(Vector2 local)
-		{
-			Clip c = top;
-			Vector3 p = guiMatrix.MultiplyPoint3x4(new Vector3(local.x + c.ox, local.y + c.oy, 0));
-			return new Vector2(p.x, p.y);
 		}
 
 		// Whether the mouse of the current event is over a rect of the current GUI space and
@@ -512,10 +505,7 @@ namespace UnityEngine
 		// ---- Label, Box ----
 
 		public static void Label(Rect position, string text) { Label(position, new GUIContent(text), skin.label); }
-		public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image), skin.label); }
-		public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
 		public static void Label(Rect position, string text, GUIStyle style) { Label(position, new GUIContent(text), style); }
-		public static void Label(Rect position, Texture image, GUIStyle style) { Label(position, new GUIContent(image), style); }
 
 		public static void Label(Rect position, GUIContent content, GUIStyle style)
 		{
@@ -525,10 +515,7 @@ namespace UnityEngine
 		}
 
 		public static void Box(Rect position, string text) { Box(position, new GUIContent(text), skin.box); }
-		public static void Box(Rect position, Texture image) { Box(position, new GUIContent(image), skin.box); }
-		public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
 		public static void Box(Rect position, string text, GUIStyle style) { Box(position, new GUIContent(text), style); }
-		public static void Box(Rect position, Texture image, GUIStyle style) { Box(position, new GUIContent(image), style); }
 
 		public static void Box(Rect position, GUIContent content, GUIStyle style)
 		{
@@ -537,11 +524,9 @@ namespace UnityEngine
 				Record("Box", position, content, style, false, false, false);
 		}
 
-		// ---- Button, RepeatButton, Toggle ----
+		// ---- Button, Toggle ----
 
 		public static bool Button(Rect position, string text) { return Button(position, new GUIContent(text), skin.button); }
-		public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image), skin.button); }
-		public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, new GUIContent(text), style); }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return Button(position, new GUIContent(image), style); }
 
@@ -557,40 +542,7 @@ namespace UnityEngine
 			return Click(position, "Button", id);
 		}
 
-		public static bool RepeatButton(Rect position, string text) { return RepeatButton(position, new GUIContent(text), skin.button); }
-		public static bool RepeatButton(Rect position, Texture image) { return RepeatButton(position, new GUIContent(image), skin.button); }
-		public static bool RepeatButton(Rect position, GUIContent content) { return RepeatButton(position, content, skin.button); }
-		public static bool RepeatButton(Rect position, string text, GUIStyle style) { return RepeatButton(position, new GUIContent(text), style); }
-		public static bool RepeatButton(Rect position, Texture image, GUIStyle style) { return RepeatButton(position, new GUIContent(image), style); }
-
-		/// True in every pass while the mouse is held down on it, from its MouseDown on.
-		public static bool RepeatButton(Rect position, GUIContent content, GUIStyle style)
-		{
-			int id = GUIUtility.GetControlID(FocusType.Native);
-			Event e = Event.current;
-			if(e == null)
-				return false;
-			if(e.type == EventType.MouseDown)
-			{
-				Click(position, "RepeatButton", id);
-				return IsHot(position, "RepeatButton");
-			}
-			if(e.type == EventType.MouseUp)
-			{
-				Click(position, "RepeatButton", id);
-				return false;
-			}
-			bool held = enabled && IsHot(position, "RepeatButton") && MouseOver(position);
-			if(e.type == EventType.Repaint)
-				Record("RepeatButton", position, content, style, false, enabled && MouseOver(position), held);
-			return held;
-		}
-
-		public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, new GUIContent(text), skin.toggle); }
-		public static bool Toggle(Rect position, bool value, Texture image) { return Toggle(position, value, new GUIContent(image), skin.toggle); }
-		public static bool Toggle(Rect position, bool value, GUIContent content) { return Toggle(position, value, content, skin.toggle); }
 		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, new GUIContent(text), style); }
-		public static bool Toggle(Rect position, bool value, Texture image, GUIStyle style) { return Toggle(position, value, new GUIContent(image), style); }
 
 		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
 		{
@@ -611,11 +563,7 @@ namespace UnityEngine
 
 		// ---- SelectionGrid ----
 
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return SelectionGrid(position, selected, GUIContent.Make(texts), xCount, skin.button); }
-		public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount) { return SelectionGrid(position, selected, GUIContent.Make(images), xCount, skin.button); }
-		public static int SelectionGrid(Rect position, int selected, GUIContent[] content, int xCount) { return SelectionGrid(position, selected, content, xCount, skin.button); }
 		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style) { return SelectionGrid(position, selected, GUIContent.Make(texts), xCount, style); }
-		public static int SelectionGrid(Rect position, int selected, Texture[] images, int xCount, GUIStyle style) { return SelectionGrid(position, selected, GUIContent.Make(images), xCount, style); }
 
 		/// A grid of buttons, xCount to a row, filling the rect with the style's margins between
 		/// cells; clicking a cell selects it.
@@ -660,7 +608,6 @@ namespace UnityEngine
 		// ---- DrawTexture ----
 
 		public static void DrawTexture(Rect position, Texture image) { DrawTexture(position, image, ScaleMode.StretchToFill, true, 0); }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { DrawTexture(position, image, scaleMode, true, 0); }
 		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { DrawTexture(position, image, scaleMode, alphaBlend, 0); }
 
 		/// Draws a texture in the rect; ScaleToFit keeps its aspect inside the rect, centred;
@@ -698,12 +645,8 @@ namespace UnityEngine
 		// ---- groups ----
 
 		public static void BeginGroup(Rect position) { BeginGroup(position, GUIContent.none, GUIStyle.none); }
-		public static void BeginGroup(Rect position, string text) { BeginGroup(position, new GUIContent(text), GUIStyle.none); }
 		public static void BeginGroup(Rect position, Texture image) { BeginGroup(position, new GUIContent(image), GUIStyle.none); }
-		public static void BeginGroup(Rect position, GUIContent content) { BeginGroup(position, content, GUIStyle.none); }
-		public static void BeginGroup(Rect position, GUIStyle style) { BeginGroup(position, GUIContent.none, style); }
 		public static void BeginGroup(Rect position, string text, GUIStyle style) { BeginGroup(position, new GUIContent(text), style); }
-		public static void BeginGroup(Rect position, Texture image, GUIStyle style) { BeginGroup(position, new GUIContent(image), style); }
 
 		/// Starts a group: what follows is placed relative to its corner and clipped to it. A
 		/// style or content other than none is drawn as its background.
@@ -770,10 +713,6 @@ namespace UnityEngine
 		// ---- windows ----
 
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return Window(id, clientRect, func, new GUIContent(text), skin.window); }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image) { return Window(id, clientRect, func, new GUIContent(image), skin.window); }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) { return Window(id, clientRect, func, content, skin.window); }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) { return Window(id, clientRect, func, new GUIContent(text), style); }
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, Texture image, GUIStyle style) { return Window(id, clientRect, func, new GUIContent(image), style); }
 
 		/// Draws the window with its title and calls func inside it, as a group at its rect.
 		/// Windows are drawn on top of the rest, the front one last.
@@ -828,31 +767,16 @@ namespace UnityEngine
 		{
 		}
 
-		public static void DragWindow()
-		{
-		}
-
 		public static void BringWindowToFront(int windowID)
 		{
 			windowOrder.Remove(windowID);
 			windowOrder.Add(windowID);
 		}
 
-		public static void BringWindowToBack(int windowID)
-		{
-			windowOrder.Remove(windowID);
-			windowOrder.Insert(0, windowID);
-		}
-
 		public static void FocusWindow(int windowID)
 		{
 			focusedWindow = windowID;
 			BringWindowToFront(windowID);
-		}
-
-		public static void UnfocusWindow()
-		{
-			focusedWindow = -1;
 		}
 	}
 
@@ -970,10 +894,8 @@ namespace UnityEngine
 		}
 
 		public static void BeginHorizontal(params GUILayoutOption[] options) { BeginGroup(true, null); }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(true, style); }
 		public static void EndHorizontal() { EndGroup("EndHorizontal", null); }
 		public static void BeginVertical(params GUILayoutOption[] options) { BeginGroup(false, null); }
-		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { BeginGroup(false, style); }
 		public static void EndVertical() { EndGroup("EndVertical", null); }
 
 		// The rect for content in a style, with the options applied.
@@ -998,50 +920,17 @@ namespace UnityEngine
 		}
 
 		public static void Label(string text, params GUILayoutOption[] options) { Label(new GUIContent(text), GUI.skin.label, options); }
-		public static void Label(Texture image, params GUILayoutOption[] options) { Label(new GUIContent(image), GUI.skin.label, options); }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { Label(content, GUI.skin.label, options); }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Label(new GUIContent(text), style, options); }
 
 		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
 		{
 			GUI.Label(GetRect(content, style, options), content, style);
 		}
 
-		public static void Box(string text, params GUILayoutOption[] options) { Box(new GUIContent(text), GUI.skin.box, options); }
-		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { Box(new GUIContent(text), style, options); }
-
-		public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-		{
-			GUI.Box(GetRect(content, style, options), content, style);
-		}
-
-		public static bool Button(string text, params GUILayoutOption[] options) { return Button(new GUIContent(text), GUI.skin.button, options); }
-		public static bool Button(Texture image, params GUILayoutOption[] options) { return Button(new GUIContent(image), GUI.skin.button, options); }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(new GUIContent(text), style, options); }
-
-		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-		{
-			return GUI.Button(GetRect(content, style, options), content, style);
-		}
-
-		public static void Space(float pixels)
-		{
-			Group g = current;
-			g.used += (g.any ? g.lastMargin : 0) + pixels;
-			g.lastMargin = 0;
-			g.any = true;
-		}
-
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Type.fixedWidth, width); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(GUILayoutOption.Type.fixedHeight, height); }
 		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(GUILayoutOption.Type.minWidth, minWidth); }
 
 		// ---- windows ----
 
 		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) { return Window(id, screenRect, func, new GUIContent(text), GUI.skin.window, options); }
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, Texture image, params GUILayoutOption[] options) { return Window(id, screenRect, func, new GUIContent(image), GUI.skin.window, options); }
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) { return Window(id, screenRect, func, content, GUI.skin.window, options); }
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options) { return Window(id, screenRect, func, new GUIContent(text), style, options); }
 
 		/// A window laid out automatically: it grows to fit what its function draws (as measured
 		/// in the previous pass), starting below the title at the style's padding.
@@ -1098,7 +987,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum FocusType { Native, Keyboard, Passive }
+	public enum FocusType { Native, Passive }
 
 	public static class GUIUtility
 	{
@@ -1114,35 +1003,16 @@ namespace UnityEngine
 		{
 			return nextId++;
 		}
-
-		public static int GetControlID(int hint, FocusType focus)
-		{
-			return nextId++;
-		}
-
-		public static Vector2 GUIToScreenPoint(Vector2 guiPoint)
-		{
-			return GUI.GUIToScreen(guiPoint);
-		}
-
-		public static Vector2 ScreenToGUIPoint(Vector2 screenPoint)
-		{
-			return GUI.ScreenToGUI(screenPoint);
-		}
 	}
 
 	public enum EventType
 	{
 		MouseDown = 0,
 		MouseUp = 1,
-		MouseMove = 2,
-		MouseDrag = 3,
 		KeyDown = 4,
 		KeyUp = 5,
-		ScrollWheel = 6,
 		Repaint = 7,
 		Layout = 8,
-		Ignore = 11,
 		Used = 12
 	}
 
@@ -1159,13 +1029,7 @@ namespace UnityEngine
 		public EventType type;
 		public KeyCode keyCode;
 		public char character;
-		public int button;
 		public int clickCount;
-
-		public Event()
-		{
-			type = EventType.Ignore;
-		}
 
 		internal Event(EventType type, Vector2 screenMouse)
 		{
@@ -1178,12 +1042,6 @@ namespace UnityEngine
 		public Vector2 mousePosition
 		{
 			get { return GUI.ScreenToGUI(screenMouse); }
-			set { screenMouse = GUI.GUIToScreen(value); }
-		}
-
-		public bool isMouse
-		{
-			get { return type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag; }
 		}
 
 		public bool isKey
@@ -1203,11 +1061,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill, ScaleToFit }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, UpperCenter, MiddleCenter }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum FontStyle { Normal, Bold, BoldAndItalic }
 
 	[Serializable]
 	public class RectOffset
@@ -1238,12 +1096,6 @@ namespace UnityEngine
 			return new Rect(rect.x - left, rect.y - top, rect.width + left + right, rect.height + top + bottom);
 		}
 
-		/// The rect shrunk by these amounts on each side.
-		public Rect Remove(Rect rect)
-		{
-			return new Rect(rect.x + left, rect.y + top, rect.width - left - right, rect.height - top - bottom);
-		}
-
 		internal RectOffset Copy()
 		{
 			return new RectOffset(left, right, top, bottom);
@@ -1259,18 +1111,11 @@ namespace UnityEngine
 	{
 		public string text = "";
 		public Texture image;
-		public string tooltip = "";
 
 		public static GUIContent none { get { return new GUIContent(""); } }
 
-		public GUIContent() { }
 		public GUIContent(string text) { this.text = text ?? ""; }
 		public GUIContent(Texture image) { this.image = image; }
-		public GUIContent(string text, Texture image) { this.text = text ?? ""; this.image = image; }
-		public GUIContent(string text, string tooltip) { this.text = text ?? ""; this.tooltip = tooltip ?? ""; }
-		public GUIContent(Texture image, string tooltip) { this.image = image; this.tooltip = tooltip ?? ""; }
-		public GUIContent(string text, Texture image, string tooltip) { this.text = text ?? ""; this.image = image; this.tooltip = tooltip ?? ""; }
-		public GUIContent(GUIContent src) { text = src.text; image = src.image; tooltip = src.tooltip; }
 
 		internal bool isEmpty { get { return string.IsNullOrEmpty(text) && image == null; } }
 
@@ -1279,14 +1124,6 @@ namespace UnityEngine
 			GUIContent[] c = new GUIContent[texts == null ? 0 : texts.Length];
 			for(int i = 0; i < c.Length; i++)
 				c[i] = new GUIContent(texts[i]);
-			return c;
-		}
-
-		internal static GUIContent[] Make(Texture[] images)
-		{
-			GUIContent[] c = new GUIContent[images == null ? 0 : images.Length];
-			for(int i = 0; i < c.Length; i++)
-				c[i] = new GUIContent(images[i]);
 			return c;
 		}
 	}
@@ -1319,25 +1156,17 @@ namespace UnityEngine
 		[SerializeField] GUIStyleState m_Normal = new GUIStyleState();
 		[SerializeField] GUIStyleState m_Hover = new GUIStyleState();
 		[SerializeField] GUIStyleState m_Active = new GUIStyleState();
-		[SerializeField] GUIStyleState m_Focused = new GUIStyleState();
 		[SerializeField] GUIStyleState m_OnNormal = new GUIStyleState();
 		[SerializeField] GUIStyleState m_OnHover = new GUIStyleState();
 		[SerializeField] GUIStyleState m_OnActive = new GUIStyleState();
-		[SerializeField] GUIStyleState m_OnFocused = new GUIStyleState();
-		[SerializeField] RectOffset m_Border = new RectOffset();
 		[SerializeField] RectOffset m_Margin = new RectOffset();
 		[SerializeField] RectOffset m_Padding = new RectOffset();
-		[SerializeField] RectOffset m_Overflow = new RectOffset();
-		[SerializeField] Font m_Font;
 		[SerializeField] int m_FontSize;
 		[SerializeField] FontStyle m_FontStyle;
 		[SerializeField] TextAnchor m_Alignment;
 		[SerializeField] bool m_WordWrap;
-		[SerializeField] Vector2 m_ContentOffset;
 		[SerializeField] float m_FixedWidth;
 		[SerializeField] float m_FixedHeight;
-		[SerializeField] bool m_StretchWidth = true;
-		[SerializeField] bool m_StretchHeight;
 
 		static GUIStyle noneStyle;
 
@@ -1364,25 +1193,17 @@ namespace UnityEngine
 			m_Normal = other.m_Normal.Copy();
 			m_Hover = other.m_Hover.Copy();
 			m_Active = other.m_Active.Copy();
-			m_Focused = other.m_Focused.Copy();
 			m_OnNormal = other.m_OnNormal.Copy();
 			m_OnHover = other.m_OnHover.Copy();
 			m_OnActive = other.m_OnActive.Copy();
-			m_OnFocused = other.m_OnFocused.Copy();
-			m_Border = other.m_Border.Copy();
 			m_Margin = other.m_Margin.Copy();
 			m_Padding = other.m_Padding.Copy();
-			m_Overflow = other.m_Overflow.Copy();
-			m_Font = other.m_Font;
 			m_FontSize = other.m_FontSize;
 			m_FontStyle = other.m_FontStyle;
 			m_Alignment = other.m_Alignment;
 			m_WordWrap = other.m_WordWrap;
-			m_ContentOffset = other.m_ContentOffset;
 			m_FixedWidth = other.m_FixedWidth;
 			m_FixedHeight = other.m_FixedHeight;
-			m_StretchWidth = other.m_StretchWidth;
-			m_StretchHeight = other.m_StretchHeight;
 		}
 
 		internal GUIStyle(string name, RectOffset margin, RectOffset padding, TextAnchor alignment, bool wordWrap)
@@ -1402,33 +1223,14 @@ namespace UnityEngine
 
 		public string name { get { return m_Name; } set { m_Name = value ?? ""; } }
 		public GUIStyleState normal { get { return m_Normal; } set { m_Normal = value; } }
-		public GUIStyleState hover { get { return m_Hover; } set { m_Hover = value; } }
-		public GUIStyleState active { get { return m_Active; } set { m_Active = value; } }
-		public GUIStyleState focused { get { return m_Focused; } set { m_Focused = value; } }
-		public GUIStyleState onNormal { get { return m_OnNormal; } set { m_OnNormal = value; } }
-		public GUIStyleState onHover { get { return m_OnHover; } set { m_OnHover = value; } }
-		public GUIStyleState onActive { get { return m_OnActive; } set { m_OnActive = value; } }
-		public GUIStyleState onFocused { get { return m_OnFocused; } set { m_OnFocused = value; } }
-		public RectOffset border { get { return m_Border; } set { m_Border = value; } }
 		public RectOffset margin { get { return m_Margin; } set { m_Margin = value; } }
 		public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-		public RectOffset overflow { get { return m_Overflow; } set { m_Overflow = value; } }
-		public Font font { get { return m_Font; } set { m_Font = value; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
-		public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
-		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-		public bool wordWrap { get { return m_WordWrap; } set { m_WordWrap = value; } }
-		public Vector2 contentOffset { get { return m_ContentOffset; } set { m_ContentOffset = value; } }
 		public float fixedWidth { get { return m_FixedWidth; } set { m_FixedWidth = value; } }
 		public float fixedHeight { get { return m_FixedHeight; } set { m_FixedHeight = value; } }
-		public bool stretchWidth { get { return m_StretchWidth; } set { m_StretchWidth = value; } }
-		public bool stretchHeight { get { return m_StretchHeight; } set { m_StretchHeight = value; } }
 
 		int size { get { return m_FontSize > 0 ? m_FontSize : DefaultFontSize; } }
 
 		bool bold { get { return m_FontStyle == FontStyle.Bold || m_FontStyle == FontStyle.BoldAndItalic; } }
-
-		public float lineHeight { get { return LineHeight(size); } }
 
 		internal static float LineHeight(int fontSize)
 		{
@@ -1526,12 +1328,6 @@ namespace UnityEngine
 			return h + m_Padding.vertical;
 		}
 
-		public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth)
-		{
-			maxWidth = CalcSize(content).x;
-			minWidth = m_WordWrap ? Math.Min(maxWidth, CharWidth(size, bold) * 4 + m_Padding.horizontal) : maxWidth;
-		}
-
 		// The state a control in this style is drawn with.
 		internal GUIStyleState StateFor(bool on, bool hover, bool active)
 		{
@@ -1552,7 +1348,6 @@ namespace UnityEngine
 	/// </summary>
 	public class GUISkin : ScriptableObject
 	{
-		[SerializeField] Font m_Font;
 		[SerializeField] GUIStyle m_box;
 		[SerializeField] GUIStyle m_button;
 		[SerializeField] GUIStyle m_toggle;
@@ -1589,18 +1384,10 @@ namespace UnityEngine
 			m_ScrollView = new GUIStyle("scrollview", new RectOffset(0, 0, 0, 0), new RectOffset(0, 0, 0, 0), TextAnchor.UpperLeft, false);
 		}
 
-		public Font font { get { return m_Font; } set { m_Font = value; } }
 		public GUIStyle box { get { return m_box; } set { m_box = value; } }
 		public GUIStyle button { get { return m_button; } set { m_button = value; } }
-		public GUIStyle toggle { get { return m_toggle; } set { m_toggle = value; } }
 		public GUIStyle label { get { return m_label; } set { m_label = value; } }
-		public GUIStyle textField { get { return m_textField; } set { m_textField = value; } }
-		public GUIStyle textArea { get { return m_textArea; } set { m_textArea = value; } }
 		public GUIStyle window { get { return m_window; } set { m_window = value; } }
-		public GUIStyle horizontalSlider { get { return m_horizontalSlider; } set { m_horizontalSlider = value; } }
-		public GUIStyle horizontalSliderThumb { get { return m_horizontalSliderThumb; } set { m_horizontalSliderThumb = value; } }
-		public GUIStyle verticalSlider { get { return m_verticalSlider; } set { m_verticalSlider = value; } }
-		public GUIStyle verticalSliderThumb { get { return m_verticalSliderThumb; } set { m_verticalSliderThumb = value; } }
 		public GUIStyle horizontalScrollbar { get { return m_horizontalScrollbar; } set { m_horizontalScrollbar = value; } }
 		public GUIStyle verticalScrollbar { get { return m_verticalScrollbar; } set { m_verticalScrollbar = value; } }
 		public GUIStyle scrollView { get { return m_ScrollView; } set { m_ScrollView = value; } }
@@ -1687,10 +1474,6 @@ namespace UnityEngine
 		public Material material;
 
 		static Font builtin;
-
-		public Font()
-		{
-		}
 
 		public Font(string name)
 		{

@@ -42,7 +42,6 @@ namespace UnityEngine
 		public Vector3 worldVelocity;
 		public Vector3 localVelocity;
 		public Vector3 rndVelocity;
-		public float emitterVelocityScale = 0.05f;
 		public bool useWorldSpace = true;
 		public bool rndRotation;
 		public float angularVelocity;
@@ -67,11 +66,6 @@ namespace UnityEngine
 		}
 
 		public int particleCount { get { return live.Count; } }
-
-		public void ClearParticles()
-		{
-			live.Clear();
-		}
 
 		/// Emits a random number of particles between minEmission and maxEmission.
 		public void Emit()
@@ -188,8 +182,6 @@ namespace UnityEngine
 	{
 		public bool doesAnimateColor = true;
 		public Color[] colorAnimation = new Color[] { Color.white, Color.white, Color.white, Color.white, Color.white };
-		public Vector3 worldRotationAxis;
-		public Vector3 localRotationAxis;
 		public float sizeGrow;
 		public Vector3 rndForce;
 		public Vector3 force;
@@ -243,8 +235,5 @@ namespace UnityEngine
 	/// </summary>
 	public class ParticleRenderer : Renderer
 	{
-		public float lengthScale = 2;
-		public float velocityScale;
-		public float maxParticleSize = 0.25f;
 	}
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 	// velocities, overlapping boxes send trigger and collision messages, and a moving body is
 	// pushed out of what it hits along the axis of least penetration.
 
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-
 	[Flags]
 	public enum RigidbodyConstraints
 	{
@@ -46,12 +44,6 @@ namespace UnityEngine
 			return n;
 		}
 
-		public int value
-		{
-			get { return mask; }
-			set { mask = value; }
-		}
-
 		public static implicit operator int(LayerMask m)
 		{
 			return m.mask;
@@ -71,14 +63,6 @@ namespace UnityEngine
 				if(names[i] != null && names[i] == layerName)
 					return i;
 			return -1;
-		}
-
-		/// The layer's name, or "" for an unnamed layer.
-		public static string LayerToName(int layer)
-		{
-			if(layer < 0 || layer > 31)
-				return "";
-			return names[layer] ?? "";
 		}
 
 		/// For the host: names a layer (null or "" leaves it unnamed).
@@ -103,7 +87,6 @@ namespace UnityEngine
 		public Collider collider;
 
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct ContactPoint
@@ -111,8 +94,6 @@ namespace UnityEngine
 		public Vector3 point;
 		/// Points from the other collider toward this one.
 		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	/// <summary>
@@ -120,8 +101,6 @@ namespace UnityEngine
 	/// </summary>
 	public class Collision
 	{
-		/// This body's velocity minus the other's, at the moment of contact.
-		public Vector3 relativeVelocity;
 		public Rigidbody rigidbody;
 		public Collider collider;
 		public ContactPoint[] contacts = new ContactPoint[0];
@@ -289,44 +268,6 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>
-	/// Stands as its mesh's bounds; without a mesh set it uses the object's MeshFilter mesh.
-	/// </summary>
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-
-		internal override Box WorldBox()
-		{
-			Mesh m = sharedMesh;
-			if(m == null)
-			{
-				MeshFilter f = GetComponent<MeshFilter>();
-				if(f != null)
-					m = f.sharedMesh;
-			}
-			if(m == null)
-				return base.WorldBox();
-			Bounds b = m.bounds;
-			return OrientedBox(b.center, b.extents);
-		}
-	}
-
-	/// <summary>
-	/// An upright capsule.
-	/// </summary>
-	public class CharacterController : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public float height = 2;
-
-		internal override Box WorldBox()
-		{
-			return CapsuleBox(center, radius, height, 1);
-		}
-	}
-
 	// ---- rigidbody ----
 
 	public class Rigidbody : Component
@@ -382,54 +323,6 @@ namespace UnityEngine
 		internal Vector3 worldCenterOfMass
 		{
 			get { return transform.position + transform.rotation * centerOfMass; }
-		}
-
-		/// Moves the body there in the next physics step.
-		public void MovePosition(Vector3 p)
-		{
-			hasMovePosition = true;
-			movePosition = p;
-		}
-
-		/// Turns the body to that rotation in the next physics step.
-		public void MoveRotation(Quaternion r)
-		{
-			hasMoveRotation = true;
-			moveRotation = r;
-		}
-
-		public void AddForce(Vector3 force)
-		{
-			AddForce(force, ForceMode.Force);
-		}
-
-		/// Force and Acceleration act over the next step; Impulse and VelocityChange act at once.
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			if(isKinematic)
-				return;
-			switch(mode)
-			{
-				case ForceMode.Force: pendingAcceleration += force * InverseMass(); break;
-				case ForceMode.Acceleration: pendingAcceleration += force; break;
-				case ForceMode.Impulse: velocity += force * InverseMass(); break;
-				case ForceMode.VelocityChange: velocity += force; break;
-			}
-		}
-
-		/// A push away from position, falling off linearly to nothing at radius (0: no falloff);
-		/// upwardsModifier lowers the explosion's centre so the push lifts.
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0, ForceMode mode = ForceMode.Force)
-		{
-			Vector3 c = worldCenterOfMass;
-			float dist = (c - explosionPosition).magnitude;
-			if(explosionRadius > 0 && dist > explosionRadius)
-				return;
-			Vector3 from = explosionPosition - new Vector3(0, upwardsModifier, 0);
-			Vector3 dir = c - from;
-			dir = dir.sqrMagnitude > 0 ? dir.normalized : Vector3.up;
-			float falloff = explosionRadius > 0 ? 1 - dist / explosionRadius : 1;
-			AddForce(dir * (explosionForce * falloff), mode);
 		}
 
 		/// The world velocity of a world point moving with the body.
@@ -548,7 +441,6 @@ namespace UnityEngine
 			public int axis;                    // contact normal axis
 			public float sign;                  // normal for a is sign along axis (from b toward a)
 			public Vector3 point;
-			public Vector3 relativeVelocity;    // a's minus b's
 			public float volume;                // of the overlap when found
 		}
 
@@ -594,18 +486,6 @@ namespace UnityEngine
 		}
 
 		// ---- settings ----
-
-		/// Stops (or restarts) contacts between two colliders.
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-		{
-			if(collider1 == null || collider2 == null)
-				return;
-			long key = PairKey(collider1, collider2);
-			if(ignore)
-				ignoredPairs.Add(key);
-			else
-				ignoredPairs.Remove(key);
-		}
 
 		/// The layer collision matrix: stops (or restarts) contacts between two layers.
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -746,71 +626,16 @@ namespace UnityEngine
 			return Nearest(Cast(origin, direction, 0, distance, layerMask), out hitInfo);
 		}
 
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = kDefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(ray.origin, ray.direction, out hit, distance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = kDefaultRaycastLayers)
-		{
-			return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask);
-		}
-
-		/// Every hit along the ray, nearest first.
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = kDefaultRaycastLayers)
-		{
-			List<RaycastHit> hits = Cast(origin, direction, 0, distance, layerMask);
-			hits.Sort((x, y) => x.distance.CompareTo(y.distance));
-			return hits.ToArray();
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float distance = float.PositiveInfinity, int layerMask = kDefaultRaycastLayers)
-		{
-			return RaycastAll(ray.origin, ray.direction, distance, layerMask);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = kDefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Linecast(start, end, out hit, layerMask);
-		}
-
 		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = kDefaultRaycastLayers)
 		{
 			Vector3 d = end - start;
 			return Raycast(start, d, out hitInfo, d.magnitude, layerMask);
 		}
 
-		/// A sphere swept along the ray; it hits the boxes grown by its radius.
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = kDefaultRaycastLayers)
-		{
-			return Nearest(Cast(origin, direction, Math.Abs(radius), distance, layerMask), out hitInfo);
-		}
-
-		public static bool SphereCast(Ray ray, float radius, float distance = float.PositiveInfinity, int layerMask = kDefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return SphereCast(ray.origin, radius, ray.direction, out hit, distance, layerMask);
-		}
-
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = kDefaultRaycastLayers)
-		{
-			return SphereCast(ray.origin, radius, ray.direction, out hitInfo, distance, layerMask);
-		}
-
 		static bool SphereTouches(Box b, Vector3 p, float radius)
 		{
 			Vector3 q = Vector3.Max(b.min, Vector3.Min(b.max, p));
 			return (q - p).sqrMagnitude <= radius * radius;
-		}
-
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = kDefaultRaycastLayers)
-		{
-			foreach(Collider c in LiveColliders())
-				if(InMask(c, layerMask) && SphereTouches(c.WorldBox(), position, radius))
-					return true;
-			return false;
 		}
 
 		/// Every collider whose box the sphere touches, triggers too.
@@ -935,7 +760,6 @@ namespace UnityEngine
 				Vector3 normal = Unit(p.axis, p.sign);
 				Rigidbody ra = bodies[p.a], rb = bodies[p.b];
 				Vector3 va = VelocityAt(ra, p.point), vb = VelocityAt(rb, p.point);
-				p.relativeVelocity = va - vb;
 				float approach = Vector3.Dot(va - vb, normal);
 				float wa = ra == null ? 0 : ra.InverseMass(), wb = rb == null ? 0 : rb.InverseMass();
 				if(approach >= 0 || wa + wb <= 0)
@@ -1170,22 +994,16 @@ namespace UnityEngine
 			Collision toA = new Collision();
 			toA.collider = p.cb;
 			toA.rigidbody = p.cb.attachedRigidbody;
-			toA.relativeVelocity = p.relativeVelocity;
 			Collision toB = new Collision();
 			toB.collider = p.ca;
 			toB.rigidbody = p.ca.attachedRigidbody;
-			toB.relativeVelocity = -p.relativeVelocity;
 			if(withContacts)
 			{
 				ContactPoint ka = new ContactPoint();
 				ka.point = p.point;
 				ka.normal = normal;
-				ka.thisCollider = p.ca;
-				ka.otherCollider = p.cb;
 				ContactPoint kb = ka;
 				kb.normal = -normal;
-				kb.thisCollider = p.cb;
-				kb.otherCollider = p.ca;
 				toA.contacts = new ContactPoint[] { ka };
 				toB.contacts = new ContactPoint[] { kb };
 			}

@@ -35,13 +35,10 @@ namespace UnityEngine
 			done = true;
 		}
 
-		public string url { get { return address; } }
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1 : 0; } }
 		/// Null when the load succeeded.
 		public string error { get { return failure; } }
-		public byte[] bytes { get { return data; } }
-		public int size { get { return data.Length; } }
 
 		/// The data as UTF-8 text.
 		public string text
