@@ -286,13 +286,6 @@ namespace UnityEngine
 		public Quaternion inertiaTensorRotation = Quaternion.identity;
 		public bool useConeFriction;
 
-		bool hasMovePosition;
-		Vector3 movePosition;
-		bool hasMoveRotation;
-		Quaternion moveRotation;
-		Vector3 pendingAcceleration;
-		// how fast MovePosition carried a kinematic body in the last step
-		internal Vector3 kinematicVelocity;
 		// how far its velocity carried the body in the last step
 		internal Vector3 stepMove;
 
@@ -357,27 +350,11 @@ namespace UnityEngine
 			Transform t = transform;
 			if(isKinematic)
 			{
-				kinematicVelocity = Vector3.zero;
-				if(hasMovePosition && dt > 0)
-					kinematicVelocity = (movePosition - t.position) / dt;
-				if(hasMovePosition)
-					t.position = movePosition;
-				if(hasMoveRotation)
-					t.rotation = moveRotation;
-				hasMovePosition = hasMoveRotation = false;
-				pendingAcceleration = Vector3.zero;
 				stepMove = Vector3.zero;
 				return;
 			}
-			kinematicVelocity = Vector3.zero;
-			if(hasMovePosition)
-				t.position = movePosition;
-			if(hasMoveRotation)
-				t.rotation = moveRotation;
-			hasMovePosition = hasMoveRotation = false;
 
-			Vector3 v = velocity + pendingAcceleration * dt;
-			pendingAcceleration = Vector3.zero;
+			Vector3 v = velocity;
 			if(useGravity)
 				v += Physics.gravity * dt;
 			if(drag > 0)
@@ -696,7 +673,7 @@ namespace UnityEngine
 				if(!lastBoxes.TryGetValue(cols[i], out last))
 					continue;
 				Rigidbody r = bodies[i];
-				Vector3 moved = r == null ? Vector3.zero : r.isKinematic ? r.kinematicVelocity * dt : r.stepMove;
+				Vector3 moved = r == null ? Vector3.zero : r.stepMove;
 				if((last.min + moved - boxes[i].min).sqrMagnitude > 1e-4f || (last.max + moved - boxes[i].max).sqrMagnitude > 1e-4f)
 					lastBoxes.Remove(cols[i]);
 			}
@@ -964,7 +941,7 @@ namespace UnityEngine
 			if(r == null)
 				return Vector3.zero;
 			if(r.isKinematic)
-				return r.kinematicVelocity;
+				return Vector3.zero;
 			return r.GetPointVelocity(point);
 		}
 
