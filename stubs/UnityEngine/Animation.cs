@@ -513,42 +513,41 @@ namespace UnityEngine
 		/// Fades the state in over fadeLength and the others of its layer (or all) out, stopping them.
 		public void CrossFade(string name, float fadeLength, PlayMode mode)
 		{
-			AnimationState s = Find(name);
+			AnimationState s = StartFade(name);
 			if(s == null)
-			{
-				Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!");
-				return;
-			}
-			if(!ActiveObject())
 				return;
 			foreach(AnimationState o in states)
 				if(o != s && o.enabled && (mode == PlayMode.StopAll || o.layer == s.layer))
 					FadeTo(o, 0, fadeLength, true);
-			if(!s.enabled)
-			{
-				s.enabled = true;
-				s.weight = 0;
-			}
 			FadeTo(s, 1, fadeLength, false);
 		}
 
 		/// Fades the state toward targetWeight over fadeLength; other states are left alone.
 		public void Blend(string name, float targetWeight, float fadeLength)
 		{
+			AnimationState s = StartFade(name);
+			if(s != null)
+				FadeTo(s, targetWeight, fadeLength, false);
+		}
+
+		// The named state, turned on at weight 0 if it was off, to fade in; null (with a warning)
+		// for an unknown name or an inactive object.
+		AnimationState StartFade(string name)
+		{
 			AnimationState s = Find(name);
 			if(s == null)
 			{
 				Debug.LogWarning("The animation state " + name + " could not be played because it couldn't be found!");
-				return;
+				return null;
 			}
 			if(!ActiveObject())
-				return;
+				return null;
 			if(!s.enabled)
 			{
 				s.enabled = true;
 				s.weight = 0;
 			}
-			FadeTo(s, targetWeight, fadeLength, false);
+			return s;
 		}
 
 		// States play only on an active object (a disabled Animation keeps them, but does not advance them).
