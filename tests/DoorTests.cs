@@ -22,7 +22,7 @@ public class DoorTests : GameTest
 			shop = LevelScene.Anim(go, false, "ShopOpen:0.5");
 			AnimateDoor door = go.AddComponent<AnimateDoor>();
 			door.supermarketMode = true;
-			door.soundEffect = LevelBits.Crumb("ShopChime");
+			door.soundEffect = LevelScene.Crumb("ShopChime", 1);
 			watcher = new GameObject("Watcher").transform;
 			watcher.position = new Vector3(6, 3, 10);
 			watcher.gameObject.AddComponent<LookAtPlayer>();
@@ -60,12 +60,13 @@ public class DoorTests : GameTest
 		HittableToActivate[] switches = null;
 		Engine.Build(() =>
 		{
-			GameObject go = LevelBits.Box("Door", new Vector3(0, 1, 20), new Vector3(3, 3, 0.5f));
+			GameObject go = LevelScene.Box("Door", null, new Vector3(0, 1, 20), new Vector3(3, 3, 0.5f));
 			open = LevelScene.Anim(go, false, "DoorOpen:1")["DoorOpen"];
 			AnimateDoor door = go.AddComponent<AnimateDoor>();
-			door.soundEffect = LevelBits.Crumb("DoorSlide");
-			switches = new[] { LevelBits.Switch("Open", new Vector3(0, 1, 10), false, door),
-				LevelBits.Switch("Close", new Vector3(5, 1, 10), true, door), LevelBits.Switch("Open again", new Vector3(-5, 1, 10), false, door) };
+			door.soundEffect = LevelScene.Crumb("DoorSlide", 1);
+			switches = new[] { LevelScene.SwitchTarget("Open", new Vector3(0, 1, 10), door),
+				LevelScene.SwitchTarget("Close", new Vector3(5, 1, 10), door), LevelScene.SwitchTarget("Open again", new Vector3(-5, 1, 10), door) };
+			switches[1].toggleInvert = true;
 		});
 		Step();
 		LevelBits.ShootDown(switches[0]);

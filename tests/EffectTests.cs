@@ -10,7 +10,7 @@ public class EffectTests : GameTest
 		GameObject spark = null;
 		Engine.Build(() =>
 		{
-			LevelBits.Box("Wall", new Vector3(0, 1, 10), new Vector3(4, 2, 0.5f));
+			LevelScene.Box("Wall", null, new Vector3(0, 1, 10), new Vector3(4, 2, 0.5f));
 			spark = LevelBits.Prefab("Spark");
 			spark.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive"));
 			spark.AddComponent<ParentConcluder>();
@@ -80,7 +80,7 @@ public class EffectTests : GameTest
 			glow = new GameObject("Glow");
 			glow.transform.parent = orb.transform;
 
-			LevelBits.Box("Ground", new Vector3(0, -0.5f, 0), new Vector3(10, 1, 10));
+			LevelScene.Box("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(10, 1, 10));
 			scorch = new GameObject("Scorch");
 			scorch.transform.position = new Vector3(1, 2, 1);
 			DecalExplosion decal = scorch.AddComponent<DecalExplosion>();
@@ -117,7 +117,7 @@ public class EffectTests : GameTest
 				new Motion.Keyframe(Vector3.zero, Vector3.one, 1, Motion.Interpolation.Linear, 1),
 				new Motion.Keyframe(new Vector3(2, 0, 0), Vector3.one, 1, Motion.Interpolation.Linear, 1),
 				new Motion.Keyframe(new Vector3(2, 2, 0), Vector3.one, 0, Motion.Interpolation.Linear, 1) };
-			pulse.keyframes[1].audio = LevelBits.Crumb("Whoosh");
+			pulse.keyframes[1].audio = LevelScene.Crumb("Whoosh", 1);
 			motion.animotions = new[] { pulse };
 			motion.nameToPlayOnStart = "Pulse";
 		});

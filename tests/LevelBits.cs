@@ -1,6 +1,5 @@
-// Level pieces built in code the way a level holds them: boxes, switch targets, prefabs, shots.
+// Level pieces built in code the way a level holds them, beside the example's builders: prefabs, shots.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,43 +17,6 @@ public static class LevelBits
 		GameObject go = new GameObject(name);
 		go.transform.parent = holder.transform;
 		return go;
-	}
-
-	/// A solid box, with a body when dynamic.
-	public static GameObject Box(string name, Vector3 position, Vector3 size, bool dynamic = false)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.position = position;
-		go.AddComponent<BoxCollider>().size = size;
-		if(dynamic)
-			go.AddComponent<Rigidbody>();
-		return go;
-	}
-
-	/// A switch target: a shot destroys it and it toggles these on (off when inverted).
-	public static HittableToActivate Switch(string name, Vector3 position, bool invert, params ToggleableScript[] toggleables)
-	{
-		HittableToActivate s = Box(name, position, Vector3.one).AddComponent<HittableToActivate>();
-		s.hp = 1;
-		s.toggleInvert = invert;
-		s.toggleables = toggleables;
-		return s;
-	}
-
-	/// A skin holding the named styles, as the level's GUI skin asset does.
-	public static GUISkin Skin(params string[] styles)
-	{
-		GUISkin skin = ScriptableObject.CreateInstance<GUISkin>();
-		skin.name = "Level skin";
-		skin.customStyles = styles.Select(n => new GUIStyle { name = n }).ToArray();
-		return skin;
-	}
-
-	public static AudioCrumb Crumb(string clip, float length = 1)
-	{
-		AudioCrumb c = new AudioCrumb();
-		c.clip = AudioClip.Create(clip, length);
-		return c;
 	}
 
 	/// One blaster shot from 'from' toward 'to', set up and coloured as Weapon's fire does.

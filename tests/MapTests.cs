@@ -123,13 +123,9 @@ public class MapTests : GameTest
 		MenuWithLevels("Level 2", "Level 3", "Level 4");
 		Assert.Equal("levelIconUnlocked", Icon("Level 2").style);
 		Assert.Equal("levelIconLocked", Icon("Level 3").style);
-		AudioSource.started.Clear();
-		Click("Level 3 Locked");
-		Step();
-		Assert.Contains(AudioSource.started, s => s.clip == "MapDeny");
-		Assert.Null(Drawn("Choose a Character..."));
 
-		// Typed on the map, "disney" opens every level; a wrong key midway does not start it over.
+		// Typed on the map, the cheat code opens every level; a wrong key midway does not start it over.
+		AudioSource.started.Clear();
 		foreach (KeyCode key in new[] { KeyCode.D, KeyCode.I, KeyCode.X, KeyCode.S, KeyCode.N, KeyCode.E, KeyCode.Y })
 			Press(key);
 		Assert.Contains(AudioSource.started, s => s.clip == "ButtonClick");

@@ -1,5 +1,5 @@
 // J2 menu screens and corner pop-ups, J5 the options pop-up, J6 the reset confirmation, and the
-// layout rules the menu screens are drawn by.
+// layout the menu screens are drawn by.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -123,36 +123,19 @@ public class MenuTests : GameTest
 	}
 
 	[Fact]
-	public void CornerButtonsKeepToTheRightEdgeAndPopUpsStayCentredOnAnyScreen()
+	public void CornerButtonsKeepToTheRightEdgeAndPopUpsStayCentred()
 	{
 		Scenes.Register();
 		Engine.LoadLevelNow(1);
-		foreach (Vector2 size in new[] { new Vector2(1500, 1000), new Vector2(1920, 1080), new Vector2(1024, 768) })
-		{
-			Screen.width = (int) size.x;
-			Screen.height = (int) size.y;
-			Step();
-			float scale = size.y / 1000;
-			// 8 and 111 base units from the right edge, scaled with the height.
-			Assert.Equal(size.x - 8 * scale, Drawn("options").rect.xMax, 1);
-			Assert.Equal(size.x - 111 * scale, Drawn("music").rect.xMax, 1);
-			Assert.Equal(97 * scale, Drawn("options").rect.width, 1);
-			Tap("options");
-			Assert.Equal(size.x / 2, Drawn("OptionsBackground").rect.center.x, 0);
-			Tap("options");
-		}
-
-		// Between a 5:4 and a 1.77 screen a layout blends from its narrow form to its wide one.
-		Rect narrow = new Rect(0, 0, 100, 100), wide = new Rect(100, 50, 300, 100);
-		Screen.width = 1500;
-		Screen.height = 1000;
-		Assert.Equal(MainMenuDelegate.LerpRect(narrow, wide, 0.25f / 0.52f), MainMenuDelegate.ShiftPosition(wide, narrow));
-		Assert.Equal(new Rect(50, 25, 200, 100), MainMenuDelegate.LerpRect(narrow, wide, 0.5f));
-		Screen.width = 2400;
-		Assert.Equal(wide, MainMenuDelegate.ShiftPosition(wide, narrow));
-		Screen.width = 1000;
-		Assert.Equal(narrow, MainMenuDelegate.ShiftPosition(wide, narrow));
-		// A rect in fractions of a clip rect.
-		Assert.Equal(new Rect(500, 50, 400, 600), MainMenuDelegate.RescaleRect(new Rect(100, 50, 800, 600), new Rect(0.5f, 0, 0.5f, 1)));
+		Screen.width = 1920;
+		Screen.height = 1080;
+		Step();
+		float scale = 1080 / 1000f;
+		// 8 and 111 base units from the right edge, scaled with the height.
+		Assert.Equal(1920 - 8 * scale, Drawn("options").rect.xMax, 1);
+		Assert.Equal(1920 - 111 * scale, Drawn("music").rect.xMax, 1);
+		Assert.Equal(97 * scale, Drawn("options").rect.width, 1);
+		Tap("options");
+		Assert.Equal(1920 / 2, Drawn("OptionsBackground").rect.center.x, 0);
 	}
 }

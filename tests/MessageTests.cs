@@ -10,7 +10,7 @@ public class MessageTests : GameTest
 	{
 		Messager m = new GameObject("Messager").AddComponent<Messager>();
 		m.testMessage = false;
-		m.skin = LevelBits.Skin("subtitle");
+		m.skin = LevelScene.Skin("Level skin", "subtitle");
 		return m;
 	}
 
@@ -21,7 +21,7 @@ public class MessageTests : GameTest
 		{
 			BuildMessager();
 			new GameObject("Level").AddComponent<NotBakedYetMarker>();
-			new GameObject("Skip hint").AddComponent<PermanentSubtitle>().skin = LevelBits.Skin("clickToSkip");
+			new GameObject("Skip hint").AddComponent<PermanentSubtitle>().skin = LevelScene.Skin("Level skin", "clickToSkip");
 		});
 		Wait(0.4f);
 		Assert.Null(Drawn(Unbaked));
@@ -80,7 +80,7 @@ public class MessageTests : GameTest
 			GameObject cam = new GameObject("Main Camera");
 			cam.tag = "MainCamera";
 			cam.AddComponent<Camera>();
-			cam.AddComponent<Subtitle>().skin = LevelBits.Skin("subtitle");
+			cam.AddComponent<Subtitle>().skin = LevelScene.Skin("Level skin", "subtitle");
 			GameObject holo = new GameObject("Hologram");
 			Hologram h = holo.AddComponent<Hologram>();
 			h.source = holo.AddComponent<AudioSource>();

@@ -6,7 +6,7 @@ public class PlatformTests : GameTest
 {
 	static GameObject Lift(string name, Vector3 at, Vector3 top)
 	{
-		GameObject go = LevelBits.Box(name, at, new Vector3(3, 0.5f, 3));
+		GameObject go = LevelScene.Box(name, null, at, new Vector3(3, 0.5f, 3));
 		new GameObject(name + " end").transform.position = top;
 		return go;
 	}
@@ -23,9 +23,11 @@ public class PlatformTests : GameTest
 			platform.end = GameObject.Find("Lift end").transform;
 			platform.duration = 1;
 			platform.enabled = false;
-			crate = LevelBits.Box("Crate", new Vector3(0, 0.75f, 0), Vector3.one, true);
-			go = LevelBits.Switch("Go switch", new Vector3(0, 1, 10), false, platform);
-			stop = LevelBits.Switch("Stop switch", new Vector3(5, 1, 10), true, platform);
+			crate = LevelScene.Box("Crate", null, new Vector3(0, 0.75f, 0), Vector3.one);
+			crate.AddComponent<Rigidbody>();
+			go = LevelScene.SwitchTarget("Go switch", new Vector3(0, 1, 10), platform);
+			stop = LevelScene.SwitchTarget("Stop switch", new Vector3(5, 1, 10), platform);
+			stop.toggleInvert = true;
 		});
 		Wait(0.5f);
 		LevelBits.Near(Vector3.zero, lift.transform.position, 0.01f);
@@ -65,17 +67,17 @@ public class PlatformTests : GameTest
 				p.duration = 1;
 				p.enabled = false;
 			}
-			fan = LevelBits.Box("Fan", new Vector3(15, 0, 0), Vector3.one);
+			fan = LevelScene.Box("Fan", null, new Vector3(15, 0, 0), Vector3.one);
 			fanPlatform = fan.AddComponent<WaypointFanPlatform>();
 			fanPlatform.duration = 1;
 			fanPlatform.waypoints = new[] { new GameObject("Fan 1").transform, new GameObject("Fan 2").transform };
 			fanPlatform.waypoints[0].position = new Vector3(15, 2, 0);
 			fanPlatform.waypoints[1].position = new Vector3(17, 2, 0);
-			block = LevelBits.Box("Collapsing", new Vector3(20, 3, 0), Vector3.one);
+			block = LevelScene.Box("Collapsing", null, new Vector3(20, 3, 0), Vector3.one);
 			CollapsingBlock collapsing = block.AddComponent<CollapsingBlock>();
 			collapsing.shakeTime = collapsing.fallTime = collapsing.recoverTime = 0.5f;
 			collapsing.enabled = false;
-			slider = LevelBits.Box("Slider", new Vector3(25, 0, 0), Vector3.one);
+			slider = LevelScene.Box("Slider", null, new Vector3(25, 0, 0), Vector3.one);
 			MoveWhenActivated move = slider.AddComponent<MoveWhenActivated>();
 			move.endPosition = new Vector3(0, 0, 3);
 			move.timeToLerp = 1;
@@ -126,12 +128,13 @@ public class PlatformTests : GameTest
 			p.duration = 1;
 			p.waypoints = new[] { GameObject.Find("Path end").transform, new GameObject("Path 2").transform };
 			p.waypoints[1].position = new Vector3(4, 3, 0);
-			crate = LevelBits.Box("Crate", new Vector3(0, 0.75f, 0), Vector3.one, true);
-			bob = LevelBits.Box("Bobber", new Vector3(10, 0, 0), Vector3.one);
+			crate = LevelScene.Box("Crate", null, new Vector3(0, 0.75f, 0), Vector3.one);
+			crate.AddComponent<Rigidbody>();
+			bob = LevelScene.Box("Bobber", null, new Vector3(10, 0, 0), Vector3.one);
 			BobbingSpinningPlatform b = bob.AddComponent<BobbingSpinningPlatform>();
 			b.bobVector = new Vector3(0, 1, 0);
 			b.rotation = new Vector3(0, 100, 0);
-			belt = LevelBits.Box("Belt", new Vector3(20, 0, 0), new Vector3(1, 0.2f, 1));
+			belt = LevelScene.Box("Belt", null, new Vector3(20, 0, 0), new Vector3(1, 0.2f, 1));
 			belt.AddComponent<MeshRenderer>();
 			ConveyorController c = belt.AddComponent<ConveyorController>();
 			c.scrollMesh = belt.GetComponent<MeshRenderer>();
@@ -165,19 +168,19 @@ public class PlatformTests : GameTest
 		ConveyorController conveyor = null;
 		Engine.Build(() =>
 		{
-			belt = LevelBits.Box("Belt", Vector3.zero, new Vector3(1, 0.2f, 1));
+			belt = LevelScene.Box("Belt", null, Vector3.zero, new Vector3(1, 0.2f, 1));
 			conveyor = belt.AddComponent<ConveyorController>();
 			conveyor.velocities = new[] { 1f, 3f };
 			conveyor.distance = 100;
 			conveyor.enabled = false;
-			roller = LevelBits.Box("Roller", new Vector3(0, 0, 5), new Vector3(1, 0.2f, 1));
+			roller = LevelScene.Box("Roller", null, new Vector3(0, 0, 5), new Vector3(1, 0.2f, 1));
 			roller.AddComponent<ConveyorChild>().controller = conveyor;
 			path = Lift("Path", new Vector3(10, 0, 0), new Vector3(10, 2, 0));
 			WaypointPlatform p = path.AddComponent<WaypointPlatform>();
 			p.duration = 0.5f;
 			p.loop = false;
 			p.waypoints = new[] { GameObject.Find("Path end").transform };
-			sync = LevelBits.Box("Sync", new Vector3(20, 0, 0), Vector3.one);
+			sync = LevelScene.Box("Sync", null, new Vector3(20, 0, 0), Vector3.one);
 			BobbingSpinningPlatformSync b = sync.AddComponent<BobbingSpinningPlatformSync>();
 			b.duration = 2;
 			b.bobVector = Vector3.up;
@@ -205,7 +208,7 @@ public class PlatformTests : GameTest
 		GameObject block = null;
 		Engine.Build(() =>
 		{
-			block = LevelBits.Box("Lava Block", new Vector3(10, 2, 5), new Vector3(3, 1, 3));
+			block = LevelScene.Box("Lava Block", null, new Vector3(10, 2, 5), new Vector3(3, 1, 3));
 			LavaBlock lava = block.AddComponent<LavaBlock>();
 			lava.bobAmount = lava.rotationAmount = 0;
 			lava.tiltAmount = 5;

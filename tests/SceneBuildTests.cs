@@ -31,7 +31,7 @@ public class SceneBuildTests : GameTest
 			floor.transform.localScale = new Vector3(4, 1, 2);
 			floor.AddComponent<MeshUVScaler>();
 			GameObject leaf = LevelBits.Prefab("Leaf");
-			RandomlySpawnOnColliderTop spawner = LevelBits.Box("Hedge", new Vector3(0, 1, 20), new Vector3(4, 2, 4)).AddComponent<RandomlySpawnOnColliderTop>();
+			RandomlySpawnOnColliderTop spawner = LevelScene.Box("Hedge", null, new Vector3(0, 1, 20), new Vector3(4, 2, 4)).AddComponent<RandomlySpawnOnColliderTop>();
 			spawner.prefab = leaf;
 			spawner.c = spawner.collider;
 		});

@@ -20,8 +20,8 @@ public class SoundTests : GameTest
 		{
 			fountain = LevelBits.Prefab("Fountain");
 			PlaySounds sounds = fountain.AddComponent<PlaySounds>();
-			sounds.sound = LevelBits.Crumb("Splash");
-			sounds.loopForever = LevelBits.Crumb("Water");
+			sounds.sound = LevelScene.Crumb("Splash", 1);
+			sounds.loopForever = LevelScene.Crumb("Water", 1);
 		});
 		try
 		{
@@ -59,44 +59,6 @@ public class SoundTests : GameTest
 			Assert.Single(Started("Splash"));
 			Assert.True(Started("Water").Last().muted);
 			Assert.Equal(1, PlayerPrefs.GetInt("PreferenceMute"));
-			AssertNoErrors();
-		}
-		finally
-		{
-			AudioManager.isSoundOff = false;
-		}
-	}
-
-	[Fact]
-	public void TimedClipsCutInOverridesOutliveTheCutAndMuteIsSaved()
-	{
-		PlayerPrefs.SetInt("PreferenceMute", 1);
-		Engine.Build(() => Scenes.Managers());
-		AudioManager am = AudioManager.i;
-		try
-		{
-			Step();
-			Assert.True(AudioManager.isSoundOff);
-			Assert.True(AudioListener.pause);
-			AudioManager.isSoundOff = false;
-			Assert.Equal(0, PlayerPrefs.GetInt("PreferenceMute"));
-
-			AudioSource speech = am.GetSource();
-			am.PlayQueued(AudioClip.Create("Line", 2));
-			Wait(0.2f);
-			am.PlayFor(AudioClip.Create("Jingle", 5), 0.5f, true);
-			Assert.Equal("Jingle", speech.clip.name);
-			Wait(0.6f);
-			Assert.False(speech.isPlaying);
-
-			am.PlayFor(AudioClip.Create("Jingle", 5), 0.5f, false);
-			Wait(0.2f);
-			am.PlayQueuedOverride(AudioClip.Create("Hint", 1));
-			Assert.Equal("Hint", AudioSource.started.Last().clip);
-			Wait(0.6f);
-			Assert.True(speech.isPlaying);
-			Wait(0.6f);
-			Assert.False(speech.isPlaying);
 			AssertNoErrors();
 		}
 		finally

@@ -14,7 +14,7 @@ public class SwitchTests : GameTest
 		{
 			GameManager gm = new GameObject("GameManager").AddComponent<GameManager>();
 			gm.buttonDownSound = AudioClip.Create("ButtonDown", 0.2f);
-			wall = LevelBits.Box("Force wall", new Vector3(0, 1, 14), new Vector3(4, 2, 0.5f));
+			wall = LevelScene.Box("Force wall", null, new Vector3(0, 1, 14), new Vector3(4, 2, 0.5f));
 			EnableGameObject opener = wall.AddComponent<EnableGameObject>();
 			GameObject panel = new GameObject("Panel");
 			panel.transform.position = new Vector3(3, 1, 10);
@@ -27,8 +27,8 @@ public class SwitchTests : GameTest
 			button.end.parent = panel.transform;
 			button.end.localPosition = new Vector3(0, -0.2f, 0);
 			PlaySound chime = new GameObject("Chime").AddComponent<PlaySound>();
-			chime.sound = LevelBits.Crumb("SwitchChime");
-			target = LevelBits.Switch("Switch", new Vector3(0, 1, 10), false, opener, button, chime);
+			chime.sound = LevelScene.Crumb("SwitchChime", 1);
+			target = LevelScene.SwitchTarget("Switch", new Vector3(0, 1, 10), opener, button, chime);
 		});
 		Wait(0.5f);
 		Assert.True(wall.activeSelf);
