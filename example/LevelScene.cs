@@ -731,15 +731,18 @@ public static class LevelScene
 		return go;
 	}
 
+	/// Smoke a wing leaves behind while gliding: it stays where it was let out and spreads as it fades.
 	static GameObject ContrailPrefab()
 	{
 		GameObject go = FindPrefab("Contrail");
 		if (go != null)
 			return go;
 		go = Prefab("Contrail");
-		go.AddComponent<MeshFilter>().sharedMesh = new Mesh() { name = "Contrail" };
-		go.AddComponent<Trail>();
-		go.AddComponent<MeshRenderer>();
+		ParticleEmitter emitter = go.AddComponent<ParticleEmitter>();
+		emitter.minEnergy = emitter.maxEnergy = 2;
+		emitter.minEmission = emitter.maxEmission = 20;
+		go.AddComponent<ParticleAnimator>().sizeGrow = 1;
+		go.AddComponent<ParticleRenderer>().sharedMaterial = new Material(Shader.Find("Particles/Alpha Blended")) { name = "Smoke" };
 		return go;
 	}
 

@@ -9,7 +9,7 @@ public class CollectableManager : SingletonScript<CollectableManager> {
 	
 	/// <summary>
 	/// Shows the song message, plays feedback only for a new song, and opens a window in which
-	/// Enter restarts the level's song.
+	/// Enter opens the Bonus Music Player.
 	/// </summary>
 	public void PickupSong(bool alreadyGotIt) {
 		if (alreadyGotIt) {
@@ -35,12 +35,12 @@ public class CollectableManager : SingletonScript<CollectableManager> {
 	}
 	
 	public void Update() {
-		// Zero means no open window; pressing Enter closes it so the song restarts only once.
+		// Zero means no open window; pressing Enter closes it so the player opens only once.
 		if (lastPickup > 0f) {
 			if (Time.time < lastPickup + timeToSwitchSongs) {
 				if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter)) {
 					lastPickup = 0;
-					SingletonScript<MusicManager>.i.PlaySongFromCollectableForThisLevel();
+					SingletonScript<MainMenu>.i.LoadMp3Player();
 				}
 			}
 		}

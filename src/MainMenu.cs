@@ -136,11 +136,11 @@ public class MainMenu : SingletonScript<MainMenu>
 		{
 			// This runs once per load of this object, on the first OnGUI rather than in Start, and
 			// reads and then clears the GameManager flag so the next load opens the starting
-			// screen again.
+			// screen again. Only a menu that holds a map takes the flag.
 			inited = true;
 			// the main menu is reloaded... we need to change back to the map delegate 
 			// because we came back from death or leaving a wave without completing it
-			if(SingletonScript<GameManager>.Exists_VERY_EXPENSIVE() && 
+			if(mapDelegate != null && SingletonScript<GameManager>.Exists_VERY_EXPENSIVE() && 
 				SingletonScript<GameManager>.i.nextMainMenuLoadsMap)
 			{
 				currentDelegate = mapDelegate;

@@ -54,6 +54,21 @@ public class CompletionTests : GameTest
 		Assert.Equal("00:00", Clock());
 		Assert.Equal(1, Time.timeScale);
 		AssertNoErrors();
+
+		// Done after a wave's last level plays the wave's cutscene, whose menu holds no map and so
+		// leaves the way back to the map to the menu after it.
+		Engine.AddScene("Baked 8", () => { Scenes.Managers(); LevelScene.Build(); });
+		Engine.AddScene("Wave2Cutscene", StoryLevel.Comic);
+		Engine.LoadLevelNow(3);
+		Press(KeyCode.Escape);
+		WalkInto(new Vector3(0, 1.3f, 78));
+		Wait(4);
+		Click("Done");
+		Wait(0.5f);
+		Assert.Equal("Wave2Cutscene", Application.loadedLevelName);
+		Assert.NotNull(Drawn("Comic Page"));
+		Assert.True(GameManager.i.nextMainMenuLoadsMap);
+		Assert.DoesNotContain(Engine.errors, e => e.Contains("Exception"));
 	}
 
 	static void WalkInto(Vector3 from)
@@ -79,6 +94,10 @@ public class CompletionTests : GameTest
 		Assert.Contains(AudioSource.started, s => s.clip == "GotMusic");
 		Assert.Contains(AudioSource.started, s => s.clip.EndsWith("/Music/2.ogg") && s.source == Find<MusicManager>().current.name);
 		Assert.True(PersistentData.MusicForLevel(LevelScene.Name));
+		// Enter in the message's window opens the Bonus Music Player; its corner button closes it.
+		Press(KeyCode.Return);
+		Assert.NotNull(Drawn("Bonus Music Player"));
+		Click("music");
 
 		// Back another time, without having finished the level.
 		LoadManager.i.Load(LevelScene.Name);

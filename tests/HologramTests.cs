@@ -6,7 +6,10 @@ using Xunit;
 
 public class HologramTests : GameTest
 {
-	static readonly string[] lines = { "Lvl1-Isa10", "Lvl1-Bal10", "Lvl1-Bal20", "Lvl1-Dof10", "Lvl1-Dof20" };
+	static readonly string[] keys = { "Lvl1-Isa10", "Lvl1-Bal10", "Lvl1-Bal20", "Lvl1-Dof10", "Lvl1-Dof20" };
+	// Their texts in the string table.
+	static readonly string[] lines = { "Hello! Can you hear me through the hologram?", "Shoot the switch ahead to open the door.",
+		"It works the lift beside it too.", "You will never reach the exit!", "My robots are waiting for you!" };
 
 	[Fact]
 	public void WalkingInPlaysTheLinesInTurnThenTheLastOneOpensTheDoor()
@@ -32,8 +35,8 @@ public class HologramTests : GameTest
 				shown.Add(seen);
 			image |= Drawn("Hologram") != null;
 		}
-		Assert.Equal(new[] { "Lvl1-Isa10 HologramIsa", "Lvl1-Bal10 HologramBal", "Lvl1-Bal20 HologramBal", "Lvl1-Dof10 HologramDof", "Lvl1-Dof20 HologramDof" }, shown);
-		Assert.Equal(lines, AudioSource.started.Select(s => s.clip).Where(c => c.StartsWith("Lvl1-")));
+		Assert.Equal(new[] { lines[0] + " HologramIsa", lines[1] + " HologramBal", lines[2] + " HologramBal", lines[3] + " HologramDof", lines[4] + " HologramDof" }, shown);
+		Assert.Equal(keys, AudioSource.started.Select(s => s.clip).Where(c => c.StartsWith("Lvl1-")));
 		Assert.True(image, "the special image never showed");
 		Wait(0.5f);
 		Assert.Contains(AudioSource.started, s => s.clip == "DoorSlide");

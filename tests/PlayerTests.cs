@@ -51,7 +51,7 @@ public class PlayerTests : GameTest
 		Assert.InRange(y - p.transform.position.y, 0.1f, 1.5f);
 		// The wings trail contrails and the wind loop follows the glider.
 		Transform contrail = p.transform.Find("ContrailL/Contrail(Clone)");
-		Assert.NotNull(contrail);
+		Assert.True(contrail.GetComponent<ParticleEmitter>().particleCount > 0, "the contrail lets out no smoke");
 		AudioSource wind = GameObject.Find("AudioLoop: GliderWind").audio;
 		Assert.Equal(1, wind.volume);
 		Input.Release(KeyCode.Space);
