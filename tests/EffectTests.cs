@@ -14,6 +14,10 @@ public class EffectTests : GameTest
 			spark = LevelBits.Prefab("Spark");
 			spark.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive"));
 			spark.AddComponent<ParentConcluder>();
+			Motion.Animotion pop = new Motion.Animotion();
+			pop.name = "Pop";
+			pop.keyframes[1] = new Motion.Keyframe(Vector3.up, Vector3.one, 1, Motion.Interpolation.Linear, 1);
+			spark.AddComponent<Motion>().animotions = new[] { pop };
 			EffectColorizer colorizer = spark.AddComponent<EffectColorizer>();
 			MaterialReference tint = new MaterialReference();
 			tint.renderer = spark.renderer;
@@ -40,6 +44,7 @@ public class EffectTests : GameTest
 		Assert.NotNull(hit);
 		LevelBits.Near(new Vector3(0, 1, 9.75f), hit.transform.position, 0.01f);
 		Assert.Equal(Color.red, hit.renderer.material.GetColor("_TintColor"));
+		Assert.Equal(Vector3.up, hit.GetComponent<Motion>().animotions[0].keyframes[1].position);
 		Assert.False(shot.particleEmitter.emit);
 		Transform flashed = hit.transform.Find("Flash");
 		Wait(0.1f);

@@ -36,7 +36,6 @@ public abstract class GameTest : IDisposable
 		PlayerController.loadType = PlayerController.PlayerType.None;
 		Mp3PlayerDelegate.autoMode = true;
 		AudioManager.isSoundOff = false;
-		Screen.fullScreen = false;
 	}
 
 	public void Dispose()

@@ -74,6 +74,12 @@ public class MenuTests : GameTest
 		Tap("Done");
 		Tap("options");
 		Assert.Equal(new[] { true, false, true }, Toggles().Select(t => t.on));
+		// They stick after a restart on the same saved data.
+		Engine.Reset();
+		PlayerPrefs.path = prefsFile;
+		ToLevel();
+		Tap("options");
+		Assert.Equal(new[] { true, false, true }, Toggles().Select(t => t.on));
 
 		// The question holds the level: input blocked and the clock paused.
 		Tap("Reset Data");

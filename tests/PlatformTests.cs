@@ -77,6 +77,7 @@ public class PlatformTests : GameTest
 			CollapsingBlock collapsing = block.AddComponent<CollapsingBlock>();
 			collapsing.shakeTime = collapsing.fallTime = collapsing.recoverTime = 0.5f;
 			collapsing.enabled = false;
+			LevelScene.Box("Floor", null, new Vector3(20, 1.5f, 0), new Vector3(2, 1, 2));
 			slider = LevelScene.Box("Slider", null, new Vector3(25, 0, 0), Vector3.one);
 			MoveWhenActivated move = slider.AddComponent<MoveWhenActivated>();
 			move.endPosition = new Vector3(0, 0, 3);
@@ -92,7 +93,8 @@ public class PlatformTests : GameTest
 		Wait(0.4f);
 		LevelBits.Near(new Vector3(20, 3, 0), block.transform.position, 0.01f);
 		Wait(0.5f);
-		Assert.True(block.transform.position.y < 2.8f, "the block falls: " + block.transform.position);
+		// It falls onto the floor (top at 2) and rests there, tilted by the shake.
+		Assert.InRange(block.transform.position.y, 2.5f, 2.75f);
 		Wait(0.3f);
 		LevelBits.Near(new Vector3(0, 2, 0), stopper.transform.position);
 		LevelBits.Near(new Vector3(5, 2, 0), returner.transform.position);

@@ -70,6 +70,7 @@ namespace UnityEngine
 			GUI.Reset();
 			Physics.Reset();
 			Random.Reset();
+			Screen.Reset();
 			Application.loadedLevel = -1;
 			Application.loadedLevelName = "";
 		}
@@ -676,13 +677,28 @@ namespace UnityEngine
 	{
 		public static int width = 1500;
 		public static int height = 1000;
-		public static bool fullScreen;
+		static int full = -1;
 
-		public static void SetResolution(int w, int h, bool full)
+		/// Kept between runs in the PlayerPrefs file, as the engine keeps the screen mode; read
+		/// from it at the first use after Engine.Reset.
+		public static bool fullScreen
 		{
-			width = w;
-			height = h;
-			fullScreen = full;
+			get
+			{
+				if(full < 0)
+					full = PlayerPrefs.GetInt("Screen.fullScreen");
+				return full == 1;
+			}
+			set
+			{
+				full = value ? 1 : 0;
+				PlayerPrefs.SetInt("Screen.fullScreen", full);
+			}
+		}
+
+		internal static void Reset()
+		{
+			full = -1;
 		}
 	}
 

@@ -665,13 +665,6 @@ namespace UnityEngine
 
 		// ---- scroll views ----
 
-		static List<ScrollState> scrolls = new List<ScrollState>();
-
-		struct ScrollState
-		{
-			public int clipDepth;
-		}
-
 		const float ScrollbarSize = 15;
 
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect)

@@ -150,13 +150,6 @@ namespace UnityEngine
 					c.done = true;
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach(Coroutine c in Engine.coroutines)
-				if(c.owner == (object) this)
-					c.done = true;
-		}
-
 		// ---- timed calls ----
 
 		internal class Timer

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -272,7 +273,7 @@ namespace UnityEngine
 			}
 			if(depth > 0 && type.IsClass && type != typeof(string) && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(type))
 			{
-				object copy = Activator.CreateInstance(type, true);
+				object copy = Serializer.New(type);
 				foreach(FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					f.SetValue(copy, Serializer.IsSerialized(f) ? CopyValue(f.GetValue(value), map, depth + 1) : f.GetValue(value));
 				return copy;
@@ -291,6 +292,15 @@ namespace UnityEngine
 			if(f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
 				return false;
 			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+		}
+
+		// A [Serializable] class is made through its parameterless constructor; without one, the
+		// engine makes it without calling any constructor.
+		internal static object New(Type type)
+		{
+			if(type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+				return RuntimeHelpers.GetUninitializedObject(type);
+			return Activator.CreateInstance(type, true);
 		}
 
 		// A new component's serialized fields never hold null arrays, lists, strings or
@@ -314,7 +324,7 @@ namespace UnityEngine
 						f.SetValue(target, Activator.CreateInstance(ft));
 					else if(ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && !ft.IsAbstract)
 					{
-						object value = Activator.CreateInstance(ft, true);
+						object value = New(ft);
 						FillDefaults(value, depth + 1);
 						f.SetValue(target, value);
 					}

@@ -738,7 +738,8 @@ namespace UnityEngine
 				Rigidbody ra = bodies[p.a], rb = bodies[p.b];
 				Vector3 va = VelocityAt(ra, p.point), vb = VelocityAt(rb, p.point);
 				float approach = Vector3.Dot(va - vb, normal);
-				float wa = ra == null ? 0 : ra.InverseMass(), wb = rb == null ? 0 : rb.InverseMass();
+				float wa, wb;
+				Weights(ra, rb, out wa, out wb);
 				if(approach >= 0 || wa + wb <= 0)
 					continue;
 				float j = -approach / (wa + wb);
@@ -906,7 +907,8 @@ namespace UnityEngine
 		static void Separate(Pair p, Box[] boxes, Rigidbody[] bodies, Dictionary<Rigidbody, List<int>> colsOfBody)
 		{
 			Rigidbody ra = bodies[p.a], rb = bodies[p.b];
-			float wa = ra == null ? 0 : ra.InverseMass(), wb = rb == null ? 0 : rb.InverseMass();
+			float wa, wb;
+			Weights(ra, rb, out wa, out wb);
 			if(wa + wb <= 0)
 				return;
 			Box A = boxes[p.a], B = boxes[p.b];
@@ -921,6 +923,20 @@ namespace UnityEngine
 				Shift(ra, push * (wa / (wa + wb)), boxes, colsOfBody);
 			if(wb > 0)
 				Shift(rb, push * (-wb / (wa + wb)), boxes, colsOfBody);
+		}
+
+		/// How much of a push or of an impulse each side takes: by inverse mass, except that a
+		/// static collider stops any non-kinematic body, whatever its mass.
+		static void Weights(Rigidbody ra, Rigidbody rb, out float wa, out float wb)
+		{
+			wa = ra == null ? 0 : ra.InverseMass();
+			wb = rb == null ? 0 : rb.InverseMass();
+			if(wa + wb > 0)
+				return;
+			if(rb == null && Dynamic(ra))
+				wa = 1;
+			if(ra == null && Dynamic(rb))
+				wb = 1;
 		}
 
 		static void Shift(Rigidbody r, Vector3 delta, Box[] boxes, Dictionary<Rigidbody, List<int>> colsOfBody)

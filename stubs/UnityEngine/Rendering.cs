@@ -367,25 +367,6 @@ namespace UnityEngine
 			pixels = new Color[texWidth * texHeight];
 		}
 
-		// Coordinates outside the texture repeat it.
-		static int Wrap(int v, int size)
-		{
-			v %= size;
-			return v < 0 ? v + size : v;
-		}
-
-		public Color GetPixel(int x, int y)
-		{
-			if (texWidth == 0 || texHeight == 0) return Color.clear;
-			return pixels[Wrap(y, texHeight) * texWidth + Wrap(x, texWidth)];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= texWidth || y >= texHeight) return;
-			pixels[y * texWidth + x] = color;
-		}
-
 		public Color[] GetPixels()
 		{
 			return (Color[])pixels.Clone();
@@ -490,13 +471,7 @@ namespace UnityEngine
 	public struct BoneWeight
 	{
 		public int boneIndex0;
-		public int boneIndex1;
-		public int boneIndex2;
-		public int boneIndex3;
 		public float weight0;
-		public float weight1;
-		public float weight2;
-		public float weight3;
 	}
 
 	// Vertex data and triangles. Array properties give and take copies, as the engine's do.
@@ -613,17 +588,6 @@ namespace UnityEngine
 			return Copy(subMeshes[submesh]);
 		}
 
-		public void SetTriangles(int[] triangles, int submesh)
-		{
-			if (submesh < 0 || submesh >= subMeshes.Count)
-			{
-				Debug.LogError("Failed setting triangles. Submesh index is out of bounds.");
-				return;
-			}
-			subMeshes[submesh] = Copy(triangles);
-			RecalculateBounds();
-		}
-
 		public Bounds bounds
 		{
 			get { return box; }
@@ -653,26 +617,6 @@ namespace UnityEngine
 			Bounds b = new Bounds(verts[0], Vector3.zero);
 			for (int i = 1; i < verts.Length; i++) b.Encapsulate(verts[i]);
 			box = b;
-		}
-
-		// Each vertex's normal is the normalized sum of its triangles' area-weighted face normals.
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[verts.Length];
-			foreach (int[] tris in subMeshes)
-			{
-				for (int i = 0; i + 2 < tris.Length; i += 3)
-				{
-					int a = tris[i], b = tris[i + 1], c = tris[i + 2];
-					if (a >= verts.Length || b >= verts.Length || c >= verts.Length) continue;
-					Vector3 face = Vector3.Cross(verts[b] - verts[a], verts[c] - verts[a]);
-					n[a] += face;
-					n[b] += face;
-					n[c] += face;
-				}
-			}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			norms = n;
 		}
 
 		protected internal override void AfterClone()
@@ -859,62 +803,6 @@ namespace UnityEngine
 			}
 		}
 
-		Matrix4x4 cameraToWorldMatrix
-		{
-			get { return worldToCameraMatrix.inverse; }
-		}
-
-		// Viewport (0..1, origin bottom left; z the distance along the view) from world.
-		public Vector3 WorldToViewportPoint(Vector3 position)
-		{
-			Vector3 cam = worldToCameraMatrix.MultiplyPoint(position);
-			Vector4 clip = projectionMatrix * new Vector4(cam.x, cam.y, cam.z, 1f);
-			float w = clip.w == 0f ? 1e-7f : clip.w;
-			return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -cam.z);
-		}
-
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			Matrix4x4 inv = projectionMatrix.inverse;
-			float nx = position.x * 2f - 1f, ny = position.y * 2f - 1f;
-			Vector3 near = inv.MultiplyPoint(new Vector3(nx, ny, -1f));
-			Vector3 far = inv.MultiplyPoint(new Vector3(nx, ny, 1f));
-			// The point on the line through the pixel at the asked distance in front of the camera.
-			float dz = far.z - near.z;
-			float t = Math.Abs(dz) < 1e-12f ? 0f : (-position.z - near.z) / dz;
-			Vector3 cam = near + (far - near) * t;
-			return cameraToWorldMatrix.MultiplyPoint(cam);
-		}
-
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 v = WorldToViewportPoint(position);
-			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewportPoint(position));
-		}
-
-		Vector3 ScreenToViewportPoint(Vector3 position)
-		{
-			return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z);
-		}
-
-		// From the near plane through the point.
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			Vector3 a = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 b = ViewportToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
-			return new Ray(a, b - a);
-		}
-
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return ViewportPointToRay(ScreenToViewportPoint(position));
-		}
-
 		// Rendering happens outside this stand-in.
 		public void Render()
 		{
@@ -924,7 +812,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 1f;
 	}
 
 	public static class RenderSettings
