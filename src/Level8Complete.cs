@@ -27,13 +27,13 @@ public class Level8Complete : ToggleableScript {
 
 	public override void OnToggleOn(int tag) {
 		if (triggered) return;
-		triggered = true;
 		// The trigger only fires when this object and the player are on the same side of y = 500;
-		// otherwise it returns but stays marked as triggered, so it cannot fire later.
+		// otherwise it returns unmarked, so a later toggle can still fire it.
 		float cutoff = 500f;
 		if ((transform.position.y < cutoff) != (SingletonScript<PlayerController>.i.transform.position.y < cutoff)) {
 			return;
 		}
+		triggered = true;
 		Debug.Log("End Trigger activated");
 		StartCoroutine("Yay");
 	}

@@ -71,6 +71,32 @@ public class CompletionTests : GameTest
 		Assert.DoesNotContain(Engine.errors, e => e.Contains("Exception"));
 	}
 
+	[Fact]
+	public void TheLastLevelsEndIgnoresAToggleFromTheOtherDimensionButNotTheNext()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		Level8Complete end = null;
+		Engine.Build(() =>
+		{
+			end = new GameObject("Level 8 End").AddComponent<Level8Complete>();
+			end.explosionPoint1 = end.explosionPoint2 = end.explosionPoint3 = end.transform;
+			end.explosionPrefab = LevelScene.Effect("Explosion", 0.5f);
+			end.message = new HologramMessage();
+			end.message.messageKey = "Lvl1-Isa10";
+		});
+		// The player is above the cutoff, in the other dimension, when the first toggle comes.
+		PlayerController player = StoryLevel.Put(new Vector3(0, 600, 0));
+		end.OnToggleOn(0);
+		StoryLevel.Put(new Vector3(0, 0.8f, 10));
+		Step();
+		Assert.False(player.scriptedMotion);
+		end.OnToggleOn(0);
+		Wait(10);
+		Assert.NotNull(Drawn("Great Job!"));
+		AssertNoErrors();
+	}
+
 	static void WalkInto(Vector3 from)
 	{
 		StoryLevel.Put(from);
