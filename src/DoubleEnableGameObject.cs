@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Each toggle flips its tag's flag, so on and off act alike; the object changes only while both
-/// flags are true.
+/// Each toggle flips its tag's flag, on and off alike; a toggle-on that leaves both flags true
+/// deactivates the object, and a toggle-off that leaves them not both true activates it again.
 /// </summary>
 public class DoubleEnableGameObject : ToggleableScript {
 
@@ -22,7 +22,7 @@ public class DoubleEnableGameObject : ToggleableScript {
 
         if (tag == 0) one = !one;
         if (tag == 1) two = !two;
-        if (one && two) {
+        if (!(one && two)) {
             gameObject.SetActiveRecursively(true);
         }
 

@@ -51,6 +51,7 @@ public class SwitchTests : GameTest
 		MultiEnable all = null;
 		MultiEnableDisable gate = null;
 		ToggleReverser reverser = null;
+		DoubleEnableGameObject pairGate = null;
 		Engine.Build(() =>
 		{
 			a = new GameObject("A").AddComponent<ToggleProbe>();
@@ -69,6 +70,7 @@ public class SwitchTests : GameTest
 			gate.toggleables = new ToggleableScript[] { g };
 			reverser = new GameObject("Reverser").AddComponent<ToggleReverser>();
 			reverser.t = c;
+			pairGate = new GameObject("Pair gate").AddComponent<DoubleEnableGameObject>();
 		});
 		Step();
 		ToggleProbe.log.Clear();
@@ -100,6 +102,14 @@ public class SwitchTests : GameTest
 		gate.OnToggleOn(2);
 		gate.OnToggleOff(2);
 		Assert.Equal(new[] { "G on 0", "G off 0", "G on 0" }, ToggleProbe.log);
+
+		// DoubleEnableGameObject: both tags on hide the object, both off bring it back.
+		pairGate.OnToggleOn(0);
+		pairGate.OnToggleOn(1);
+		Assert.False(pairGate.gameObject.activeSelf);
+		pairGate.OnToggleOff(0);
+		pairGate.OnToggleOff(1);
+		Assert.True(pairGate.gameObject.activeSelf);
 		AssertNoErrors();
 	}
 }
