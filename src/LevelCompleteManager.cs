@@ -46,13 +46,13 @@ public class LevelCompleteManager : SingletonScript<LevelCompleteManager>
         time = Utility.toMinuteSeconds(GameManager.i.elapsedGameTime);
         collected = StarManager.i.OrbString();
         // The score is a 200 base, plus 300 for the collectable, plus 100 per orb, plus 100 per
-        // whole elapsed second. For example, 5 orbs and 42.7 s with no collectable gives 200 + 500
-        // + 4200 = 4900.
+        // whole second left under the silver target. For example, 5 orbs and 42.7 s against 120 s
+        // with no collectable gives 200 + 500 + 7700 = 8400.
         int points =
             200 +
             (collectableBadge ? 300 : 0) +
             100 * (StarManager.i.Orbs()) +
-            Mathf.Max(0, ((int)elapsedGameTime) * 100);
+            Mathf.Max(0, ((int)(LevelManager.i.bonusTimeSilver - elapsedGameTime)) * 100);
         score = points.ToString();
 
         MainMenu.i.currentDelegate = endLevelDelegate;

@@ -46,6 +46,7 @@ public class CompletionTests : GameTest
 		Assert.Equal(stopped, Utility.toMinuteSeconds(record.time));
 		Assert.Equal(PersistentData.Trophy.Gold, record.timeTrophy);
 		Assert.Equal(14, record.totalOrbs);
+		int fastScore = int.Parse(LevelCompleteManager.i.score);
 
 		Click("Retry");
 		Wait(0.5f);
@@ -61,8 +62,11 @@ public class CompletionTests : GameTest
 		Engine.AddScene("Wave2Cutscene", StoryLevel.Comic);
 		Engine.LoadLevelNow(3);
 		Press(KeyCode.Escape);
+		// The same run, only slower, scores less.
+		Wait(5);
 		WalkInto(new Vector3(0, 1.3f, 78));
 		Wait(4);
+		Assert.True(int.Parse(LevelCompleteManager.i.score) < fastScore, LevelCompleteManager.i.score + " vs " + fastScore);
 		Click("Done");
 		Wait(0.5f);
 		Assert.Equal("Wave2Cutscene", Application.loadedLevelName);
