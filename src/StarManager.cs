@@ -102,8 +102,8 @@ public class StarManager : SingletonScript<StarManager>
 		{
 			// Alpha is 1 until StartFadeTime, then falls linearly to 0 at DisplayTime; with
 			// defaults 1 and 1.5, at 1.25s after pickup alpha is 0.5. Min keeps it from exceeding
-			// 1 before the fade.
-			float a = Mathf.Min(1f, 1f-((Time.time-lastOrbPickup)-orbPickupGUIStartFadeTime)/(orbPickupGUIDisplayTime-orbPickupGUIStartFadeTime));
+			// 1 before the fade. With every orb gathered it stays 1.
+			float a = gatheredOrbCount==totalOrbCount ? 1f : Mathf.Min(1f, 1f-((Time.time-lastOrbPickup)-orbPickupGUIStartFadeTime)/(orbPickupGUIDisplayTime-orbPickupGUIStartFadeTime));
 			GUI.color = new Color(1,1,1,a);
 			MainMenuDelegate.ScaleGUIToHeight();
 			GUI.skin = skin;

@@ -67,6 +67,7 @@ public class OrbTests : GameTest
 		Assert.NotNull(PlayerLevel.Player.transform.Find("All Orbs Effect(Clone)"));
 		Wait(3);
 		Assert.Equal("5 / 5", PlayerLevel.Tally());
+		Assert.Equal(1, GUI.drawn.Last(d => d.text == "5 / 5").alpha);
 
 		PlayerLevel.HoldUntil(KeyCode.W, () => PlayerLevel.Player.scriptedMotion);
 		Wait(4);
