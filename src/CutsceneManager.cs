@@ -55,15 +55,17 @@ public class CutsceneManager : SingletonScript<CutsceneManager> {
 
 	// Update is called once per frame
 	public void Update () {
-		// Any key skips unless blocked; the pending Invoke then finds the cutscene over.
+		// Any key skips unless blocked; EndCutscene cancels the pending Invoke.
 		if (Input.anyKeyDown && playing && !blockClickToSkip) EndCutscene();
 	}
 	
 	/// <summary>
-	/// Assumes StartAnimation set target; invoked after a skip, it does nothing.
+	/// Assumes StartAnimation set target; cancels the timed end, so a skipped cutscene's end
+	/// cannot cut a later one short.
 	/// </summary>
 	public void EndCutscene() {
 		if (!playing) return;
+		CancelInvoke("EndCutscene");
 		playing = false;
 		if (target.gameObject.camera != null) {
 			target.gameObject.camera.enabled = false;

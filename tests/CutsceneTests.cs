@@ -26,6 +26,12 @@ public class CutsceneTests : GameTest
 		Input.Release(KeyCode.W);
 		Assert.NotNull(Drawn("00:01"));
 		Assert.True(player.transform.position.z > 5, "the player did not run: " + player.transform.position);
+		// A cutscene started after the skip runs its own length, past the skipped one's end.
+		CutsceneManager.i.StartAnimation(flyby.transform);
+		Wait(1);
+		Assert.True(CutsceneManager.i.isPlaying() && InputManager.blocked);
+		Wait(2.1f);
+		Assert.False(InputManager.blocked);
 		AssertNoErrors();
 	}
 
