@@ -66,8 +66,8 @@ public class WaypointPlatform : MovingPlatform
         else
         {
             // The overshoot carries into the next leg so the speed stays even across the joint.
-            alpha = diff;
             SetLeg(waypointIndex + 1);
+            alpha = diff;
         }
     }
     protected override void DiffUnder(float diff)
@@ -81,8 +81,8 @@ public class WaypointPlatform : MovingPlatform
         {
             // diff is negative here, so alpha starts just under 1 on the previous leg, by the same
             // overshoot.
-            alpha = 1 - diff;
             SetLeg(waypointIndex - 1);
+            alpha = 1 + diff;
         }
     }
 
