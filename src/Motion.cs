@@ -191,8 +191,11 @@ public class Motion : MonoBehaviour
 		{
 			this.fadingIn = true;
 			
-			// last keyframe is current object state
-			this.lastKeyframe = new Keyframe(transform.position, transform.localScale, GetOpacity(), Interpolation.Linear, fadeLength);
+			// last keyframe is current object state, read in the spaces SetPosition and SetScale write
+			Vector3 scale = transform.localScale;
+			if(this.autoAspectRatio)
+				scale.x /= (float)Screen.height / (float)Screen.width;
+			this.lastKeyframe = new Keyframe(this.worldSpace ? transform.position : transform.localPosition, scale, GetOpacity(), Interpolation.Linear, fadeLength);
 			this.nextKeyframe = this.currentAnimotion.keyframes[0];
 		}
 		else

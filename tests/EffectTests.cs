@@ -139,4 +139,37 @@ public class EffectTests : GameTest
 		Assert.Single(AudioSource.started, s => s.clip == "Whoosh");
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void MotionCrossfadesFromWhereALocalAspectScaledObjectIs()
+	{
+		Motion motion = null;
+		Engine.Build(() =>
+		{
+			GameObject panel = new GameObject("Panel");
+			panel.transform.position = new Vector3(5, 0, 0);
+			GameObject badge = new GameObject("Badge");
+			badge.transform.parent = panel.transform;
+			motion = badge.AddComponent<Motion>();
+			motion.worldSpace = false;
+			motion.autoAspectRatio = true;
+			Motion.Animotion rise = new Motion.Animotion(), back = new Motion.Animotion();
+			rise.name = "Rise";
+			rise.keyframes[0] = new Motion.Keyframe(Vector3.zero, Vector3.one, 1, Motion.Interpolation.Linear, 1);
+			rise.keyframes[1] = new Motion.Keyframe(new Vector3(0, 2, 0), Vector3.one, 1, Motion.Interpolation.Linear, 1);
+			back.name = "Back";
+			back.keyframes[0] = rise.keyframes[0];
+			back.keyframes[1] = rise.keyframes[0];
+			motion.animotions = new[] { rise, back };
+			motion.nameToPlayOnStart = "Rise";
+		});
+		Step(3);
+		Wait(0.5f);
+		Vector3 at = motion.transform.localPosition;
+		motion.Play("Back", 1);
+		Step();
+		LevelBits.Near(at, motion.transform.localPosition, 0.05f);
+		Assert.InRange(motion.transform.localScale.x, 0.66f, 0.67f);
+		AssertNoErrors();
+	}
 }
