@@ -68,6 +68,16 @@ public class MessageTests : GameTest
 		Wait(0.5f);
 		Assert.Null(Drawn("Hint"));
 		Assert.False(Messager.IsMessaging);
+
+		// Dismissed with another waiting: the next one still gets its full time.
+		Wait(2);
+		Messager.Message("Hint");
+		Messager.Message("Next");
+		Messager.Dismiss(1);
+		Wait(4);
+		Assert.NotNull(Drawn("Next"));
+		Wait(1);
+		Assert.Null(Drawn("Next"));
 		AssertNoErrors();
 	}
 
