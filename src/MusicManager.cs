@@ -399,8 +399,8 @@ public class MusicManager : SingletonScript<MusicManager>
 				isLoading = true;
 				anySongIsLoading = true;
 				// The clip is requested as 2D and kept across scene loads, then polled every frame
-				// until isReadyToPlay. anySongIsLoading is shared by all songs and holds back the
-				// auto-advance in Update.
+				// until isReadyToPlay or an error. anySongIsLoading is shared by all songs and holds
+				// back the auto-advance in Update.
 				WWW downloadStream = new WWW(url);
 				AudioClip loading = downloadStream.GetAudioClip(false);
 				DontDestroyOnLoad(loading);
@@ -408,6 +408,13 @@ public class MusicManager : SingletonScript<MusicManager>
 				Debug.Log("Loading music from url " + url + " while timescale: " + Time.timeScale); 
 				while(!loading.isReadyToPlay)
 				{
+					// A failed download never gets ready: the flags are cleared and nothing plays.
+					if (downloadStream.error != null)
+					{
+						isLoading = false;
+						anySongIsLoading = false;
+						yield break;
+					}
 					yield return null;
 				}
 				Debug.Log("Music is ready " + url);
