@@ -31,7 +31,9 @@ public class TitleScreenDelegate : MainMenuDelegate
 		}
 		WWW www = new WWW(Localize.GetURL ("LocalizedKeyArtURL"));
 		yield return www;
-		titleImage = www.texture;
+		// After an error the texture is the engine's placeholder, so none is kept and the textless
+		// title is drawn.
+		titleImage = www.error == null ? www.texture : null;
 		
 	}
 	

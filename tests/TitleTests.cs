@@ -1,4 +1,6 @@
 // J1: the title screen, scene 0.
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -26,5 +28,28 @@ public class TitleTests : GameTest
 		Assert.Equal(Scenes.Menu, Application.loadedLevelName);
 		Assert.NotNull(Drawn("Choose a Level..."));
 		AssertNoErrors();
+	}
+
+	[Fact]
+	public void WithoutTheKeyArtTheTextlessTitleShows()
+	{
+		// A data folder that lacks the key art.
+		string data = Path.Combine(Path.GetTempPath(), "data-" + Guid.NewGuid());
+		Directory.CreateDirectory(data);
+		foreach (string file in new[] { "Localize.txt", "Keys.txt" })
+			File.Copy(Path.Combine(Application.dataPath, file), Path.Combine(data, file));
+		Application.dataPath = data;
+		try
+		{
+			Scenes.Register();
+			Engine.LoadLevelNow(0);
+			Wait(3);
+			Assert.NotNull(Drawn("TitleTextless"));
+			AssertNoErrors();
+		}
+		finally
+		{
+			Directory.Delete(data, true);
+		}
 	}
 }

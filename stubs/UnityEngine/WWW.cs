@@ -50,13 +50,11 @@ namespace UnityEngine
 			}
 		}
 
-		/// A texture of the image's size (PNG or JPEG); an 8x8 one for data that is no image; null after an error.
+		/// A texture of the image's size (PNG or JPEG); an 8x8 one (the engine's question mark) for data that is no image, as after an error.
 		public Texture2D texture
 		{
 			get
 			{
-				if(failure != null)
-					return null;
 				if(loadedTexture == null)
 				{
 					int w, h;
