@@ -91,18 +91,20 @@ public class MusicManager : SingletonScript<MusicManager>
 	
 	public bool IsPlaying(int index)
 	{
-		if (index > GetAvailableTracks().Length)
+		if (index >= GetAvailableTracks().Length)
 		{
 			UpdateTrackListing();
+			return false;
 		}
 		return GetAvailableTracks()[index].isPlaying;
 	}
 	
 	public bool IsLoading(int index)
 	{
-		if (index > GetAvailableTracks().Length)
+		if (index >= GetAvailableTracks().Length)
 		{
 			UpdateTrackListing();
+			return false;
 		}
 		return GetAvailableTracks()[index].isLoading;
 	}
