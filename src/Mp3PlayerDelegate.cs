@@ -49,8 +49,8 @@ public class Mp3PlayerDelegate : MainMenuDelegate
 
 	public void UpdateTrackListing()
 	{
-		// The array is sized to every track, not just available ones, so unavailable tracks leave
-		// null entries at the end that still count in songs.Length and row height.
+		// GetAvailableTracks holds only the unlocked tracks, so every entry is filled and each row's
+		// index is the track's index there, as LoadFromURLAndPlay, IsPlaying and IsLoading take it.
 		songs = new string[MusicManager.GetAvailableTracks().Length];
 		
 		int index = 0;
@@ -128,9 +128,9 @@ public class Mp3PlayerDelegate : MainMenuDelegate
 			if (GUI.Button(previousButton, string.Empty, "previous") && songs.Length > 0)
 			{
 				// Adding songs.Length before the modulo keeps the result non-negative, e.g. (0 - 1
-				// + 5) % 5 = 4 wraps to the last song. Changing selectedSong makes Update start
-				// that track.
-				selectedSong = (selectedSong - 1 + songs.Length) % songs.Length;
+				// + 5) % 5 = 4 wraps to the last song; no selection yet (-1) counts as 0. Changing
+				// selectedSong makes Update start that track.
+				selectedSong = (Mathf.Max(selectedSong, 0) - 1 + songs.Length) % songs.Length;
 			}
 			shuffle = GUI.Toggle(shuffleButton, shuffle, string.Empty, "shuffle");
 			
