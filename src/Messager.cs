@@ -223,7 +223,7 @@ public class Messager : Dialog
 	{
 		MainMenuDelegate.ScaleGUIToHeight();
 		
-		GUIx.LabelShadow(MainMenuDelegate.CenterHorizontally(oneLineBoxRect), message, "subtitle");
+		GUIx.LabelShadow(MainMenuDelegate.CenterHorizontally(twoLineBoxRect), message, "subtitle");
 	}
 	
 }
