@@ -151,6 +151,7 @@ public class CharSelectDelegate : MainMenuDelegate {
 		}
 
 		
+		cam.targetTexture = null;
 		RenderTexture.ReleaseTemporary(temporaryPortraitHolder);
 
 		// Draws the hologram panel at 30% alpha, then restores full opacity so the text and
