@@ -277,9 +277,9 @@ public class MapDelegate : MainMenuDelegate
 	
 	public void Select(LevelIcon li)
 	{
-		// Selection is ignored while the map is more than 50 units from its page, so icons sliding
-		// past cannot be picked mid-scroll.
-		if(Mathf.Abs(scrollX - (page*1500)) > 50)
+		// Picking an icon is ignored while the map is more than 50 units from its page, so icons
+		// sliding past cannot be picked mid-scroll; clearing the selection always works.
+		if(li != null && Mathf.Abs(scrollX - (page*1500)) > 50)
 		{
 			return;
 		}
