@@ -91,18 +91,20 @@ public class MusicManager : SingletonScript<MusicManager>
 	
 	public bool IsPlaying(int index)
 	{
-		if (index > GetAvailableTracks().Length)
+		if (index >= GetAvailableTracks().Length)
 		{
 			UpdateTrackListing();
+			return false;
 		}
 		return GetAvailableTracks()[index].isPlaying;
 	}
 	
 	public bool IsLoading(int index)
 	{
-		if (index > GetAvailableTracks().Length)
+		if (index >= GetAvailableTracks().Length)
 		{
 			UpdateTrackListing();
+			return false;
 		}
 		return GetAvailableTracks()[index].isLoading;
 	}
@@ -399,8 +401,8 @@ public class MusicManager : SingletonScript<MusicManager>
 				isLoading = true;
 				anySongIsLoading = true;
 				// The clip is requested as 2D and kept across scene loads, then polled every frame
-				// until isReadyToPlay. anySongIsLoading is shared by all songs and holds back the
-				// auto-advance in Update.
+				// until isReadyToPlay or an error. anySongIsLoading is shared by all songs and holds
+				// back the auto-advance in Update.
 				WWW downloadStream = new WWW(url);
 				AudioClip loading = downloadStream.GetAudioClip(false);
 				DontDestroyOnLoad(loading);
@@ -408,6 +410,13 @@ public class MusicManager : SingletonScript<MusicManager>
 				Debug.Log("Loading music from url " + url + " while timescale: " + Time.timeScale); 
 				while(!loading.isReadyToPlay)
 				{
+					// A failed download never gets ready: the flags are cleared and nothing plays.
+					if (downloadStream.error != null)
+					{
+						isLoading = false;
+						anySongIsLoading = false;
+						yield break;
+					}
 					yield return null;
 				}
 				Debug.Log("Music is ready " + url);
