@@ -141,9 +141,9 @@ public class Texture2Dx {
 			}
 		}
 		
-		// left and top give the crop's corner, and the spans between the opposite bounds give its
-		// size.
-		return Crop(texture, left, top, right - left, bottom - top);
+		// left and top give the crop's corner; the bounds are content pixels, so each size counts
+		// both of its bounds.
+		return Crop(texture, left, top, right - left + 1, bottom - top + 1);
 	}
 	
 	public static Texture2D FlipHorizontally(Texture2D texture) {
@@ -184,14 +184,15 @@ public class Texture2Dx {
 		Color[] dstPixels= new Color[srcPixels.Length];
 		int texWidth= texture.width;
 		int texHeight= texture.height;
-		for (int y= 0; y < texHeight; y++) {
-			for (int x= 0; x < texWidth; x++) {
-				// Destination row y, column x takes source row x, column texHeight - 1 - y; for a
-				// 4 by 4 texture, destination (x 1, y 0) reads source row 1, column 3.
-				dstPixels[y * texWidth + x]= srcPixels[x * texWidth + (texHeight - 1 - y)];
+		for (int y= 0; y < texWidth; y++) {
+			for (int x= 0; x < texHeight; x++) {
+				// The result is texHeight wide and texWidth high. Destination row y, column x takes
+				// source row x, column texWidth - 1 - y; for a 4 by 4 texture, destination (x 1, y 0)
+				// reads source row 1, column 3.
+				dstPixels[y * texHeight + x]= srcPixels[x * texWidth + (texWidth - 1 - y)];
 			}
 		}
-		Texture2D newTexture= new Texture2D(texWidth, texHeight);
+		Texture2D newTexture= new Texture2D(texHeight, texWidth);
 		newTexture.SetPixels(dstPixels);
 		return newTexture;
 	}
@@ -201,14 +202,14 @@ public class Texture2Dx {
 		Color[] dstPixels= new Color[srcPixels.Length];
 		int texWidth= texture.width;
 		int texHeight= texture.height;
-		for (int y= 0; y < texHeight; y++) {
-			for (int x= 0; x < texWidth; x++) {
-				// Destination row y, column x takes source row texWidth - 1 - x, column y, which
+		for (int y= 0; y < texWidth; y++) {
+			for (int x= 0; x < texHeight; x++) {
+				// Destination row y, column x takes source row texHeight - 1 - x, column y, which
 				// is the mirror of the clockwise mapping.
-				dstPixels[y * texWidth + x]= srcPixels[(texWidth - 1 - x) * texWidth + y];
+				dstPixels[y * texHeight + x]= srcPixels[(texHeight - 1 - x) * texWidth + y];
 			}
 		}
-		Texture2D newTexture= new Texture2D(texWidth, texHeight);
+		Texture2D newTexture= new Texture2D(texHeight, texWidth);
 		newTexture.SetPixels(dstPixels);
 		return newTexture;
 	}
@@ -218,14 +219,14 @@ public class Texture2Dx {
 		Color[] dstPixels= new Color[srcPixels.Length];
 		int texWidth= texture.width;
 		int texHeight= texture.height;
-		for (int y= 0; y < texHeight; y++) {
-			for (int x= 0; x < texWidth; x++) {
+		for (int y= 0; y < texWidth; y++) {
+			for (int x= 0; x < texHeight; x++) {
 				// Swaps each pixel's row and column, which mirrors the image across its main
 				// diagonal.
-				dstPixels[y * texWidth + x]= srcPixels[x * texWidth + y];
+				dstPixels[y * texHeight + x]= srcPixels[x * texWidth + y];
 			}
 		}
-		Texture2D newTexture= new Texture2D(texWidth, texHeight);
+		Texture2D newTexture= new Texture2D(texHeight, texWidth);
 		newTexture.SetPixels(dstPixels);
 		return newTexture;
 	}
@@ -235,14 +236,14 @@ public class Texture2Dx {
 		Color[] dstPixels= new Color[srcPixels.Length];
 		int texWidth= texture.width;
 		int texHeight= texture.height;
-		for (int y= 0; y < texHeight; y++) {
-			for (int x= 0; x < texWidth; x++) {
+		for (int y= 0; y < texWidth; y++) {
+			for (int x= 0; x < texHeight; x++) {
 				// Reverses both row and column before swapping them, which mirrors the image
 				// across the other diagonal.
-				dstPixels[y * texWidth + x]= srcPixels[(texWidth - 1 - x) * texWidth + (texHeight - 1 - y)];
+				dstPixels[y * texHeight + x]= srcPixels[(texHeight - 1 - x) * texWidth + (texWidth - 1 - y)];
 			}
 		}
-		Texture2D newTexture= new Texture2D(texWidth, texHeight);
+		Texture2D newTexture= new Texture2D(texHeight, texWidth);
 		newTexture.SetPixels(dstPixels);
 		return newTexture;
 	}
