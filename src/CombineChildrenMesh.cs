@@ -4,8 +4,8 @@
  * UV set, and groups mesh instances by lightmap index and then by shared material. Each instance
  * stores its matrix relative to this object, so merged vertices land in this object's local space.
  * Grouped source renderers are disabled. Each material group is merged by
- * MeshCombineUtility.Combine, onto this object itself when its lightmap group has one material,
- * otherwise onto a new child per material.
+ * MeshCombineUtility.Combine, onto this object itself when there is one lightmap group with one
+ * material, otherwise onto a new child per material.
  */
 using UnityEngine;
 using System;
@@ -68,6 +68,9 @@ public class CombineChildrenMesh : Script
 		{
 			MeshFilter filter = newFilters[i];
 			Renderer curRenderer = newFilters[i].renderer;
+			// A mesh that nothing draws has nothing to merge.
+			if (curRenderer == null)
+				continue;
 			MeshCombineUtility.MeshInstance instance = new MeshCombineUtility.MeshInstance ();
 		
 		
@@ -116,8 +119,8 @@ public class CombineChildrenMesh : Script
 				ArrayList elements = (ArrayList)de.Value;
 				MeshCombineUtility.MeshInstance[] instances = (MeshCombineUtility.MeshInstance[])elements.ToArray(typeof(MeshCombineUtility.MeshInstance));
 
-				// Counts the materials within this lightmap group only.
-				if (materialMeshGroup.Count == 1)
+				// Only a single lightmap group with a single material fits on this object itself.
+				if (materialToMesh.Count == 1 && materialMeshGroup.Count == 1)
 				{
 					// We have just one material so we can just fill the original mesh and do not have to destroy it
 		

@@ -61,7 +61,7 @@ public class SceneBuildTests : GameTest
 	[Fact]
 	public void MaterialsMergeApartKeptPiecesStayAndParentScaleTiles()
 	{
-		GameObject props = null, kept = null, onlyY = null, neither = null;
+		GameObject props = null, lit = null, kept = null, onlyY = null, neither = null;
 		Material brick = new Material(Shader.Find("Diffuse")) { name = "Brick" };
 		Material glass = new Material(Shader.Find("Diffuse")) { name = "Glass" };
 		Engine.Build(() =>
@@ -73,6 +73,13 @@ public class SceneBuildTests : GameTest
 			Tile("Window", props.transform, Vector3.left, glass);
 			kept = Tile("Sign", props.transform, Vector3.forward, brick);
 			kept.AddComponent<DontCombineThisGameObject>();
+			lit = new GameObject("Lit");
+			lit.AddComponent<CombineChildrenMesh>();
+			Tile("Lit 0", lit.transform, Vector3.zero, brick).renderer.lightmapIndex = 0;
+			Tile("Lit 1", lit.transform, Vector3.right, brick).renderer.lightmapIndex = 1;
+			GameObject bare = new GameObject("Bare");
+			bare.transform.parent = lit.transform;
+			bare.AddComponent<MeshFilter>().sharedMesh = LevelBits.Quad();
 
 			GameObject block = new GameObject("Block");
 			block.transform.localScale = new Vector3(3, 1, 6);
@@ -101,6 +108,8 @@ public class SceneBuildTests : GameTest
 		Assert.Equal(4, combined.Single(r => r.sharedMaterial == glass).GetComponent<MeshFilter>().mesh.vertexCount);
 		Assert.True(kept.renderer.enabled);
 		Assert.Null(props.GetComponent<MeshFilter>());
+		// Each lightmap keeps its own merged mesh; a mesh nothing draws is passed over.
+		Assert.Equal(new[] { 0, 1 }, lit.GetComponentsInChildren<MeshRenderer>().Where(r => r.enabled && r.name == "Combined mesh").Select(r => r.lightmapIndex).OrderBy(i => i));
 
 		Assert.Equal("Dynamic", World.i.dynamicRoot.name);
 		Assert.Equal("Static", World.i.staticRoot.name);
