@@ -37,6 +37,14 @@ public class DimensionTwist : SingletonScript<DimensionTwist> {
 	{
 		enabled = true;
 		
+		// A fade still running is stopped, and its capture and projection given back, first.
+		if(capture)
+		{
+			StopCoroutine("Fade");
+			RenderTexture.ReleaseTemporary(capture);
+			camera.ResetProjectionMatrix();
+		}
+		
 		//Setup capture of the screen
 		var previousTarget = camera.targetTexture;
 		// A temporary texture, released when the fade ends.

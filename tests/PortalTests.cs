@@ -45,4 +45,21 @@ public class PortalTests : GameTest
 		Assert.InRange(player.transform.position.y, 1000, 1002);
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void ATwistStartedDuringAnotherStartsFromTheUntwistedView()
+	{
+		StoryLevel.Enter();
+		Press(KeyCode.Escape);
+		Camera view = Find<DimensionTwist>().camera;
+		Matrix4x4 normal = view.projectionMatrix;
+		Press(KeyCode.R);
+		Wait(1);
+		Press(KeyCode.R);
+		// The new twist starts a quarter the size and turned half a circle.
+		Assert.Equal(-normal.m00 / 4, view.projectionMatrix.m00, 3);
+		Wait(3.1f);
+		Assert.False(Find<DimensionTwist>().enabled);
+		AssertNoErrors();
+	}
 }
