@@ -158,9 +158,9 @@ public class Lightning : Script {
 		}
 		
 		for (int i = 0; i < subdivisions; i++) {
-			// Steps run strictly between 0 and 1, e.g. 2 vertices give 1/3 and 2/3, so neither
-			// vertex sits on the end points.
-			float step = (i+1f)/(subdivisions+1f);
+			// Steps run from 0 to 1, e.g. 3 vertices give 0, 1/2 and 1, so the first and last
+			// vertices sit on the end points.
+			float step = i/(subdivisions-1f);
 			Vector3 toGetCoordsFrom = start + (baseRotation * (Vector3.forward * step * dist)) * noiseScale;
 			Vector3 perturb = new Vector3(Perlin.Noise(perlinTime.x+toGetCoordsFrom.x, perlinTime.x+toGetCoordsFrom.y, perlinTime.x+toGetCoordsFrom.z),
 				Perlin.Noise(perlinTime.y+toGetCoordsFrom.x, perlinTime.y+toGetCoordsFrom.y, perlinTime.y+toGetCoordsFrom.z), 

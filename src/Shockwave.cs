@@ -42,6 +42,8 @@ public class Shockwave : MonoBehaviour {
 			Vector3 euler = myTransform.localEulerAngles;
 			euler.z = Random.Range(0f, 360f);
 			myTransform.localEulerAngles = euler;
+		}
+		if (rotation.on) {
 			rotationSpeed = rotation.rotationRange.random;
 			rotationAcceleration = rotation.accelerationRange.random;
 		}

@@ -139,4 +139,50 @@ public class EffectTests : GameTest
 		Assert.Single(AudioSource.started, s => s.clip == "Whoosh");
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void ShiftedTintHoldsRingsTurnAndBoltsReachTheirEnds()
+	{
+		GameObject spark = null, bolt = null;
+		Engine.Build(() =>
+		{
+			LevelScene.Box("Wall", null, new Vector3(0, 1, 10), new Vector3(4, 2, 0.5f));
+			spark = LevelBits.Prefab("Spark");
+			spark.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Particles/Additive"));
+			EffectColorizer colorizer = spark.AddComponent<EffectColorizer>();
+			colorizer.goOnStart = true;
+			MaterialReference tint = new MaterialReference();
+			tint.renderer = spark.renderer;
+			tint.propertyName = "_TintColor";
+			tint.change = new ColorChange();
+			tint.change.lerp = 1;
+			tint.change.delta = new HSBColor(30, 1, 1, 1);
+			colorizer.materials = new[] { tint };
+			GameObject ring = new GameObject("Ring");
+			ring.transform.parent = spark.transform;
+			ring.AddComponent<MeshRenderer>();
+			Shockwave wave = ring.AddComponent<Shockwave>();
+			wave.duration = 1;
+			wave.rotation.on = true;
+			wave.rotation.rotationRange = new Rangef(90, 90);
+			wave.rotation.accelerationRange = new Rangef(0, 0);
+
+			bolt = new GameObject("Bolt");
+			bolt.AddComponent<LineRenderer>();
+			bolt.AddComponent<Lightning>().endPoint = new GameObject("Bolt End").transform;
+			bolt.GetComponent<Lightning>().endPoint.position = new Vector3(10, 0, 0);
+		});
+		// A yellow-green shot, in a band where the hue shift runs backwards, tints the effect and
+		// its Start tints it again: it stays yellow.
+		LevelBits.Shoot(new Vector3(0, 1, 0), new Vector3(0, 1, 10), new Color(0.5f, 1, 0), spark);
+		Wait(0.3f);
+		Color tinted = GameObject.Find("Spark(Clone)").renderer.material.GetColor("_TintColor");
+		LevelBits.Near(new Vector3(1, 1, 0), new Vector3(tinted.r, tinted.g, tinted.b), 0.01f);
+		Assert.InRange(GameObject.Find("Ring").transform.eulerAngles.z, 5, 30);
+		Bounds drawn = bolt.renderer.bounds;
+		Assert.Equal(0, drawn.min.x, 3);
+		Assert.Equal(10, drawn.max.x, 3);
+		AssertNoErrors();
+	}
+
 }
