@@ -26,6 +26,8 @@ public class DecalSplat : MonoBehaviour
 	private Color startColor;
 	private Renderer myRenderer;
 	private Transform myTransform;
+	private Mesh mesh; // This splat's own, with the material instance below; destroyed with it
+	private Material material;
 	
 	IEnumerator Start()
 	{
@@ -35,14 +37,17 @@ public class DecalSplat : MonoBehaviour
 			enabled = false;
 			yield return new WaitForSeconds(waitFor);
 			enabled = true;
+			// Update was off during the wait, so the timer is brought up to it here.
+			timer = waitFor;
 		}
 		
 		myRenderer = renderer;
 		myTransform = transform;
+		material = myRenderer.material;
 		
 		// Create the mesh and a mesh filter component to hold it, then customize it:
 		MeshFilter meshFilter = GetComponent<MeshFilter>();
-		Mesh mesh = new Mesh();
+		mesh = new Mesh();
 		meshFilter.mesh = mesh;
 
 		// Overwrites the inspector value: the direction mixes straight down with backwards from
@@ -190,5 +195,14 @@ public class DecalSplat : MonoBehaviour
 		//Destroy when energy is depleted, leaving nothing
 		if(currentEnergy < 0f)
 			Destroy(gameObject);
+	}
+	
+	private void OnDestroy()
+	{
+		if(mesh)
+		{
+			Destroy(mesh);
+			Destroy(material);
+		}
 	}
 }

@@ -185,4 +185,30 @@ public class EffectTests : GameTest
 		AssertNoErrors();
 	}
 
+	[Fact]
+	public void SplatsShowAfterTheirWaitAndGoWhole()
+	{
+		GameObject splat = null;
+		Engine.Build(() =>
+		{
+			LevelScene.Box("Ground", null, new Vector3(0, -0.5f, 0), new Vector3(10, 1, 10));
+			splat = new GameObject("Splat");
+			splat.transform.position = new Vector3(0, 1, 0);
+			DecalSplat decal = splat.AddComponent<DecalSplat>();
+			decal.collideLayers = 1;
+			decal.waitFor = 0.5f;
+			decal.energy = new Rangef(2, 2);
+			decal.materialProperty = "_TintColor";
+			splat.renderer.material = new Material(Shader.Find("Particles/Additive"));
+			splat.renderer.material.SetColor("_TintColor", Color.white);
+		});
+		Wait(0.9f);
+		Assert.Equal(1, splat.renderer.material.GetColor("_TintColor").a, 2);
+		Mesh mesh = splat.GetComponent<MeshFilter>().sharedMesh;
+		Material material = splat.renderer.material;
+		Wait(2);
+		Assert.True(splat == null);
+		Assert.True(mesh == null && material == null, "the splat's mesh and material go with it");
+		AssertNoErrors();
+	}
 }
