@@ -16,7 +16,7 @@ public class DecalExplosion : Script
 		{
 			trans.position = hit.point + hit.normal * heightOffset;
 			// A random spin about Y, then aligned with the surface normal.
-			trans.rotation = Quaternion.Euler(0f, Random.value  * 360f, 0f) * Quaternion.FromToRotation(Vector3.up, hit.normal);
+			trans.rotation = Quaternion.FromToRotation(Vector3.up, hit.normal) * Quaternion.Euler(0f, Random.value  * 360f, 0f);
 			float scale = size.random;
 			trans.localScale = new Vector3(scale, scale, scale);
 		}
