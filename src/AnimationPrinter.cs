@@ -16,6 +16,10 @@ public class AnimationPrinter : Script {
 		if (thisAnimation==null){
 			thisAnimation=GetComponentInChildren<Animation>();
 		}
+		// With no Animation child yet there is nothing to list.
+		if (thisAnimation==null){
+			return;
+		}
 		if (!debugInitialized){
 			// The window ID is fetched only once, so the window keeps a stable ID across frames.
 			debugInitialized=true;
