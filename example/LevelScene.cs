@@ -126,8 +126,8 @@ public static class LevelScene
 		Rigidbody rb = go.GetComponent<Rigidbody>();
 		rb.useGravity = false;
 		rb.freezeRotation = true;
-		// The controller subtracts gravityAccel in every physics step.
-		pc.gravityAccel = 0.6f;
+		// 0.6 a physics step of 0.02 s.
+		pc.gravityAccel = 30;
 		pc.knockbackAmount = 4;
 		pc.playerType = PlayerController.PlayerType.Perry;
 		pc.perryGO = Character("Perry", go.transform, PlayerController.PlayerType.Perry);

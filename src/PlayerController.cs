@@ -748,8 +748,8 @@ public class PlayerController : SingletonScript<PlayerController>
 
     public void ApplyGravity()
     {
-        // Subtracts gravityAccel in full per physics step, not scaled by fixedDeltaTime.
-        rb.velocity -= gravityAccel * Vector3.up;
+        // gravityAccel is in units per second squared, so one physics step takes its share.
+        rb.velocity -= gravityAccel * Time.fixedDeltaTime * Vector3.up;
         if (fallingState == FallingState.Freefall)
         {
             if (rb.velocity.y < 0)

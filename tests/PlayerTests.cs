@@ -81,6 +81,23 @@ public class PlayerTests : GameTest
 		return top;
 	}
 
+	[Fact]
+	public void WithTheDefaultGravityAJumpRisesAndAFallSpeedsUpStepByStep()
+	{
+		PlayerLevel.Small();
+		PlayerController p = PlayerLevel.Player;
+		// The controller's own default, 20 units a second squared.
+		p.gravityAccel = 20;
+		Wait(0.5f);
+		float ground = p.transform.position.y;
+		Assert.InRange(JumpTop(0.04f), ground + 1, ground + 8);
+		// Dropped from high up, it gathers speed over a second instead of at once.
+		p.transform.position = new Vector3(0, 40, 0);
+		Step(10);
+		Assert.InRange(p.rb.velocity.y, -5, -1);
+		AssertNoErrors();
+	}
+
 	static int Heard(string clip)
 	{
 		return PlayerLevel.Sounds().Count(s => s == clip);
