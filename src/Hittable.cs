@@ -70,15 +70,16 @@ public class Hittable : Script {
 				if (h && h != this) {
 					Vector3 diff = h.transform.position - p;
 					float mag = diff.magnitude;
-					// ratio is 0 at the centre and 1 at the edge, so damage and push grow with
+					// ratio is 1 at the centre and 0 at the edge, so damage and push fall off with
 					// distance; e.g. range 10 at 5 units gives half.
 					float ratio = Mathf.Max(mag/explosionRange, 0);
 					if (ratio > 1) continue;
+					ratio = 1 - ratio;
 					h.HitFor (explosionDamage*ratio);
 					Rigidbody r = h.GetComponent<Rigidbody>();
 					if (r) {
-						// A hittable exactly at p has mag 0 and gets a division by zero here.
-						r.velocity += diff * (ratio*explosionForce / mag) + Vector3.up * (ratio*explosionLift);
+						// A hittable exactly at p has no direction and gets only the lift.
+						r.velocity += diff.normalized * (ratio*explosionForce) + Vector3.up * (ratio*explosionLift);
 					}
 				}
 			}

@@ -94,4 +94,29 @@ public class BlasterTests : GameTest
 		Assert.All(ignored, h => Assert.Equal(3, h.hp));
 		AssertNoErrors();
 	}
+
+	[Fact]
+	public void AnExplodingTargetHurtsTheNearerOfItsNeighboursMore()
+	{
+		Hittable bomb = null, near = null, far = null;
+		PlayerLevel.Small(() =>
+		{
+			bomb = Target("Bomb", new Vector3(0, 1.5f, 6));
+			bomb.explosionRange = 4;
+			bomb.explosionDamage = 2;
+			near = Target("Near", new Vector3(-1.6f, 1.5f, 6));
+			far = Target("Far", new Vector3(3.6f, 1.5f, 6));
+			near.targetable = far.targetable = false;
+		});
+		Wait(0.5f);
+		Input.Press(KeyCode.Z);
+		for(int i = 0; i < 120 && bomb; i++)
+			Step();
+		Input.Release(KeyCode.Z);
+		Wait(1);
+		Assert.True(bomb == null, "the target is destroyed");
+		Assert.InRange(near.hp, 1.5f, 2);
+		Assert.InRange(far.hp, 2.7f, 2.9f);
+		AssertNoErrors();
+	}
 }
