@@ -83,7 +83,7 @@ public class NormBotScript : Script
         attack.wrapMode = WrapMode.Once;
 
         helmet2head = anim["helmet2head"];
-        helmet2head.wrapMode = WrapMode.Once;
+        helmet2head.wrapMode = WrapMode.ClampForever;
         helmet2head.layer = 2;
         helmet2head.blendMode = AnimationBlendMode.Blend;
         // helmet2head is played once here and then only steered through its speed in Update, never

@@ -92,7 +92,7 @@ public class NormBotScriptBig : Script
         attack.wrapMode = WrapMode.Once;
 
         helmet2head = anim["helmet2head"];
-        helmet2head.wrapMode = WrapMode.Once;
+        helmet2head.wrapMode = WrapMode.ClampForever;
         helmet2head.layer = 2;
         helmet2head.blendMode = AnimationBlendMode.Blend;
         anim.Play(helmet2head.name);

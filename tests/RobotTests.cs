@@ -84,6 +84,10 @@ public class RobotTests : GameTest
 			fired |= Object.FindObjectsOfType(typeof(NormBullet)).Length > 0;
 		}
 		Assert.True(fired);
+		// Long after its helmet clip first ran to the end, tracking runs it back.
+		Animation anim = bot.GetComponentInChildren<Animation>();
+		Assert.True(anim.IsPlaying("helmet2head"), "the helmet stopped for good");
+		Assert.InRange(anim["helmet2head"].normalizedTime, 0, 0.5f);
 		Assert.Contains(AudioSource.started, s => s.clip == "PlayerHit");
 		float hit = Apart(bot, player);
 		Assert.True(hit < before - 0.5f, "it did not close in: " + before + " then " + hit);
@@ -152,4 +156,5 @@ public class RobotTests : GameTest
 		Assert.True(fastest > 30, "it did not race about: " + fastest);
 		AssertNoErrors();
 	}
+
 }
