@@ -429,8 +429,8 @@ public class NormBotScriptBig : Script
     {
         // Picks a new direction now and restarts the timer at the fast panic interval.
         WanderChange();
-        ResetWanderChange();
         freakingOut = true;
+        ResetWanderChange();
         // Repeated hits push the panic end to 2 seconds after the latest hit.
         CancelInvoke("StopFreakOut");
         // The 1-second direction timer keeps running after the panic ends until the next reset.

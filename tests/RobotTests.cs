@@ -157,4 +157,27 @@ public class RobotTests : GameTest
 		AssertNoErrors();
 	}
 
+	[Fact]
+	public void AShotBigHoverBotInTheOpenTurnsEverySecondOfItsPanic()
+	{
+		PlayerLevel.Small(() => LevelScene.HoverBot(new Vector3(0, 4, 12)));
+		Object.Destroy(GameObject.Find("Hover Bot Pen"));
+		NormBotScriptBig big = StoryLevel.BigHoverBot(new Vector3(0, 4, 12), Quaternion.Euler(0, 180, 0));
+		Hittable body = big.GetComponent<Hittable>();
+		Wait(1);
+		// One blaster shot.
+		Input.Press(KeyCode.Z);
+		Step(3);
+		Input.Release(KeyCode.Z);
+		for (int i = 0; i < 60 && body.hp == 5; i++)
+			Step();
+		Assert.Equal(4, body.hp);
+		// No wall to bounce off: the heading it races along just before and after its first second.
+		Wait(0.9f);
+		Vector3 first = PlayerLevel.Flat(big.rigidbody.velocity);
+		Wait(1);
+		Vector3 second = PlayerLevel.Flat(big.rigidbody.velocity);
+		Assert.True(Vector3.Angle(first, second) > 5, "it kept its heading: " + first + " then " + second);
+		AssertNoErrors();
+	}
 }
