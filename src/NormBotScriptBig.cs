@@ -235,8 +235,8 @@ public class NormBotScriptBig : Script
         float v_t = Util.ConstantLerp(nowV_t, wantV_t, accel_t * dt);
 
         float want_dy = Mathf.Lerp(-ydiff, 0, distV);
-        // The ydiff terms cancel, leaving want_dy / dt; with ydiff at exactly zero this is 0/0.
-        float wantV_y = Mathf.Clamp(ydiff * (want_dy / (ydiff * dt)), -maxV_y, maxV_y);
+        // The speed that closes want_dy in one step.
+        float wantV_y = Mathf.Clamp(want_dy / dt, -maxV_y, maxV_y);
         float v_y = Util.ConstantLerp(prevV.y, wantV_y, accel_y * dt);
 
         rb.velocity = v_n * n + v_t * t + v_y * Vector3.up;
