@@ -160,7 +160,7 @@ class BotFixer {
 		// Bindpose order must match the bones array: root 0, broom 1, wheels 2 and 3, matching the
 		// weights set above.
 		mesh.bindposes = new Matrix4x4[]{
-			TransformToMatrix(transform).inverse,
+			Matrix4x4.identity,
 			TransformToMatrix(broom).inverse,
 			TransformToMatrix(wheel1).inverse,
 			TransformToMatrix(wheel2).inverse
@@ -181,7 +181,7 @@ class BotFixer {
 		Mesh mesh = CombineMeshFor(transform, 0);
 		mesh.name = "Fixed PatrolBot";
 		mesh.bindposes = new Matrix4x4[]{
-            TransformToMatrix(transform).inverse,
+            Matrix4x4.identity,
             TransformToMatrix(mid).inverse,
             TransformToMatrix(top).inverse
 		};
