@@ -96,8 +96,8 @@ public class Weapon : Script
 					}
 		}
 		
-		// Returns targetPoint, which is null for a target that has none.
-		return target ? target.targetPoint : null;
+		// Returns the target's targetPoint, or the target itself where it has none, as aimed at above.
+		return target ? (target.targetPoint ? target.targetPoint : target.transform) : null;
 	}
 	
 	float time;
