@@ -228,7 +228,7 @@ public class GameManager : SingletonScript<GameManager>
 
     /// <summary>
     /// Powerups are reset before the respawn. If no respawn point exists, the error is logged and
-    /// the Spawn call still goes ahead.
+    /// there is no respawn.
     /// </summary>
     public void PlayerDies()
     {
@@ -241,8 +241,10 @@ public class GameManager : SingletonScript<GameManager>
         {
             Debug.LogError("No respawn point!!!");
         }
-
-        LevelManager.i.currentRespawnPoint.Spawn();
+        else
+        {
+            LevelManager.i.currentRespawnPoint.Spawn();
+        }
     }
 
     public void RenderGUI()
