@@ -23,6 +23,7 @@ public class BulletRig : Script{
 	protected OffsetFunc offset;
 	protected float offsetSeed;
 	protected bool hitAnythingEver;
+	protected bool concluded;
 	/// <summary>
 	/// If the person gets ragdolled, this where the force is applied from.
 	/// </summary>
@@ -216,7 +217,7 @@ public class BulletRig : Script{
 		///get rid of bullets that travel passed their targets </summary> 
 		distTraveled+=movementDist;
 		// Dispersal is checked after the step, so the last frame may show the bullet up to range.
-		if (distTraveled>range){
+		if (distTraveled>range && !concluded){
 			Disperse();
 		}
 	}
@@ -236,6 +237,7 @@ public class BulletRig : Script{
 	protected void Hit(Vector3 point, Vector3 normal,Hittable hittable){
 		// Every hit overwrites this shared static, so only the most recent hit's point is kept.
 		damageOriginForRagdolls=point;
+		concluded=true;
 		
 		if (hittable){
 			hittable.HitFor(weapon.damage*bullet.damageMult);
