@@ -731,11 +731,11 @@ public class PlayerController : SingletonScript<PlayerController>
         {
             Vector3 vee = rb.velocity + currentVel * airControlFactor;
             Vector3 proj = Util.ProjectOntoPlane(vee, Vector3.up);
-            float max2 = forwardSpeed * forwardSpeed;
+            float max2 = forwardSpeed;
 
 
-            // The limit compares a speed against forwardSpeed squared, e.g. 4 gives 16, and never
-            // cuts below the current horizontal speed.
+            // The limit is forwardSpeed, e.g. 4, and never cuts below the current horizontal
+            // speed.
             if (proj.magnitude > max2)
             {
                 vee = Util.Clamp(proj, Mathf.Max(max2, Util.ProjectOntoPlane(rb.velocity, Vector3.up).magnitude))
