@@ -92,7 +92,7 @@ public class NormBotScriptBig : Script
         attack.wrapMode = WrapMode.Once;
 
         helmet2head = anim["helmet2head"];
-        helmet2head.wrapMode = WrapMode.Once;
+        helmet2head.wrapMode = WrapMode.ClampForever;
         helmet2head.layer = 2;
         helmet2head.blendMode = AnimationBlendMode.Blend;
         anim.Play(helmet2head.name);
@@ -235,8 +235,8 @@ public class NormBotScriptBig : Script
         float v_t = Util.ConstantLerp(nowV_t, wantV_t, accel_t * dt);
 
         float want_dy = Mathf.Lerp(-ydiff, 0, distV);
-        // The ydiff terms cancel, leaving want_dy / dt; with ydiff at exactly zero this is 0/0.
-        float wantV_y = Mathf.Clamp(ydiff * (want_dy / (ydiff * dt)), -maxV_y, maxV_y);
+        // The speed that closes want_dy in one step.
+        float wantV_y = Mathf.Clamp(want_dy / dt, -maxV_y, maxV_y);
         float v_y = Util.ConstantLerp(prevV.y, wantV_y, accel_y * dt);
 
         rb.velocity = v_n * n + v_t * t + v_y * Vector3.up;
@@ -429,8 +429,8 @@ public class NormBotScriptBig : Script
     {
         // Picks a new direction now and restarts the timer at the fast panic interval.
         WanderChange();
-        ResetWanderChange();
         freakingOut = true;
+        ResetWanderChange();
         // Repeated hits push the panic end to 2 seconds after the latest hit.
         CancelInvoke("StopFreakOut");
         // The 1-second direction timer keeps running after the panic ends until the next reset.

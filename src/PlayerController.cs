@@ -731,11 +731,11 @@ public class PlayerController : SingletonScript<PlayerController>
         {
             Vector3 vee = rb.velocity + currentVel * airControlFactor;
             Vector3 proj = Util.ProjectOntoPlane(vee, Vector3.up);
-            float max2 = forwardSpeed * forwardSpeed;
+            float max2 = forwardSpeed;
 
 
-            // The limit compares a speed against forwardSpeed squared, e.g. 4 gives 16, and never
-            // cuts below the current horizontal speed.
+            // The limit is forwardSpeed, e.g. 4, and never cuts below the current horizontal
+            // speed.
             if (proj.magnitude > max2)
             {
                 vee = Util.Clamp(proj, Mathf.Max(max2, Util.ProjectOntoPlane(rb.velocity, Vector3.up).magnitude))
@@ -748,8 +748,8 @@ public class PlayerController : SingletonScript<PlayerController>
 
     public void ApplyGravity()
     {
-        // Subtracts gravityAccel in full per physics step, not scaled by fixedDeltaTime.
-        rb.velocity -= gravityAccel * Vector3.up;
+        // gravityAccel is in units per second squared, so one physics step takes its share.
+        rb.velocity -= gravityAccel * Time.fixedDeltaTime * Vector3.up;
         if (fallingState == FallingState.Freefall)
         {
             if (rb.velocity.y < 0)
