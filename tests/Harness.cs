@@ -11,6 +11,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
 	protected readonly string prefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+	string dataOfOwn;
 
 	public static string RepoRoot
 	{
@@ -42,6 +43,20 @@ public abstract class GameTest : IDisposable
 	{
 		Engine.Reset();
 		File.Delete(prefsFile);
+		if (dataOfOwn != null)
+			Directory.Delete(dataOfOwn, true);
+	}
+
+	/// Points the game at a data folder of the test's own that holds only these files of data/.
+	protected void DataWithOnly(params string[] files)
+	{
+		dataOfOwn = Path.Combine(Path.GetTempPath(), "data-" + Guid.NewGuid());
+		foreach (string file in files)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dataOfOwn, file)));
+			File.Copy(Path.Combine(Application.dataPath, file), Path.Combine(dataOfOwn, file));
+		}
+		Application.dataPath = dataOfOwn;
 	}
 
 	protected static void Step(int frames = 1)

@@ -1,6 +1,5 @@
 // J7 music (MusicManager, MenuSong, the Bonus Music Player) and J8 the loading screen.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -94,28 +93,17 @@ public class MusicTests : GameTest
 	public void ASongWhoseFileIsMissingIsPassedOver()
 	{
 		// A data folder whose music lacks Song 4's file; Song 6 is unlocked too.
-		string data = Path.Combine(Path.GetTempPath(), "data-" + Guid.NewGuid());
-		Directory.CreateDirectory(Path.Combine(data, "Music"));
-		foreach (string file in new[] { "Localize.txt", "Keys.txt", "Music/2.ogg", "Music/6.ogg" })
-			File.Copy(Path.Combine(Application.dataPath, file), Path.Combine(data, file));
-		Application.dataPath = data;
+		DataWithOnly("Localize.txt", "Keys.txt", "Music/2.ogg", "Music/6.ogg");
 		PersistentData.SetJustMusicForLevel("Baked 5", true);
-		try
-		{
-			MenuWithTwoSongs();
-			Tap("music");
-			Tap("Song 4");
-			Step();
-			Assert.Null(Drawn("Loading..."));
-			Tap("Song 2");
-			Wait(10);
-			Assert.Equal(1, Starts("6"));
-			AssertNoErrors();
-		}
-		finally
-		{
-			Directory.Delete(data, true);
-		}
+		MenuWithTwoSongs();
+		Tap("music");
+		Tap("Song 4");
+		Step();
+		Assert.Null(Drawn("Loading..."));
+		Tap("Song 2");
+		Wait(10);
+		Assert.Equal(1, Starts("6"));
+		AssertNoErrors();
 	}
 
 	[Fact]

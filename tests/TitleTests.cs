@@ -1,6 +1,4 @@
 // J1: the title screen, scene 0.
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -34,22 +32,11 @@ public class TitleTests : GameTest
 	public void WithoutTheKeyArtTheTextlessTitleShows()
 	{
 		// A data folder that lacks the key art.
-		string data = Path.Combine(Path.GetTempPath(), "data-" + Guid.NewGuid());
-		Directory.CreateDirectory(data);
-		foreach (string file in new[] { "Localize.txt", "Keys.txt" })
-			File.Copy(Path.Combine(Application.dataPath, file), Path.Combine(data, file));
-		Application.dataPath = data;
-		try
-		{
-			Scenes.Register();
-			Engine.LoadLevelNow(0);
-			Wait(3);
-			Assert.NotNull(Drawn("TitleTextless"));
-			AssertNoErrors();
-		}
-		finally
-		{
-			Directory.Delete(data, true);
-		}
+		DataWithOnly("Localize.txt", "Keys.txt");
+		Scenes.Register();
+		Engine.LoadLevelNow(0);
+		Wait(3);
+		Assert.NotNull(Drawn("TitleTextless"));
+		AssertNoErrors();
 	}
 }
