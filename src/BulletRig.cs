@@ -146,11 +146,11 @@ public class BulletRig : Script{
 	/// formulas give the quaternion's w and axis parts.
 	/// </summary>
 	protected Quaternion RotateTowards(Vector3 a, Vector3 b,float clampRadians) {
-        float num1 = Vector3.Dot(a, b) / (a.magnitude * b.magnitude);
-        float num2 = Mathf.Clamp(num1, Mathf.Cos(clampRadians), 1f);
-        float num3 = Mathf.Sqrt((1f + num2) / 2f);
-        Vector3 vector3 = Mathf.Sqrt((1f - num2) / 2f) * Vector3.Cross(a, b).normalized;
-        return new Quaternion(vector3.x, vector3.y, vector3.z, num3);
+        float cos = Vector3.Dot(a, b) / (a.magnitude * b.magnitude);
+        float clampedCos = Mathf.Clamp(cos, Mathf.Cos(clampRadians), 1f);
+        float w = Mathf.Sqrt((1f + clampedCos) / 2f);
+        Vector3 axis = Mathf.Sqrt((1f - clampedCos) / 2f) * Vector3.Cross(a, b).normalized;
+        return new Quaternion(axis.x, axis.y, axis.z, w);
     }
 	
 	protected void Update () {
