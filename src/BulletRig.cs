@@ -164,9 +164,9 @@ public class BulletRig : Script{
 		///magnetism stuff, currently no magnetic weapons </summary> 
 		float hitMag=0;
 		if (hitMag>0 && target){
-			var mt = hitMag * 1 * 0.0174532924f * Time.deltaTime;
-			var lhs = RotateTowards(transform.forward, target.position - start, mt);
-			transform.rotation = lhs * transform.rotation;
+			var maxTurn = hitMag * Mathf.Deg2Rad * Time.deltaTime;
+			var turn = RotateTowards(transform.forward, target.position - start, maxTurn);
+			transform.rotation = turn * transform.rotation;
 		}
 		
 		///<summary> 
