@@ -125,11 +125,11 @@ public class BulletRig : Script{
 		float f=elapsedTime*2;
 		float startTimeF=startTime*100;
 		Vector3 dir=right*(Perlin.Noise(f,startTimeF+85.07f+offsetSeed))+up*(Mathf.Abs(Perlin.Noise(f,startTime+57.46f+offsetSeed)));
-		float deyt=target?Vector3.Distance(transform.position,target.position):Mathf.Infinity;
+		float targetDist=target?Vector3.Distance(transform.position,target.position):Mathf.Infinity;
 		// The bend fades in over 0.2 s and shrinks within 2 units of the target, e.g. 1 unit away
-		// gives coef 0.5. Without a target, deyt is infinite and only the ease-in applies.
+		// gives coef 0.5. Without a target, targetDist is infinite and only the ease-in applies.
 		float coef=Mathf.Min(Mathf.Min(elapsedTime/0.2f,//ease in
-		                               Mathf.Max(deyt/2,0)),1);//scale it down to your distance from the target, allowing it to hit up to point blank
+		                               Mathf.Max(targetDist/2,0)),1);//scale it down to your distance from the target, allowing it to hit up to point blank
 		return dir*(3*coef);
 	}
 	
