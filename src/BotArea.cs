@@ -40,9 +40,9 @@ public class BotArea : Script {
     }
 	
     public virtual void Start() {
-        Quaternion quaternion = transform.rotation;
+        Quaternion rotation = transform.rotation;
 		Vector3 localPos = new Vector3(Rand() * width, height, Rand() * depth);
-		bot = Instantiate(botPrefab, transform.position + quaternion * localPos, quaternion) as GameObject;
+		bot = Instantiate(botPrefab, transform.position + rotation * localPos, rotation) as GameObject;
 		bot.transform.parent = transform;
 		// Cleared so the prefab is spawned only once per area.
 		botPrefab = null;
