@@ -715,8 +715,8 @@ public class PlayerController : SingletonScript<PlayerController>
         if (fallingState == FallingState.Grounded)
         {
 
-            Vector3 n1 = Vector3.down*gravityAccel;
-            var antigra = (n1 - Vector3.Dot(groundNormal, n1) * groundNormal);
+            Vector3 gravity = Vector3.down*gravityAccel;
+            var antigra = (gravity - Vector3.Dot(groundNormal, gravity) * groundNormal);
             if (ground != null)
                 antigra = Vector3.zero;
 
