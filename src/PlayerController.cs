@@ -792,8 +792,8 @@ public class PlayerController : SingletonScript<PlayerController>
         {
             float roll = -gliderBankAmount * Input.GetAxisRaw("Horizontal");
             lastRollAmount = Util.ConstantLerp(lastRollAmount, roll, gliderRollSpeed);
-            float a = Input.GetAxisRaw("Vertical");
-            float pitch = (a < 0 ? gliderPitchBackAmount : gliderPitchForwardAmount) * a;
+            float vertical = Input.GetAxisRaw("Vertical");
+            float pitch = (vertical < 0 ? gliderPitchBackAmount : gliderPitchForwardAmount) * vertical;
 
             lastPitchAmount = Mathfx.Hermite(lastPitchAmount, pitch, Util.ConstantLerp(0, 1, gliderPitchSpeed));
             // Tilts the body glidingRotation degrees about its right axis before applying pitch
