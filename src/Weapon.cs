@@ -157,7 +157,7 @@ public class Weapon : Script
 				float angle = 0;
 				// Shots fan out around the aim: with a burst of 3 and spread 10 they sit at -10, 0
 				// and +10 degrees, each plus up to ±5 degrees of jitter.
-				angle = ((float) i - (burst - 1) / 2f) * spread + (2f * Random.value - 1f) * jitter;
+				angle = (i - (burst - 1) / 2f) * spread + (2f * Random.value - 1f) * jitter;
 
 				Quaternion bulletBasisAngle = Quaternion.AngleAxis (angle, Vector3.up) * lookRot;
 				
