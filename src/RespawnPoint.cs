@@ -49,11 +49,11 @@ public class RespawnPoint : Script
 		if(dotProduct == 1) return rot;
 
 		// Else use quaternion math to rotate us upright
-		float angle = Mathf.Sqrt(dotProduct * .5f + .5f);
+		float w = Mathf.Sqrt(dotProduct * .5f + .5f);
 		Vector3 axis = Vector3.Cross(up, Vector3.up);
 		// Scales the cross axis so that x² + y² + z² + w² = 1.
-		Vector3 xyz = axis * Mathf.Sqrt((1f - (angle * angle)) / axis.sqrMagnitude);
-		return new Quaternion(xyz.x, xyz.y, xyz.z, angle) * rot;
+		Vector3 xyz = axis * Mathf.Sqrt((1f - (w * w)) / axis.sqrMagnitude);
+		return new Quaternion(xyz.x, xyz.y, xyz.z, w) * rot;
 	}
 	
 	private void OnDrawGizmos()
