@@ -125,11 +125,11 @@ public class BulletRig : Script{
 		float f=elapsedTime*2;
 		float startTimeF=startTime*100;
 		Vector3 dir=right*(Perlin.Noise(f,startTimeF+85.07f+offsetSeed))+up*(Mathf.Abs(Perlin.Noise(f,startTime+57.46f+offsetSeed)));
-		float deyt=target?Vector3.Distance(transform.position,target.position):Mathf.Infinity;
+		float targetDist=target?Vector3.Distance(transform.position,target.position):Mathf.Infinity;
 		// The bend fades in over 0.2 s and shrinks within 2 units of the target, e.g. 1 unit away
-		// gives coef 0.5. Without a target, deyt is infinite and only the ease-in applies.
+		// gives coef 0.5. Without a target, targetDist is infinite and only the ease-in applies.
 		float coef=Mathf.Min(Mathf.Min(elapsedTime/0.2f,//ease in
-		                               Mathf.Max(deyt/2,0)),1);//scale it down to your distance from the target, allowing it to hit up to point blank
+		                               Mathf.Max(targetDist/2,0)),1);//scale it down to your distance from the target, allowing it to hit up to point blank
 		return dir*(3*coef);
 	}
 	
@@ -146,11 +146,11 @@ public class BulletRig : Script{
 	/// formulas give the quaternion's w and axis parts.
 	/// </summary>
 	protected Quaternion RotateTowards(Vector3 a, Vector3 b,float clampRadians) {
-        float num1 = Vector3.Dot(a, b) / (a.magnitude * b.magnitude);
-        float num2 = Mathf.Clamp(num1, Mathf.Cos(clampRadians), 1f);
-        float num3 = Mathf.Sqrt((1f + num2) / 2f);
-        Vector3 vector3 = Mathf.Sqrt((1f - num2) / 2f) * Vector3.Cross(a, b).normalized;
-        return new Quaternion(vector3.x, vector3.y, vector3.z, num3);
+        float cos = Vector3.Dot(a, b) / (a.magnitude * b.magnitude);
+        float clampedCos = Mathf.Clamp(cos, Mathf.Cos(clampRadians), 1f);
+        float w = Mathf.Sqrt((1f + clampedCos) / 2f);
+        Vector3 axis = Mathf.Sqrt((1f - clampedCos) / 2f) * Vector3.Cross(a, b).normalized;
+        return new Quaternion(axis.x, axis.y, axis.z, w);
     }
 	
 	protected void Update () {
@@ -164,9 +164,9 @@ public class BulletRig : Script{
 		///magnetism stuff, currently no magnetic weapons </summary> 
 		float hitMag=0;
 		if (hitMag>0 && target){
-			var mt = hitMag * 1 * 0.0174532924f * Time.deltaTime;
-			var lhs = RotateTowards(transform.forward, target.position - start, mt);
-			transform.rotation = lhs * transform.rotation;
+			var maxTurn = hitMag * Mathf.Deg2Rad * Time.deltaTime;
+			var turn = RotateTowards(transform.forward, target.position - start, maxTurn);
+			transform.rotation = turn * transform.rotation;
 		}
 		
 		///<summary> 

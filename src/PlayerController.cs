@@ -715,8 +715,8 @@ public class PlayerController : SingletonScript<PlayerController>
         if (fallingState == FallingState.Grounded)
         {
 
-            Vector3 n1 = Vector3.down*gravityAccel;
-            var antigra = (n1 - Vector3.Dot(groundNormal, n1) * groundNormal);
+            Vector3 gravity = Vector3.down*gravityAccel;
+            var antigra = (gravity - Vector3.Dot(groundNormal, gravity) * groundNormal);
             if (ground != null)
                 antigra = Vector3.zero;
 
@@ -792,8 +792,8 @@ public class PlayerController : SingletonScript<PlayerController>
         {
             float roll = -gliderBankAmount * Input.GetAxisRaw("Horizontal");
             lastRollAmount = Util.ConstantLerp(lastRollAmount, roll, gliderRollSpeed);
-            float a = Input.GetAxisRaw("Vertical");
-            float pitch = (a < 0 ? gliderPitchBackAmount : gliderPitchForwardAmount) * a;
+            float vertical = Input.GetAxisRaw("Vertical");
+            float pitch = (vertical < 0 ? gliderPitchBackAmount : gliderPitchForwardAmount) * vertical;
 
             lastPitchAmount = Mathfx.Hermite(lastPitchAmount, pitch, Util.ConstantLerp(0, 1, gliderPitchSpeed));
             // Tilts the body glidingRotation degrees about its right axis before applying pitch
