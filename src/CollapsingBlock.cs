@@ -80,8 +80,8 @@ public class CollapsingBlock : MovingBlock
             float time = (delta) / shakeTime;
             // With the defaults, amplitude 0.5 and shakeTime 2, this is 3π, so the axis makes 1.5
             // turns during the shake.
-            float weirdStuff = (float)(shakeAmplitude * 3 * shakeTime * Mathf.PI);
-            float totalShake = time * weirdStuff;
+            float axisSweep = shakeAmplitude * 3 * shakeTime * Mathf.PI;
+            float totalShake = time * axisSweep;
             Vector3 shakeAxis = new Vector3(Mathf.Sin(totalShake), 0, Mathf.Cos(totalShake));
 
             // Tilt grows linearly from 0 to 10 degrees over the shake, about a rotating horizontal
