@@ -48,7 +48,7 @@ public class HologramMessage
 			// missing clip is not searched for again.
 			if (!_voiceOverLoaded)
 			{
-				_voiceOver = (AudioClip)AudioManager.i.GetVoiceOver(messageKey);
+				_voiceOver = AudioManager.i.GetVoiceOver(messageKey);
 				_voiceOverLoaded = true;
 			}
 			return _voiceOver;
