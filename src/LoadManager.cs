@@ -46,7 +46,7 @@ public class LoadManager : SingletonScript<LoadManager>
 	public void Load(string levelName)
 	{
 		Debug.Log("Loading " + levelName);
-		if ((AudioManager.i))
+		if (AudioManager.i)
 		{
 			AudioManager.i.LoadVoiceOvers(levelName);
 		}
