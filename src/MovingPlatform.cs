@@ -42,7 +42,7 @@ public class MovingPlatform : MovingBlock
                 case Interpolate.Berp:
                     // Berp is scaled by 0.9, so this curve is scaled down from the 0-to-1 range of
                     // the others.
-                    return Mathfx.Berp(0f, 1f, alpha) * .9f; ;
+                    return Mathfx.Berp(0f, 1f, alpha) * .9f;
                 default:
                     // An unknown curve returns 0, which holds the platform at its A end.
                     return 0.0f;
