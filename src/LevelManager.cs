@@ -41,9 +41,9 @@ public class LevelManager : SingletonScript<LevelManager>
 	/// </summary>
 	private int currentRespawnPointPriority; 
 	
-	public void EnteredWaypoint(RespawnPoint newRespawnPortal, int priority)
+	public void EnteredWaypoint(RespawnPoint newRespawnPoint, int priority)
 	{
-		if (!newRespawnPortal)
+		if (!newRespawnPoint)
 		{
 			Debug.LogError("There is a waypoint trying to hook up a null respawn point. Find it and elimidate it!");
 			return;
@@ -56,12 +56,12 @@ public class LevelManager : SingletonScript<LevelManager>
 		{
 			// The sound and message play only for a different checkpoint. Re-entering the held one
 			// only rewrites its priority.
-			if (currentRespawnPoint != newRespawnPortal)
+			if (currentRespawnPoint != newRespawnPoint)
 			{
 				SingletonScript<GameManager>.i.waypointEntered.Play();
 				Messager.Message(Localize.Get("Saved at Checkpoint!"));
 			}
-			currentRespawnPoint = newRespawnPortal;
+			currentRespawnPoint = newRespawnPoint;
 			currentRespawnPointPriority = priority;
 		}
 	}
