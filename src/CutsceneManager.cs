@@ -38,14 +38,14 @@ public class CutsceneManager : SingletonScript<CutsceneManager> {
 			target.gameObject.camera.enabled = true;
 		}
 		
-		AudioListener l = target.gameObject.GetComponent<AudioListener>();
-		if (l != null) {
-			l.enabled = true;
+		AudioListener targetListener = target.gameObject.GetComponent<AudioListener>();
+		if (targetListener != null) {
+			targetListener.enabled = true;
 		}
 		
-		AudioListener l2 = SingletonScript<CameraController>.i.gameObject.GetComponent<AudioListener>();
-		if (l2 != null) {
-			l2.enabled = false;
+		AudioListener cameraListener = SingletonScript<CameraController>.i.gameObject.GetComponent<AudioListener>();
+		if (cameraListener != null) {
+			cameraListener.enabled = false;
 		}
 		
 		playing = true;
@@ -72,13 +72,13 @@ public class CutsceneManager : SingletonScript<CutsceneManager> {
 			SingletonScript<CameraController>.i.gameObject.active = true;
 			SingletonScript<CameraController>.i.camera.enabled = true;
 		}
-		AudioListener l = target.gameObject.GetComponent<AudioListener>();
-		if (l != null) {
-			l.enabled = false;
+		AudioListener targetListener = target.gameObject.GetComponent<AudioListener>();
+		if (targetListener != null) {
+			targetListener.enabled = false;
 		}
-		AudioListener l2 = SingletonScript<CameraController>.i.gameObject.GetComponent<AudioListener>();
-		if (l2 != null) {
-			l2.enabled = true;
+		AudioListener cameraListener = SingletonScript<CameraController>.i.gameObject.GetComponent<AudioListener>();
+		if (cameraListener != null) {
+			cameraListener.enabled = true;
 		}
 		InputManager.blocked = false;
 		SingletonScript<GameManager>.i.clockPaused = false;
