@@ -13,8 +13,8 @@ public class AreYouShureDelegate : MainMenuDelegate {
 	private Rect topShelfRect = new Rect(55,0,351,58);
 	public Texture mainBackground;
 
-	private Rect deleteButton = new Rect(249,290,226,130);
-	private Rect cancelButton = new Rect (7,290,226,130);
+	private Rect cancelButton = new Rect(249,290,226,130);
+	private Rect deleteButton = new Rect (7,290,226,130);
 
 	private string labelStyle = "areYouSure";
 
@@ -40,13 +40,13 @@ public class AreYouShureDelegate : MainMenuDelegate {
 		
 		GUI.EndGroup();
 		
-		if (GUIx.ButtonShadow(deleteButton,Localize.Get("Cancel"),"genericButton"))
+		if (GUIx.ButtonShadow(cancelButton,Localize.Get("Cancel"),"genericButton"))
 		{
 			if(buttonClick != null) buttonClick.Play();
 			MainMenu.i.ReturnToPreviousDelegate();
 		}
 		
-		if (GUIx.ButtonShadow (cancelButton, Localize.Get("Delete"), "genericButton"))
+		if (GUIx.ButtonShadow (deleteButton, Localize.Get("Delete"), "genericButton"))
 		{
 			if(buttonClick != null) buttonClick.Play();
 			// Wipes every PlayerPrefs key, not only progress keys, and then reloads the main menu.
