@@ -90,13 +90,13 @@ public class CharSelectDelegate : MainMenuDelegate {
 		
 		Texture portraitToDraw = null;
 		
-		//Ferb button
-		Rect ferbButton = new Rect(charPortraitX,charPortraitY,charPortraitWidth,portraitHeight);
-		if (ferbButton.Contains(mousePosition))
+		//Phineas button
+		Rect phineasButton = new Rect(charPortraitX,charPortraitY,charPortraitWidth,portraitHeight);
+		if (phineasButton.Contains(mousePosition))
 		{
 			portraitToDraw = PlayerPrefs.GetInt("CompletedLastLevel")==1?phineasResistPortrait:phineasPortrait;
 		}
-		if (GUI.Button(ferbButton,string.Empty,"charSelectorButton"))
+		if (GUI.Button(phineasButton,string.Empty,"charSelectorButton"))
 		{
 			// After CompletedLastLevel is set, this choice loads the resist variant.
 			PlayerController.loadType = PlayerPrefs.GetInt("CompletedLastLevel")==1?PlayerController.PlayerType.PhineasResist:PlayerController.PlayerType.Phineas;
@@ -104,13 +104,13 @@ public class CharSelectDelegate : MainMenuDelegate {
 		}
 		charPortraitX += charPortraitWidth;
 		
-		//Phineas button
-		Rect phineasButton = new Rect(charPortraitX,charPortraitY,charPortraitWidth,portraitHeight);
-		if (phineasButton.Contains(mousePosition))
+		//Ferb button
+		Rect ferbButton = new Rect(charPortraitX,charPortraitY,charPortraitWidth,portraitHeight);
+		if (ferbButton.Contains(mousePosition))
 		{
 			portraitToDraw = PlayerPrefs.GetInt("CompletedLastLevel")==1?ferbResistPortrait:ferbPortrait;
 		}
-		if (GUI.Button(phineasButton,string.Empty,"charSelectorButton"))
+		if (GUI.Button(ferbButton,string.Empty,"charSelectorButton"))
 		{
 			PlayerController.loadType = PlayerPrefs.GetInt("CompletedLastLevel")==1?PlayerController.PlayerType.FerbResist:PlayerController.PlayerType.Ferb;
 			LoadManager.i.Load(loadScene);
