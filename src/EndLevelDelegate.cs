@@ -21,8 +21,8 @@ public class EndLevelDelegate : MainMenuDelegate {
 	public Texture clockIcon;
 	public Texture gearIcon;
 	
-	private Rect playButton = new Rect(572,300,290,130);
-	private Rect menuButton = new Rect (23,300,290,130);
+	private Rect doneButton = new Rect(572,300,290,130);
+	private Rect retryButton = new Rect (23,300,290,130);
 	
 	private Rect trophy1Rect = new Rect(30,16,190,165);
 	public float trophySpacing = -8;
@@ -102,7 +102,7 @@ public class EndLevelDelegate : MainMenuDelegate {
 		GUIx.LabelShadow(new Rect(timeRect.x,timeRect.y+timeRect.height-3,timeRect.width,timeRect.height),timeString, "stat");
 		
 		GUI.EndGroup();
-		if (GUIx.ButtonShadow(playButton,Localize.Get("Done"), "genericButton"))
+		if (GUIx.ButtonShadow(doneButton,Localize.Get("Done"), "genericButton"))
 		{
 			// This is set before loading so the next main menu opens on the map.
 			GameManager.i.nextMainMenuLoadsMap = true;
@@ -121,7 +121,7 @@ public class EndLevelDelegate : MainMenuDelegate {
 			GameManager.i.PauseOff();
 		}
 		
-		if (GUIx.ButtonShadow(menuButton, Localize.Get("Retry"), "genericButton"))
+		if (GUIx.ButtonShadow(retryButton, Localize.Get("Retry"), "genericButton"))
 		{
 			LoadManager.i.Load(Application.loadedLevelName);
 			GameManager.i.PauseOff();
