@@ -118,9 +118,9 @@ public class MainMenu : SingletonScript<MainMenu>
 			h = w/ratio;
 			y = 0.5f*(rect.height-h);
 		}
-		Rect r2 = new Rect((rect.x+x)*overScale, (rect.y+y)*overScale, w*overScale,h*overScale);
-		GUI.BeginGroup(r2);
-		currentDelegate.RenderGUI(new Rect(0,0,r2.width, r2.height));
+		Rect groupRect = new Rect((rect.x+x)*overScale, (rect.y+y)*overScale, w*overScale,h*overScale);
+		GUI.BeginGroup(groupRect);
+		currentDelegate.RenderGUI(new Rect(0,0,groupRect.width, groupRect.height));
 		GUI.matrix = Matrix4x4.identity;
 		GUI.EndGroup();
 	}
