@@ -343,8 +343,7 @@ public class MapDelegate : MainMenuDelegate
 		GUI.skin = skin;
 		MainMenuDelegate.ScaleGUIToCenter();
 		Rect defaultRect = group;
-		Rect bigRect = group;
-		GUI.BeginGroup(bigRect);
+		GUI.BeginGroup(group);
 		GUI.DrawTexture(group, backgroundWave1);
 		Color color = GUI.color;
 		// Fading in the later wave backgrounds follows scrollX. Alpha is 0 to 1 across each page
