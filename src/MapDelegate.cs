@@ -402,43 +402,43 @@ public class MapDelegate : MainMenuDelegate
 			GUI.EndGroup();
 			if(forLevel != null)
 			{
-				Texture trophy1 = null;
+				Texture gearTrophy = null;
 				if(forLevel.orbTrophy == PersistentData.Trophy.Gold)
 				{
-					trophy1 = goldTrophyGear;
+					gearTrophy = goldTrophyGear;
 				}
 				else if(forLevel.orbTrophy == PersistentData.Trophy.Silver)
 				{
-					trophy1 = silverTrophyGear;
+					gearTrophy = silverTrophyGear;
 				}
 				else 
 				{
-					trophy1 = grayTrophyGear;
+					gearTrophy = grayTrophyGear;
 				}
 				
 				
-				Texture trophy2 = null;
+				Texture timeTrophy = null;
 				if(forLevel.timeTrophy == PersistentData.Trophy.Gold)
 				{
-					trophy2 = goldTrophyTime;
+					timeTrophy = goldTrophyTime;
 				}
 				else if(forLevel.timeTrophy == PersistentData.Trophy.Silver)
 				{
-					trophy2 = silverTrophyTime;
+					timeTrophy = silverTrophyTime;
 				}
 				else 
 				{
-					trophy2 = grayTrophyTime;
+					timeTrophy = grayTrophyTime;
 				}
 				
-				Texture trophy3 = null;
+				Texture musicTrophy = null;
 				if(forLevel.gotMusic)
 				{
-					trophy3 = goldTrophyMusic;
+					musicTrophy = goldTrophyMusic;
 				}
 				else
 				{
-					trophy3 = grayTrophyMusic;
+					musicTrophy = grayTrophyMusic;
 				}
 				
 				
@@ -451,21 +451,21 @@ public class MapDelegate : MainMenuDelegate
 				
 				
 				GUI.BeginGroup(infoBackgroundRect, mainBackgroundSelected);
-				if(trophy1 != null)
+				if(gearTrophy != null)
 				{
-					GUI.DrawTexture(trophy1Rect, trophy1);
+					GUI.DrawTexture(trophy1Rect, gearTrophy);
 				}
 				
-				if(trophy3 != null)
+				if(musicTrophy != null)
 				{
 					// Trophies are placed gear, music, time from left to right, each step being a
 					// width plus a negative spacing.
-					GUI.DrawTexture(new Rect(trophy1Rect.x+trophy1Rect.width+trophySpacing,trophy1Rect.y,trophy1Rect.width,trophy1Rect.height), trophy3);
+					GUI.DrawTexture(new Rect(trophy1Rect.x+trophy1Rect.width+trophySpacing,trophy1Rect.y,trophy1Rect.width,trophy1Rect.height), musicTrophy);
 				}
 				
-				if(trophy2 != null)
+				if(timeTrophy != null)
 				{
-					GUI.DrawTexture(new Rect(trophy1Rect.x+(trophy1Rect.width+trophySpacing)*2,trophy1Rect.y,trophy1Rect.width,trophy1Rect.height), trophy2);
+					GUI.DrawTexture(new Rect(trophy1Rect.x+(trophy1Rect.width+trophySpacing)*2,trophy1Rect.y,trophy1Rect.width,trophy1Rect.height), timeTrophy);
 				}
 				
 				GUIx.LabelShadow(goalText, Localize.Get("80%"), "silverGoal");
