@@ -144,7 +144,7 @@ public class Mp3PlayerDelegate : MainMenuDelegate
 				autoButton.height = 26;
 				// The knob is shifted for drawing only and restored below, so the offset never
 				// builds up from frame to frame.
-				float right = autoButton.x;
+				float knobX = autoButton.x;
 				if (!autoMode)
 				{
 					autoButton.x += autoOffsetSlide;
@@ -155,7 +155,7 @@ public class Mp3PlayerDelegate : MainMenuDelegate
 				{
 					autoMode = !autoMode;
 				}
-				autoButton.x = right;
+				autoButton.x = knobX;
 			GUI.EndGroup();
 		
 		GUI.EndGroup();
