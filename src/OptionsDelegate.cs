@@ -11,11 +11,11 @@ public class OptionsDelegate : MainMenuDelegate
 	/// </summary>
 	const float startY = 360;
 	const float h = 102;
-	const float o2 = 109;
+	const float buttonSpacing = 109;
 
-	const float textWidth = 120;
-	const float tw = 160;
-	const float s2 = 54 + 0;
+	const float toggleWidth = 120;
+	const float textWidth = 160;
+	const float textX = 54 + 0;
 
 	const float s = 44 + 0;
 	const float toggleY = 110;
@@ -26,18 +26,18 @@ public class OptionsDelegate : MainMenuDelegate
 	public UnityEngine.Rect mainBackgroundRect = new UnityEngine.Rect(0, 0, 600, 943);
 	public UnityEngine.Rect topShelfRect = new UnityEngine.Rect(55f, 0, 421f, 58f);
 	UnityEngine.Rect resetRect2   = new UnityEngine.Rect(61,(startY +  0), 418, 102);
-	UnityEngine.Rect doneButton2  = new UnityEngine.Rect(101,(startY +  o2 * 1),338, 102);
-	UnityEngine.Rect menuButton2  = new UnityEngine.Rect(101,(startY +  o2 * 2),338, 102);
+	UnityEngine.Rect doneButton2  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 1),338, 102);
+	UnityEngine.Rect menuButton2  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 2),338, 102);
 	
 	UnityEngine.Rect onRect = new UnityEngine.Rect(0, 0, 120, 35);
 	UnityEngine.Rect offRect = new UnityEngine.Rect(0, 119, 120, 35);
-	UnityEngine.Rect fullScreenText = new UnityEngine.Rect(s2, 25, tw, 65);	
-	UnityEngine.Rect soundText = new UnityEngine.Rect(s2 + tw, 25, tw, 65);
-	UnityEngine.Rect threeDText = new UnityEngine.Rect(s2 + 2.0f * tw, 25, tw, 65);
+	UnityEngine.Rect fullScreenText = new UnityEngine.Rect(textX, 25, textWidth, 65);	
+	UnityEngine.Rect soundText = new UnityEngine.Rect(textX + textWidth, 25, textWidth, 65);
+	UnityEngine.Rect threeDText = new UnityEngine.Rect(textX + 2.0f * textWidth, 25, textWidth, 65);
 
 	UnityEngine.Rect fullScreenToggle = new UnityEngine.Rect(74f, 110, 120, 157);
-	UnityEngine.Rect soundToggle = new UnityEngine.Rect(234, toggleY, textWidth, 157);
-	UnityEngine.Rect threeDToggle = new UnityEngine.Rect(394, toggleY, textWidth, 157);
+	UnityEngine.Rect soundToggle = new UnityEngine.Rect(234, toggleY, toggleWidth, 157);
+	UnityEngine.Rect threeDToggle = new UnityEngine.Rect(394, toggleY, toggleWidth, 157);
 	
 	bool fullScreen;
 	public void Awake() { fullScreen = Screen.fullScreen; }
