@@ -35,7 +35,7 @@ public class OptionsDelegate : MainMenuDelegate
 	UnityEngine.Rect soundText = new UnityEngine.Rect(textX + textWidth, 25, textWidth, 65);
 	UnityEngine.Rect threeDText = new UnityEngine.Rect(textX + 2.0f * textWidth, 25, textWidth, 65);
 
-	UnityEngine.Rect fullScreenToggle = new UnityEngine.Rect(74f, 110, 120, 157);
+	UnityEngine.Rect fullScreenToggle = new UnityEngine.Rect(74f, toggleY, toggleWidth, 157);
 	UnityEngine.Rect soundToggle = new UnityEngine.Rect(234, toggleY, toggleWidth, 157);
 	UnityEngine.Rect threeDToggle = new UnityEngine.Rect(394, toggleY, toggleWidth, 157);
 	
