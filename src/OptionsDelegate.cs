@@ -25,9 +25,9 @@ public class OptionsDelegate : MainMenuDelegate
 
 	public UnityEngine.Rect mainBackgroundRect = new UnityEngine.Rect(0, 0, 600, 943);
 	public UnityEngine.Rect topShelfRect = new UnityEngine.Rect(55f, 0, 421f, 58f);
-	UnityEngine.Rect resetRect2   = new UnityEngine.Rect(61,(startY +  0), 418, 102);
-	UnityEngine.Rect doneButton2  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 1),338, 102);
-	UnityEngine.Rect menuButton2  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 2),338, 102);
+	UnityEngine.Rect resetButton   = new UnityEngine.Rect(61,(startY +  0), 418, 102);
+	UnityEngine.Rect doneButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 1),338, 102);
+	UnityEngine.Rect menuButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 2),338, 102);
 	
 	UnityEngine.Rect onRect = new UnityEngine.Rect(0, 0, 120, 35);
 	UnityEngine.Rect offRect = new UnityEngine.Rect(0, 119, 120, 35);
@@ -104,19 +104,19 @@ public class OptionsDelegate : MainMenuDelegate
 			GUIx.LabelShadow(new UnityEngine.Rect(offRect.x + threeDToggle.x, offRect.y + threeDToggle.y, offRect.width, offRect.height), Localize.Get ("OFF"), "off");
 			GUI.EndGroup();
 		
-			if (GUIx.ButtonShadow (resetRect2, Localize.Get ("Reset Data"), "genericButton")){
+			if (GUIx.ButtonShadow (resetButton, Localize.Get ("Reset Data"), "genericButton")){
 				buttonClick.Play ();
 				SingletonScript<MainMenu>.i.LoadAreYouSure();
 			}
 		
-			if (GUIx.ButtonShadow (doneButton2, Localize.Get ("Done"), "genericButton")){
+			if (GUIx.ButtonShadow (doneButton, Localize.Get ("Done"), "genericButton")){
 				buttonClick.Play ();
 				SingletonScript<MainMenu>.i.ReturnToPreviousDelegate ();
 			}
 		
 			// The Menu button is both hidden and skipped while in game, because the InGame check
 			// short-circuits before the button is drawn.
-			if(!SingletonScript<MainMenu>.i.InGame() && GUIx.ButtonShadow (menuButton2, Localize.Get ("Menu"), "genericButton")){
+			if(!SingletonScript<MainMenu>.i.InGame() && GUIx.ButtonShadow (menuButton, Localize.Get ("Menu"), "genericButton")){
 				buttonClick.Play ();
 				SingletonScript<GameManager>.i.nextMainMenuLoadsMap = true;
 				SingletonScript<MainMenu>.i.ReturnToPreviousDelegate ();
