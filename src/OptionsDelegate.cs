@@ -10,7 +10,7 @@ public class OptionsDelegate : MainMenuDelegate
 	/// buttons sit 109 units apart, starting at 360.
 	/// </summary>
 	const float startY = 360;
-	const float h = 102;
+	const float buttonHeight = 102;
 	const float buttonSpacing = 109;
 
 	const float toggleWidth = 120;
@@ -25,9 +25,9 @@ public class OptionsDelegate : MainMenuDelegate
 
 	public UnityEngine.Rect mainBackgroundRect = new UnityEngine.Rect(0, 0, 600, 943);
 	public UnityEngine.Rect topShelfRect = new UnityEngine.Rect(55f, 0, 421f, 58f);
-	UnityEngine.Rect resetButton   = new UnityEngine.Rect(61,(startY +  0), 418, 102);
-	UnityEngine.Rect doneButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 1),338, 102);
-	UnityEngine.Rect menuButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 2),338, 102);
+	UnityEngine.Rect resetButton   = new UnityEngine.Rect(61,(startY +  0), 418, buttonHeight);
+	UnityEngine.Rect doneButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 1),338, buttonHeight);
+	UnityEngine.Rect menuButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 2),338, buttonHeight);
 	
 	UnityEngine.Rect onRect = new UnityEngine.Rect(0, 0, 120, 35);
 	UnityEngine.Rect offRect = new UnityEngine.Rect(0, 119, 120, 35);
