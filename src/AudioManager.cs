@@ -65,16 +65,16 @@ public class AudioManager : SingletonScript<AudioManager> {
 	/// <summary>
 	/// Stopping first makes the clip play now instead of joining the queue.
 	/// </summary>
-	public void PlayQueuedOverride(AudioClip a) {
+	public void PlayQueuedOverride(AudioClip clip) {
 		speechSource.Stop();
-		PlayQueued(a);
+		PlayQueued(clip);
 	}
 	
-	public void PlayQueued(AudioClip a) {
+	public void PlayQueued(AudioClip clip) {
 		if (!speechSource.isPlaying) {
-			speechSource.clip = a;
+			speechSource.clip = clip;
 			// Music is ducked one second longer than the clip.
-			SingletonScript<MusicManager>.i.DuckFor(a.length + 1f);
+			SingletonScript<MusicManager>.i.DuckFor(clip.length + 1f);
 			
 			// A pending stop from PlayFor would otherwise cut this clip short.
 			if (IsInvoking("StopNow")) {
@@ -84,15 +84,15 @@ public class AudioManager : SingletonScript<AudioManager> {
 			
 			speechSource.Play();
 		} else {
-			Debug.Log("Queued clip: " + a.name + " for playback later");
-			queue.AddLast(a);
+			Debug.Log("Queued clip: " + clip.name + " for playback later");
+			queue.AddLast(clip);
 		}
 	}
 	
-	public void PlayFor(AudioClip a, float time, bool ducking) {
-		if (a == null) return;
+	public void PlayFor(AudioClip clip, float time, bool ducking) {
+		if (clip == null) return;
 		
-		Debug.Log("Playing " + a.name + " for " + time + " while ducking=" + ducking);
+		Debug.Log("Playing " + clip.name + " for " + time + " while ducking=" + ducking);
 		
 		if (IsInvoking("StopNow")) {
 			Debug.Log("Canceling invocation of audio stop");
@@ -102,7 +102,7 @@ public class AudioManager : SingletonScript<AudioManager> {
 		// Always replaces what is playing; the clip stops after time seconds even if it is longer
 		// or loops.
 		speechSource.Stop();
-		speechSource.clip = a;
+		speechSource.clip = clip;
 		
 		if (ducking) {
 			SingletonScript<MusicManager>.i.DuckFor(time + 1f);
@@ -136,11 +136,11 @@ public class AudioManager : SingletonScript<AudioManager> {
 	
 	public void PlayQueuedClip() {
 		// Only called by the Invoke in Update, which requires a non-empty queue.
-		AudioClip a = queue.First.Value;
-		Debug.Log("Dequeue and play: " + a.name);
+		AudioClip clip = queue.First.Value;
+		Debug.Log("Dequeue and play: " + clip.name);
 		queue.RemoveFirst();
 		playingQueuedClip = false;
-		PlayQueued(a);
+		PlayQueued(clip);
 	}
 	
 	public AudioSource GetSource() {
@@ -156,29 +156,29 @@ public class AudioManager : SingletonScript<AudioManager> {
 
 	
 	
-	public void PlayAsLoop(AudioClip c, float v) {
-		PlayAsLoop(c, v, SingletonScript<PlayerController>.i.transform);
+	public void PlayAsLoop(AudioClip clip, float volume) {
+		PlayAsLoop(clip, volume, SingletonScript<PlayerController>.i.transform);
 	}
 	
-	public void PlayAsLoop(AudioClip c, float v, Transform optionalParent) {
-		if (c == null) return;
+	public void PlayAsLoop(AudioClip clip, float volume, Transform optionalParent) {
+		if (clip == null) return;
 		
 		// Each clip has at most one loop source; playing it again only sets the volume.
-		if (loops.ContainsKey(c)) {
-			loops[c].volume = v;
+		if (loops.ContainsKey(clip)) {
+			loops[clip].volume = volume;
 		} else {
 			GameObject go = new GameObject();
 			go.transform.parent = optionalParent;
-			go.name = "AudioLoop: " + c.name;
+			go.name = "AudioLoop: " + clip.name;
 			AudioSource source = go.AddComponent<AudioSource>();
-			source.clip = c;
+			source.clip = clip;
 			// Lower priority than speech, which uses 0.
 			source.priority = 100;
-			source.volume = v;
+			source.volume = volume;
 			source.loop = true;
 			source.Play();
 			
-			loops.Add(c, source);
+			loops.Add(clip, source);
 		}
 	}
 	
