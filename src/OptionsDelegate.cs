@@ -10,12 +10,12 @@ public class OptionsDelegate : MainMenuDelegate
 	/// buttons sit 109 units apart, starting at 360.
 	/// </summary>
 	const float startY = 360;
-	const float h = 102;
-	const float o2 = 109;
+	const float buttonHeight = 102;
+	const float buttonSpacing = 109;
 
-	const float textWidth = 120;
-	const float tw = 160;
-	const float s2 = 54 + 0;
+	const float toggleWidth = 120;
+	const float textWidth = 160;
+	const float textX = 54 + 0;
 
 	const float s = 44 + 0;
 	const float toggleY = 110;
@@ -25,19 +25,19 @@ public class OptionsDelegate : MainMenuDelegate
 
 	public UnityEngine.Rect mainBackgroundRect = new UnityEngine.Rect(0, 0, 600, 943);
 	public UnityEngine.Rect topShelfRect = new UnityEngine.Rect(55f, 0, 421f, 58f);
-	UnityEngine.Rect resetRect2   = new UnityEngine.Rect(61,(startY +  0), 418, 102);
-	UnityEngine.Rect doneButton2  = new UnityEngine.Rect(101,(startY +  o2 * 1),338, 102);
-	UnityEngine.Rect menuButton2  = new UnityEngine.Rect(101,(startY +  o2 * 2),338, 102);
+	UnityEngine.Rect resetButton   = new UnityEngine.Rect(61,(startY +  0), 418, buttonHeight);
+	UnityEngine.Rect doneButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 1),338, buttonHeight);
+	UnityEngine.Rect menuButton  = new UnityEngine.Rect(101,(startY +  buttonSpacing * 2),338, buttonHeight);
 	
 	UnityEngine.Rect onRect = new UnityEngine.Rect(0, 0, 120, 35);
 	UnityEngine.Rect offRect = new UnityEngine.Rect(0, 119, 120, 35);
-	UnityEngine.Rect fullScreenText = new UnityEngine.Rect(s2, 25, tw, 65);	
-	UnityEngine.Rect soundText = new UnityEngine.Rect(s2 + tw, 25, tw, 65);
-	UnityEngine.Rect threeDText = new UnityEngine.Rect(s2 + 2.0f * tw, 25, tw, 65);
+	UnityEngine.Rect fullScreenText = new UnityEngine.Rect(textX, 25, textWidth, 65);	
+	UnityEngine.Rect soundText = new UnityEngine.Rect(textX + textWidth, 25, textWidth, 65);
+	UnityEngine.Rect threeDText = new UnityEngine.Rect(textX + 2.0f * textWidth, 25, textWidth, 65);
 
-	UnityEngine.Rect fullScreenToggle = new UnityEngine.Rect(74f, 110, 120, 157);
-	UnityEngine.Rect soundToggle = new UnityEngine.Rect(234, toggleY, textWidth, 157);
-	UnityEngine.Rect threeDToggle = new UnityEngine.Rect(394, toggleY, textWidth, 157);
+	UnityEngine.Rect fullScreenToggle = new UnityEngine.Rect(74f, toggleY, toggleWidth, 157);
+	UnityEngine.Rect soundToggle = new UnityEngine.Rect(234, toggleY, toggleWidth, 157);
+	UnityEngine.Rect threeDToggle = new UnityEngine.Rect(394, toggleY, toggleWidth, 157);
 	
 	bool fullScreen;
 	public void Awake() { fullScreen = Screen.fullScreen; }
@@ -104,19 +104,19 @@ public class OptionsDelegate : MainMenuDelegate
 			GUIx.LabelShadow(new UnityEngine.Rect(offRect.x + threeDToggle.x, offRect.y + threeDToggle.y, offRect.width, offRect.height), Localize.Get ("OFF"), "off");
 			GUI.EndGroup();
 		
-			if (GUIx.ButtonShadow (resetRect2, Localize.Get ("Reset Data"), "genericButton")){
+			if (GUIx.ButtonShadow (resetButton, Localize.Get ("Reset Data"), "genericButton")){
 				buttonClick.Play ();
 				SingletonScript<MainMenu>.i.LoadAreYouSure();
 			}
 		
-			if (GUIx.ButtonShadow (doneButton2, Localize.Get ("Done"), "genericButton")){
+			if (GUIx.ButtonShadow (doneButton, Localize.Get ("Done"), "genericButton")){
 				buttonClick.Play ();
 				SingletonScript<MainMenu>.i.ReturnToPreviousDelegate ();
 			}
 		
 			// The Menu button is both hidden and skipped while in game, because the InGame check
 			// short-circuits before the button is drawn.
-			if(!SingletonScript<MainMenu>.i.InGame() && GUIx.ButtonShadow (menuButton2, Localize.Get ("Menu"), "genericButton")){
+			if(!SingletonScript<MainMenu>.i.InGame() && GUIx.ButtonShadow (menuButton, Localize.Get ("Menu"), "genericButton")){
 				buttonClick.Play ();
 				SingletonScript<GameManager>.i.nextMainMenuLoadsMap = true;
 				SingletonScript<MainMenu>.i.ReturnToPreviousDelegate ();
