@@ -5,7 +5,7 @@ public class AnimationEasyTests : Script {
 	
 	private Animation thisAnimation;
 	private int animIndex;
-	private List<AnimationState> ac=new List<AnimationState>();
+	private List<AnimationState> states=new List<AnimationState>();
 	
 	public void Start(){	
 		thisAnimation=GetComponentInChildren<Animation>();
@@ -17,13 +17,13 @@ public class AnimationEasyTests : Script {
 		}
 		// The state list is filled once, on the first frame the Animation exists, and every clip
 		// is set to loop.
-		if (ac.Count<1){
+		if (states.Count<1){
 			foreach(AnimationState ai in thisAnimation){
-				ac.Add(ai);
+				states.Add(ai);
 				ai.wrapMode=WrapMode.Loop;
 			}
 		}
-		int cc=thisAnimation.GetClipCount();
+		int clipCount=thisAnimation.GetClipCount();
 		if (Input.GetKeyDown(KeyCode.DownArrow)){
 			animIndex--;
 		}
@@ -35,7 +35,7 @@ public class AnimationEasyTests : Script {
 		}
 		// Adding the clip count before the modulo keeps the index non-negative when stepping down
 		// from 0, e.g. (-1+5)%5 = 4. Zero clips would divide by zero.
-		animIndex=(animIndex+cc)%cc;
-		thisAnimation.Play(ac[animIndex].name);
+		animIndex=(animIndex+clipCount)%clipCount;
+		thisAnimation.Play(states[animIndex].name);
 	}
 }
