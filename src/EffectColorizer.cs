@@ -22,14 +22,14 @@ public class EffectColorizer : Script {
 		foreach (MaterialReference matRef in materials) {
 			matRef.renderer.materials[matRef.matIndex].SetColor (matRef.propertyName, matRef.change.AddTo (theColor));
 		}
-		foreach (ParticleAnimatorReference pa in particleAnimators) {
-			Color[] newColors = new Color[pa.pa.colorAnimation.Length];
+		foreach (ParticleAnimatorReference paRef in particleAnimators) {
+			Color[] newColors = new Color[paRef.pa.colorAnimation.Length];
 			// changes must have at least as many entries as colorAnimation, or this indexing
 			// throws.
-			for (int i = 0; i < pa.pa.colorAnimation.Length; i++) {
-				newColors[i] = Color.Lerp(pa.pa.colorAnimation[i], pa.changes[i].AddTo(theColor), pa.changes[i].lerp);
+			for (int i = 0; i < paRef.pa.colorAnimation.Length; i++) {
+				newColors[i] = Color.Lerp(paRef.pa.colorAnimation[i], paRef.changes[i].AddTo(theColor), paRef.changes[i].lerp);
 			}
-			pa.pa.colorAnimation = newColors;
+			paRef.pa.colorAnimation = newColors;
 		}
 	}
 }
