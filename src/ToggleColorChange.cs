@@ -27,12 +27,10 @@ public class ToggleColorChange : ToggleableScript {
 	}
 
 	void Update(){
-		float currentTime = Time.time;
 		// The factor is 1 at toggle-on (baseColor) and falls to 0 after fadeDuration (c). With a
 		// duration of 1, at 0.25 s the factor is 0.75, so the colour is 75% of the way toward
 		// baseColor.
-		Color interpolated = Color.Lerp(c, baseColor, Mathf.Clamp01(1.0f - (currentTime - fadeTime) / fadeDuration));
-		renderer.material.color = interpolated;
+		renderer.material.color = Color.Lerp(c, baseColor, Mathf.Clamp01(1.0f - (Time.time - fadeTime) / fadeDuration));
 	}
 
 }
